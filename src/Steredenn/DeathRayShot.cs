@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Fenrirex.Steredenn
+{	
+    /// <summary>
+    /// Shot for the Deathray weapon.
+    /// </summary>
+    public class DeathRayShot : ShotScript
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Fenrirex.Steredenn
+{
+	public class PredatorWeapon : LauncherScript
+	{
+		public PredatorWeapon ()
+		{
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Fenrirex.Steredenn
+{
+	public class SawWeapon : DrillerWeapon
+	{
+		public SawWeapon ()
+		{
+		}
+	}
+}
