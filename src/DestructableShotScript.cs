@@ -1,5 +1,6 @@
 using Fenrirex.BulletML;
 using UnityEngine;
+using Fenrirex.Steredenn;
 
 [RequireComponent(typeof(HealthScript))]
 [RequireComponent(typeof(DamageOnCollisionScript))]

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Fenrirex;
+using Fenrirex.Steredenn;
 
 public class ExplodableShotScript : ShotScript
 {

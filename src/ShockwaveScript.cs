@@ -1,4 +1,5 @@
 using UnityEngine;
+using Fenrirex;
 
 using System.Collections.Generic;
 

@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Fenrirex;
 using Fenrirex.BulletML;
+using Fenrirex.Steredenn;
 using UnityEngine;
 
 [SelectionBase]

@@ -127,7 +127,7 @@ namespace Fenrirex
             FMOD_StudioSystem.instance.PlayOneShot(sound.path, position, instance.SfxVolume);
         }
 
-        public static FMOD.Studio.EventInstance PlayFMOD(FMODAsset sound, Transform transform, System.Action destructionCallback)
+        public static FMOD.Studio.EventInstance PlayFMOD(FMODAsset sound, Transform transform, System.Action destructionCallback = null)
         {
             if (sound == null)
             {

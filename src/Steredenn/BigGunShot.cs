@@ -1,4 +1,3 @@
-using Fenrirex.CodeHelpers;
 using UnityEngine;
 
 namespace Fenrirex.Steredenn

@@ -190,11 +190,11 @@ namespace Fenrirex.Steredenn
         {
             base.UpdateSpawn();
 
-            if (this.bullets != null && partActive && this.Boss != null && this.Boss.Behavior != null)
+            if (this.bullets != null && partActive && this.Boss != null && this.Boss.Behaviour != null)
             {
                 // While the part is active, whether it fires follows the boss behaviour's Attack
                 // flag on every spawn update.
-                this.bullets.enabled = this.Boss.Behavior.Attack;
+                this.bullets.enabled = this.Boss.Behaviour.Attack;
             }
         }
 

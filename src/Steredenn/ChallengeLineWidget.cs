@@ -45,8 +45,8 @@ namespace Fenrirex.Steredenn {
 		/// </summary>
 		public string ConvertData(Challenge challenge) {
 			StringBuilder line = new StringBuilder();
-			line.Append(challenge.startWeapon1 == WeaponType.None ? string.Empty : challenge.startWeapon1.ToString().ToUpper() + " - ");
-			line.Append(challenge.startWeapon2 == WeaponType.None ? string.Empty : challenge.startWeapon2.ToString().ToUpper() + " - ");
+			line.Append(challenge.startWeapon1 == WeaponEnum.None ? string.Empty : challenge.startWeapon1.ToString().ToUpper() + " - ");
+			line.Append(challenge.startWeapon2 == WeaponEnum.None ? string.Empty : challenge.startWeapon2.ToString().ToUpper() + " - ");
 			line.Append(challenge.startHp + "HP\n");
 			foreach (ChallengeEndCondition condition in challenge.winConditions) {
 				if (condition.optional) {

@@ -72,11 +72,11 @@ namespace Fenrirex.Steredenn
 		{
 			if (success)
 			{
-				resultLabel.text = I18n.GetString("ChallengeOver_Result_Success").WrapInColor(COLOR_SUCCESS).ToUpper();
+				resultLabel.text = UITextTransformer.WrapInColor(I18n.GetString("ChallengeOver_Result_Success"), COLOR_SUCCESS).ToUpper();
 			}
 			else
 			{
-				resultLabel.text = I18n.GetString("ChallengeOver_Result_Failure").WrapInColor(COLOR_FAILURE).ToUpper();
+				resultLabel.text = UITextTransformer.WrapInColor(I18n.GetString("ChallengeOver_Result_Failure"), COLOR_FAILURE).ToUpper();
 			}
 		}
 

@@ -4,7 +4,6 @@ namespace Fenrirex.Steredenn
     using System.Collections.Generic;
     using System.Runtime.Serialization;
     using System.Linq;
-    using Fenrirex.DataBinding;
 
     /// <summary>
     /// Game save containing all gameplay data and settings.

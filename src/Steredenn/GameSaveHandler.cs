@@ -1,6 +1,5 @@
 namespace Fenrirex.Steredenn
 {
-    using DarrenTangEventHandlerTutorial;
     using System;
     using UnityEngine;
 

@@ -2,10 +2,6 @@ namespace Fenrirex.Steredenn
 {
     using System.Linq;
     using System.Runtime.Serialization;
-    using DarrenTangEventHandlerTutorial;
-    using Fenrirex.DataBinding;
-    using Fenrirex.DataBinding.Bindings;
-    using Fenrirex.Reflection;
     using UnityEngine;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Fenrirex.Balance;
 
 namespace Fenrirex.Steredenn
 {

@@ -460,7 +460,7 @@ namespace Fenrirex.Steredenn
         }
 
 
-        protected SpecialEffectScript PlayEffect(GameObject source, Vector3 relativePosition, string effect, float rotation, bool parenting)
+        protected SpecialEffectScript PlayEffect(GameObject source, Vector3 relativePosition, string effect, float rotation = 0f, bool parenting = false)
         {
             if (string.IsNullOrEmpty(effect)) return null;
             Vector3 shootingPosition = source.transform.position;

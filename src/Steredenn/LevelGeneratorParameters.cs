@@ -82,6 +82,21 @@ namespace Fenrirex.Steredenn
         }
 
         /// <summary>
+        /// The daily run of a date: the seed comes from the date (DailyrunService.GetSeedFromDate)
+        /// and the run is a plain one (first loop, SMG alone, cargos, no starting upgrades).
+        /// </summary>
+        public static void GetDailyParameters(DateTime d, out int seed, out int run, out WeaponEnum wpn1, out WeaponEnum wpn2, out bool allowcargos, out bool doubleCargosOnly, out List<UpgradeType> upgrades)
+        {
+            seed = DailyrunService.GetSeedFromDate(d);
+            run = 1;
+            wpn1 = WeaponEnum.SMG;
+            wpn2 = WeaponEnum.None;
+            allowcargos = true;
+            doubleCargosOnly = false;
+            upgrades = null;
+        }
+
+        /// <summary>
         /// Chekc if the given date is a special date like Christmas
         /// </summary>
         /// <param name="d">The date to check</param>

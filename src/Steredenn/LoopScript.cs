@@ -150,7 +150,7 @@ namespace Fenrirex.Steredenn
                     wait = 0;
                 }
 
-                BulletMLHelper.CreateBullet(bulletName, position, d, speed: speed, ttl: 10, aimed: true);
+                BulletMLHelper.CreateBullet(bulletName, position, d, speed: speed, ttl: 10, rotate: true);
 
                 if (wait > 0)
                 {

@@ -169,7 +169,7 @@ namespace Fenrirex.Steredenn
       switch (currentIndex)
       {
         case 0:
-          settingsPanel.DisplayChooserControls(first: false); // Select
+          settingsPanel.DisplayChooserControls(showSubmit: false); // Select
           break;
 
         case 1:

@@ -17,7 +17,7 @@ namespace Fenrirex.Steredenn
             base.UpdateSpawn();
             // Once the boss stops attacking, a beam still running is cut here, so a missed
             // "laserend" cue cannot leave it on screen.
-            if (!Boss.Behavior.Attack && laserEffect != null)
+            if (!Boss.Behaviour.Attack && laserEffect != null)
             {
                 ShutdownLaser();
             }

@@ -213,7 +213,7 @@ namespace Fenrirex.Steredenn
             }
         }
 
-        public static void PlayRadioEffect(bool on)
+        public static void PlayRadioEffect(bool on = true)
         {
             if (instance != null)
             {

@@ -1,4 +1,3 @@
-using Fenrirex.Balance;
 using UnityEngine;
 
 namespace Fenrirex.Steredenn

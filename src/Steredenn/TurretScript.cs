@@ -1,4 +1,3 @@
-using Fenrirex.CodeHelpers.Procedures;
 using UnityEngine;
 
 namespace Fenrirex.Steredenn

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Fenrirex.Framework;
 
 namespace Fenrirex.Steredenn
 {

@@ -3,7 +3,6 @@ namespace Fenrirex.Steredenn
     using System;
     using System.Collections;
     using System.Globalization;
-    using DarrenTangEventHandlerTutorial;
     using UnityEngine;
     using UnityEngine.SceneManagement;
 

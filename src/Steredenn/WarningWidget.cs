@@ -58,7 +58,7 @@ namespace Fenrirex.Steredenn
 			h3.gameObject.SetActive ( false );
 		}
 
-		public void ShowBlackBars (bool disableShake, bool sound)
+		public void ShowBlackBars (bool disableShake, bool sound = true)
 		{
 			// Activate first, because Unity cannot start a coroutine on an inactive GameObject and
 			// the band animations are coroutines.
