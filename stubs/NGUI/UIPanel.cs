@@ -1,0 +1,4 @@
+// Stand-in for NGUI: UIPanel (the root rectangle that groups widgets).
+public class UIPanel : UIRect
+{
+}
