@@ -159,9 +159,10 @@ public class SimpleAnimator : MonoBehaviour
 
         if (current == null)
         {
-            if (DefaultClip == null)
-                return;
-            StartClip(DefaultClip, true);
+            // First frame: show the default's first frame.
+            if (DefaultClip != null)
+                StartClip(DefaultClip, true);
+            return;
         }
         FollowDefault();
 

@@ -1,0 +1,85 @@
+using System;
+using System.IO;
+using Fenrirex;
+using Fenrirex.Steredenn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// The boot scene of examples/Host, run from SteredennInitializerScript by engine frames, on an empty data folder.
+/// </summary>
+public class BootTests : IDisposable
+{
+    readonly string dataPath = Directory.CreateTempSubdirectory("steredenn").FullName;
+    bool loaded;
+
+    public BootTests()
+    {
+        Engine.Reset();
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
+        GameSaveHandler.OnLoadComplete += OnLoadComplete;
+    }
+
+    public void Dispose()
+    {
+        GameSaveHandler.OnLoadComplete -= OnLoadComplete;
+        Directory.Delete(dataPath, true);
+    }
+
+    void OnLoadComplete()
+    {
+        loaded = true;
+    }
+
+    string SavePath
+    {
+        get { return Path.Combine(dataPath, "steredennou.sav"); }
+    }
+
+    void Boot()
+    {
+        loaded = false;
+        Engine.RegisterScene("Boot", Program.BuildBootScene);
+        SceneManager.LoadScene("Boot");
+        for (int frame = 0; frame < 60 && !loaded; frame++)
+        {
+            Engine.Frame(1f / 60f);
+        }
+        Assert.True(loaded);
+    }
+
+    [Fact]
+    public void BootCreatesTheSaveAndSetsTheLanguage()
+    {
+        Boot();
+
+        Assert.True(File.Exists(SavePath));
+        Assert.True(GameSaveHandler.IsReady);
+        Assert.Equal("english", I18n.GetCurrentLang().Key);
+        Assert.Equal("Play", I18n.GetString("Daily_Button_Play"));
+    }
+
+    [Fact]
+    public void SaveIsReadBackAfterANewLoadAndGarbageIsReplaced()
+    {
+        Boot();
+        GameSaveHandler.Settings.musicVolume = 0.25f;
+        GameSaveHandler.SaveGame();
+
+        loaded = false;
+        GameSaveHandler.LoadSave();
+        Assert.True(loaded);
+        Assert.Equal(0.25f, GameSaveHandler.Settings.musicVolume);
+
+        File.WriteAllText(SavePath, "garbage");
+        loaded = false;
+        GameSaveHandler.LoadSave();
+        Assert.True(loaded);
+        Assert.Equal(1f, GameSaveHandler.Settings.musicVolume);
+        GameSaveHandler.LoadSave();
+        Assert.Equal(1f, GameSaveHandler.Settings.musicVolume);
+    }
+}
