@@ -79,7 +79,6 @@ public class BootTests : IDisposable
         GameSaveHandler.LoadSave();
         Assert.True(loaded);
         Assert.Equal(1f, GameSaveHandler.Settings.musicVolume);
-        GameSaveHandler.LoadSave();
-        Assert.Equal(1f, GameSaveHandler.Settings.musicVolume);
+        Assert.NotEqual("garbage", File.ReadAllText(SavePath));
     }
 }
