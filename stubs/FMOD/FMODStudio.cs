@@ -62,33 +62,15 @@ namespace FMOD.Studio
             return RESULT.OK;
         }
 
-        public RESULT getParameterValue(string name, out float value)
-        {
-            parameters.TryGetValue(name, out value);
-            return RESULT.OK;
-        }
-
         public RESULT setVolume(float volume)
         {
             this.volume = volume;
             return RESULT.OK;
         }
 
-        public RESULT getVolume(out float volume)
-        {
-            volume = this.volume;
-            return RESULT.OK;
-        }
-
         public RESULT set3DAttributes(ATTRIBUTES_3D attributes)
         {
             this.attributes = attributes;
-            return RESULT.OK;
-        }
-
-        public RESULT get3DAttributes(out ATTRIBUTES_3D attributes)
-        {
-            attributes = this.attributes;
             return RESULT.OK;
         }
 

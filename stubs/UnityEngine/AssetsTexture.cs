@@ -38,13 +38,6 @@ namespace UnityEngine
             }
         }
 
-        public Color GetPixel(int x, int y)
-        {
-            x = Math.Clamp(x, 0, width - 1);
-            y = Math.Clamp(y, 0, height - 1);
-            return pixels[y * width + x];
-        }
-
         /// <summary>Fills the pixels from RGBA32 bytes, four per pixel, row by row from the bottom.</summary>
         public void LoadRawTextureData(byte[] data)
         {
