@@ -25,7 +25,7 @@ namespace Fenrirex
         [HeaderAttribute("Misc")]
         public bool dynamicLanguageDetection;
 
-        private static UIFont defaultFont;
+        private UIFont defaultFont;
 
         private static Font unityDefaultFont;
 
@@ -64,8 +64,7 @@ namespace Fenrirex
                 label.OnTextUpdate += UpdateFont;
             }
 
-            // Static and shared: each label's Awake overwrites it, so the last label awakened sets
-            // the bitmap font restored for all.
+            // Each label keeps its own bitmap font to restore after a fallback font.
             defaultFont = label.bitmapFont;
 
             // Without an I18n instance at this point, the label is neither filled now nor updated

@@ -29,7 +29,7 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
 
         /// <summary>
-        /// One frame: Time advances; pending Starts; if time runs: FixedUpdate, rigidbody motion, trigger and
+        /// One frame: Time advances; pending Starts (and those of scripts that they add); if time runs: FixedUpdate, rigidbody motion, trigger and
         /// collision messages; Update; coroutines; LateUpdate; OnGUI; end-of-frame coroutines; due Destroys;
         /// then a scene load asked for during the frame.
         /// </summary>
@@ -40,12 +40,18 @@ namespace UnityEngine
             inFrame = true;
             try
             {
-                foreach (MonoBehaviour b in Behaviours())
+                // Scripts that a Start adds are started too, before any Update.
+                for (bool pending = true; pending; )
                 {
-                    if (!b.started && Runs(b))
+                    pending = false;
+                    foreach (MonoBehaviour b in Behaviours())
                     {
-                        b.started = true;
-                        Send(b, "Start");
+                        if (!b.started && Runs(b))
+                        {
+                            b.started = true;
+                            Send(b, "Start");
+                            pending = true;
+                        }
                     }
                 }
                 if (Time.deltaTime > 0f)
