@@ -29,9 +29,9 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
 
         /// <summary>
-        /// One frame: Time advances; pending Starts (and those of scripts that they add); if time runs: FixedUpdate, rigidbody motion, trigger and
-        /// collision messages; Update; coroutines; LateUpdate; OnGUI; end-of-frame coroutines; due Destroys;
-        /// then a scene load asked for during the frame.
+        /// One frame: Time advances; pending Starts (and those of scripts that they add); if time runs: FixedUpdate,
+        /// rigidbody motion, trigger and collision messages; Update; coroutines; LateUpdate; OnGUI; end-of-frame
+        /// coroutines; due Destroys; then a scene load asked for during the frame.
         /// </summary>
         public static void Frame(float deltaSeconds)
         {
