@@ -28,6 +28,7 @@ namespace Fenrirex.Steredenn
 
 		public override void Show(Action onComplete)
 		{
+			SettingsPanel.ChangeGamepadControls(swapSprite, pickSprite);
 			StartCoroutine(AnimateForward(onComplete));
 		}
 

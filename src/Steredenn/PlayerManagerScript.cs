@@ -202,7 +202,7 @@ namespace Fenrirex.Steredenn
 			if(instance != null)
 			{
 				instance.readInputForPlayer = true;
-				instance.action1Only = false;
+				instance.action1Only = action1Only;
 				instance.playerDeviceAssignedCallback = playerDeviceAssignedCallback;
 				
 				// Only a reset for player 1 clears the saved device; waiting starts either way.

@@ -6,10 +6,10 @@ namespace InControl
     /// <summary>A device: one InputControl per InputControlType plus the DPad pair.</summary>
     public class InputDevice
     {
+        static readonly int ControlCount = Enum.GetValues(typeof(InputControlType)).Length;
+
         /// <summary>The device InputManager.ActiveDevice returns while no device has had input.</summary>
         internal static readonly InputDevice Null = new InputDevice("None");
-
-        static readonly int ControlCount = Enum.GetValues(typeof(InputControlType)).Length;
 
         readonly InputControl[] controls = new InputControl[ControlCount];
         readonly TwoAxisInputControl dPad = new TwoAxisInputControl();

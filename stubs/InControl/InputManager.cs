@@ -78,13 +78,14 @@ namespace InControl
         }
     }
 
-    /// <summary>The scene component that sets up InputManager and updates it each frame.</summary>
+    /// <summary>The scene component that sets up InputManager and updates it each frame; its object is kept across scene loads.</summary>
     public class InControlManager : MonoBehaviour
     {
         public bool enableXInput;
 
         void OnEnable()
         {
+            DontDestroyOnLoad(gameObject);
             InputManager.Setup();
             InputManager.EnableXInput = enableXInput;
         }

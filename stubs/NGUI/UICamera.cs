@@ -47,6 +47,8 @@ public class UICamera : MonoBehaviour
 
     protected void Update()
     {
+        // Cameras dropped without OnDisable (Engine.Reset) no longer count.
+        list.RemoveAll(c => c == null);
         if (list.Count == 0 || list[0] != this)
         {
             return;

@@ -1,0 +1,167 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Fenrirex.Steredenn;
+using InControl;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>
+/// Shared builder for menu and input tests. The constructor resets the engine and boots the save (examples/Host's
+/// boot scene, on an empty data folder). Load builds a scene as the menu scenes hold it: the input object
+/// (InControlManager, InputManagerScript, PlayerManagerScript, kept across loads) and the UI root (UICamera,
+/// InControlNGUI), plus what the test adds. Button, Panel and Prompt are called inside Load's build, so that their
+/// fields are set before Awake, as a scene's are. Keys are pressed through UnityEngine.Engine.
+/// </summary>
+public class MenuScene : IDisposable
+{
+    public readonly string DataPath = Directory.CreateTempSubdirectory("steredenn").FullName;
+
+    public InputManagerScript InputScript { get; private set; }
+
+    public GameObject UIRoot { get; private set; }
+
+    public MenuScene()
+    {
+        Engine.Reset();
+        // Statics that outlive a scene (and so a test).
+        InControlNGUI.BlockAllInputs = false;
+        PlayerManagerScript.LockUpdate = false;
+        UICamera.selectedObject = null;
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
+
+        bool loaded = false;
+        Action onLoad = () => loaded = true;
+        GameSaveHandler.OnLoadComplete += onLoad;
+        Engine.RegisterScene("Boot", Program.BuildBootScene);
+        SceneManager.LoadScene("Boot");
+        for (int frame = 0; frame < 60 && !loaded; frame++)
+        {
+            Engine.Frame(1f / 60f);
+        }
+        GameSaveHandler.OnLoadComplete -= onLoad;
+        Assert.True(loaded);
+    }
+
+    public virtual void Dispose()
+    {
+        Engine.Reset();
+        Directory.Delete(DataPath, true);
+    }
+
+    /// <summary>Loads the named scene: the input object (once), the UI root, then what build adds; runs one frame.</summary>
+    public void Load(string sceneName, Action build = null)
+    {
+        Engine.RegisterScene(sceneName, () =>
+        {
+            if (InputScript == null)
+            {
+                var input = new GameObject("InControl");
+                var manager = input.AddComponent<InControlManager>();
+                InputScript = input.AddComponent<InputManagerScript>();
+                InputScript.incontrolManager = manager;
+                InputScript.touchManager = input.AddComponent<TouchManager>();
+            }
+            new GameObject("PlayerManager").AddComponent<PlayerManagerScript>();
+            UIRoot = new GameObject("UI Root");
+            UIRoot.AddComponent<UICamera>();
+            UIRoot.AddComponent<InControlNGUI>();
+            build?.Invoke();
+        });
+        SceneManager.LoadScene(sceneName);
+        Engine.Frame(1f / 60f);
+    }
+
+    /// <summary>A navigable button under the UI root, counting its clicks in clicks[0].</summary>
+    public NavigationWidget Button(string name, int[] clicks = null, bool startSelected = false)
+    {
+        var go = new GameObject(name);
+        go.transform.parent = UIRoot.transform;
+        var button = go.AddComponent<UIButton>();
+        if (clicks != null)
+        {
+            button.onClick.Add(new EventDelegate(() => clicks[0]++));
+        }
+        var nav = go.AddComponent<NavigationWidget>();
+        nav.startSelected = startSelected;
+        return nav;
+    }
+
+    /// <summary>
+    /// A panel as its prefab holds it: every null public field that is an NGUI widget or a ButtonPadWidget gets a
+    /// child object holding one.
+    /// </summary>
+    public T Panel<T>(string name) where T : MonoBehaviour
+    {
+        var go = new GameObject(name);
+        go.transform.parent = UIRoot.transform;
+        T panel = go.AddComponent<T>();
+        foreach (FieldInfo field in typeof(T).GetFields())
+        {
+            Type type = field.FieldType;
+            if (field.GetValue(panel) == null && (typeof(UIRect).IsAssignableFrom(type) || typeof(ButtonPadWidget).IsAssignableFrom(type)))
+            {
+                var child = new GameObject(field.Name);
+                child.transform.parent = go.transform;
+                if (!typeof(UIWidget).IsAssignableFrom(type))
+                {
+                    child.AddComponent<UIWidget>();
+                }
+                field.SetValue(panel, AddComponent.MakeGenericMethod(type).Invoke(child, null));
+            }
+        }
+        return panel;
+    }
+
+    static readonly MethodInfo AddComponent = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
+
+    /// <summary>A DynamicButton prompt for the action: a key background sprite with the icon and label models.</summary>
+    public DynamicButton Prompt(DynamicButton.ActionButton action, bool useGameMapping)
+    {
+        var go = new GameObject("Prompt " + action);
+        go.transform.parent = UIRoot.transform;
+        go.AddComponent<UISprite>();
+        var prompt = go.AddComponent<DynamicButton>();
+        prompt.action = action;
+        prompt.useGameMapping = useGameMapping;
+        prompt.spriteModel = Engine.Prefab(new GameObject("Icon")).AddComponent<UISprite>();
+        prompt.labelModel = Engine.Prefab(new GameObject("Key")).AddComponent<UILabel>();
+        return prompt;
+    }
+
+    /// <summary>The first button of a pad (Action1 on PadA, Action2 on PadA + 1, ...).</summary>
+    public const KeyCode PadA = (KeyCode)330;
+
+    /// <summary>Attaches a pad of that name; its face buttons are read from the keys PadA to PadA + 3.</summary>
+    public static InputDevice AttachPad(string name)
+    {
+        var pad = new UnityInputDevice(new PadProfile(name));
+        InputManager.AttachDevice(pad);
+        return pad;
+    }
+
+    class PadProfile : CustomInputDeviceProfile
+    {
+        public PadProfile(string name)
+        {
+            Name = name;
+            ButtonMappings = new[]
+            {
+                new InputControlMapping { Target = InputControlType.Action1, Source = KeyCodeButton(PadA) },
+                new InputControlMapping { Target = InputControlType.Action2, Source = KeyCodeButton(PadA + 1) },
+                new InputControlMapping { Target = InputControlType.Action3, Source = KeyCodeButton(PadA + 2) },
+                new InputControlMapping { Target = InputControlType.Action4, Source = KeyCodeButton(PadA + 3) }
+            };
+        }
+    }
+
+    /// <summary>One frame with the key down, then one with it released.</summary>
+    public static void Press(KeyCode key)
+    {
+        Engine.PressKey(key);
+        Engine.Frame(1f / 60f);
+        Engine.ReleaseKey(key);
+        Engine.Frame(1f / 60f);
+    }
+}
