@@ -1,14 +1,28 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Fenrirex.BulletML
 {
     /// <summary>
-    /// The scene's BulletML runtime: creates, runs and removes bullets, and raises pattern triggers.
+    /// The scene's BulletML runtime: creates and removes bullets from its bank of prefabs, raises pattern
+    /// triggers and gives $rank.
     /// </summary>
     public class BulletManagerScript : MonoBehaviour
     {
         public static BulletManagerScript Instance { get; private set; }
+
+        /// <summary>
+        /// The bullet prefabs, by object name (case ignored); a bullet without a label takes the first.
+        /// </summary>
+        public List<BulletScript> bullets = new List<BulletScript>();
+
+        /// <summary>
+        /// What patterns read as $rank, from 0 to 1.
+        /// </summary>
+        public float difficulty = 0.5f;
+
+        Transform player;
 
         /// <summary>
         /// Raised by a pattern's trigger element with the source object and the trigger name.
@@ -16,19 +30,74 @@ namespace Fenrirex.BulletML
         public event Action<GameObject, string> OnTrigger;
 
         /// <summary>
-        /// Creates the bank bullet with that name, bound to bullet.
+        /// The object tagged Player, which aimed shots aim at.
         /// </summary>
-        public BulletScript CreateBulletFromBank(BulletObject bullet, string name)
+        internal Transform Player
         {
-            throw new NotImplementedException();
+            get
+            {
+                if (player == null)
+                {
+                    GameObject[] found = GameObject.FindGameObjectsWithTag("Player");
+                    player = found.Length > 0 ? found[0].transform : null;
+                }
+                return player;
+            }
+        }
+
+        void Awake()
+        {
+            Instance = this;
+            BulletMLLib.GameManager.GameDifficulty = () => difficulty;
+        }
+
+        void OnDestroy()
+        {
+            if (Instance == this)
+            {
+                Instance = null;
+            }
         }
 
         /// <summary>
-        /// Takes the bullet back.
+        /// Creates the bank bullet with that name, bound to bullet. An unknown name is logged and takes the
+        /// first prefab.
+        /// </summary>
+        public BulletScript CreateBulletFromBank(BulletObject bullet, string name)
+        {
+            BulletScript prefab = bullets.Find(b => string.Equals(b.name, name, StringComparison.OrdinalIgnoreCase));
+            if (prefab == null)
+            {
+                if (!string.IsNullOrEmpty(name))
+                {
+                    Logger.LogWarning("BULLETML - Missing bullet " + name, "#ff5000ff");
+                }
+                prefab = bullets[0];
+            }
+
+            BulletScript script = Instantiate(prefab);
+            script.Bullet = bullet;
+            bullet.Script = script;
+            return script;
+        }
+
+        /// <summary>
+        /// Takes the bullet back: its object goes, after fading out if its FadeEffect is on.
         /// </summary>
         public void RemoveBullet(BulletObject bullet)
         {
-            throw new NotImplementedException();
+            if (bullet.Script != null)
+            {
+                bullet.Script.Remove();
+            }
+        }
+
+        internal void RaiseTrigger(GameObject source, string trigger)
+        {
+            if (OnTrigger != null)
+            {
+                OnTrigger(source, trigger);
+            }
         }
     }
 }

@@ -5,6 +5,26 @@ namespace BulletMLLib
     /// </summary>
     public enum ENodeName
     {
-        accel
+        bulletml,
+        bullet,
+        action,
+        fire,
+        changeDirection,
+        changeSpeed,
+        accel,
+        wait,
+        vanish,
+        repeat,
+        direction,
+        speed,
+        horizontal,
+        vertical,
+        term,
+        times,
+        param,
+        bulletRef,
+        actionRef,
+        fireRef,
+        trigger
     }
 }

@@ -5,6 +5,8 @@ namespace Equationator
     /// </summary>
     public enum PemdasValue
     {
-        Value
+        Value,
+        Multiplication,
+        Addition
     }
 }

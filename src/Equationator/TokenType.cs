@@ -1,9 +1,15 @@
 namespace Equationator
 {
     /// <summary>
-    /// Kind of a token read from an equation's text. No kind is named by the game's code.
+    /// Kind of a token read from an equation's text.
     /// </summary>
     public enum TokenType
     {
+        Number,
+        Param,
+        Function,
+        Operator,
+        OpenParen,
+        CloseParen
     }
 }

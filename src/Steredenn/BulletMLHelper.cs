@@ -36,10 +36,10 @@ namespace Fenrirex.Steredenn
 
             if (rotate)
             {
-                // Direction (1,0) gives 180° and (0,1) gives 90°. The movement direction is then
+                // Direction (1,0) gives 180° and (0,1) gives 270°. The movement direction is then
                 // replaced by (-1,0), so only the rotation keeps the given direction.
-                float angle = Mathf.Atan2(direction.x, direction.y) * Mathf.Rad2Deg;
-                angle += 90f;
+                float angle = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg;
+                angle += 180f;
                 bulletScript.transform.rotation = Quaternion.Euler(0, 0, angle);
                 moveScript.direction = new Vector2(-1f, 0f);
             }

@@ -122,9 +122,9 @@ namespace Fenrirex.Steredenn
 
             if (firstBulletTargetPlayer)
             {
-                // Vector3.Angle is unsigned (0 to 180), so a player below the enemy gets the same
-                // angle as one mirrored above it.
-                angleStart = Vector3.Angle(new Vector3(-1, 0), direction);
+                // Vector3.Angle is unsigned (0 to 180); the sign of y turns it towards a player
+                // above (clockwise) or below (anticlockwise) the enemy.
+                angleStart = -Mathf.Sign(direction.y) * Vector3.Angle(new Vector3(-1, 0), direction);
             }
             else
             {

@@ -1,4 +1,5 @@
 // Stand-in for the legacy FMOD Studio Unity integration: FMOD_StudioSystem, the shared Studio system that makes event instances.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class FMOD_StudioSystem
@@ -19,6 +20,9 @@ public class FMOD_StudioSystem
             return shared;
         }
     }
+
+    /// <summary>Every one-shot played, by event path and position, oldest first (what the host can hear).</summary>
+    public List<KeyValuePair<string, Vector3>> OneShots { get; } = new List<KeyValuePair<string, Vector3>>();
 
     public FMOD.Studio.System System
     {
@@ -43,5 +47,6 @@ public class FMOD_StudioSystem
         instance.set3DAttributes(FMOD.Studio.UnityUtil.to3DAttributes(position));
         instance.start();
         instance.release();
+        OneShots.Add(new KeyValuePair<string, Vector3>(path, position));
     }
 }
