@@ -45,7 +45,7 @@ public class BulletMLTests
     <fire><direction type=""aim"">-20</direction><speed>0.1</speed><bullet/></fire>
     <fire><direction type=""aim"">0</direction><speed>0.1</speed><bullet/></fire>
     <fire><direction type=""aim"">20</direction><speed>0.1</speed><bullet/></fire>
-    <trigger>sound=Shoot</trigger>
+    <trigger>sound=destroyer_on</trigger>
     <wait>10</wait>
     <repeat><times>3</times>
       <action>
@@ -57,11 +57,14 @@ public class BulletMLTests
   <bullet label=""slow""><speed>$1</speed></bullet>
 </bulletml>";
         FMOD_StudioSystem.instance.OneShots.Clear();
-        EnemyBuilder.Camera();
-        EnemyBuilder.Sounds("Shoot");
-        BulletManagerScript manager = EnemyBuilder.BulletManager("bullet", "slow");
-        EnemyBuilder.Player(new Vector3(-4f, -3f, 0f));
-        SimpleEnemyScript enemy = EnemyBuilder.SimpleEnemy(new Vector3(4f, 3f, 0f), pattern);
+        BulletManagerScript manager = null;
+        BanksScene.Load(_ =>
+        {
+            EnemyBuilder.Camera();
+            manager = EnemyBuilder.BulletManager("bullet", "slow");
+            EnemyBuilder.Player(new Vector3(-4f, -3f, 0f));
+            EnemyBuilder.SimpleEnemy(new Vector3(4f, 3f, 0f), pattern);
+        });
         var triggers = new List<string>();
         manager.OnTrigger += (source, trigger) => triggers.Add(source.name + ":" + trigger);
 
@@ -73,8 +76,8 @@ public class BulletMLTests
         BulletScript[] volley = Bullets();
         Assert.Equal(3, volley.Length);
         Assert.All(volley, b => Assert.Equal(new Vector2(4f, 3f), (Vector2)b.transform.position));
-        Assert.Equal(new[] { "gun:sound=Shoot" }, triggers);
-        Assert.Equal("event:/Shoot", FMOD_StudioSystem.instance.OneShots.Single().Key);
+        Assert.Equal(new[] { "gun:sound=destroyer_on" }, triggers);
+        Assert.Equal("event:/destroyer_on", FMOD_StudioSystem.instance.OneShots.Single().Key);
         Assert.Equal(new Vector3(4f, 3f, 0f), FMOD_StudioSystem.instance.OneShots.Single().Value);
 
         // Aimed at the player, down-left (-143.13°), 20° to either side, 0.1 a frame.

@@ -1,12 +1,11 @@
-using System.Collections.Generic;
-using Fenrirex;
 using Fenrirex.BulletML;
 using Fenrirex.Steredenn;
 using UnityEngine;
 
 /// <summary>
 /// The Game scene's pieces that enemies need, built as the scene and the prefabs hold them: the main camera, the
-/// BulletML manager with its bullet bank and BulletLinkScript, the sounds bank, the player's object, and enemies.
+/// BulletML manager with its bullet bank and BulletLinkScript, the player's object, and enemies (the banks are
+/// BanksScene's).
 /// </summary>
 public static class EnemyBuilder
 {
@@ -32,20 +31,6 @@ public static class EnemyBuilder
         go.AddComponent<BulletLinkScript>();
         go.SetActive(true);
         return manager;
-    }
-
-    public static SoundsBank Sounds(params string[] names)
-    {
-        var go = new GameObject("Sounds");
-        go.SetActive(false);
-        var bank = go.AddComponent<SoundsBank>();
-        bank.sources = new List<FMODAsset>();
-        foreach (string name in names)
-        {
-            bank.sources.Add(new FMODAsset { name = name, path = "event:/" + name });
-        }
-        go.SetActive(true);
-        return bank;
     }
 
     public static GameObject Player(Vector3 position)
