@@ -24,6 +24,12 @@ namespace Fenrirex {
 				base.Awake();
 				bot = GetComponent<BotsShot>();
 				health = GetComponent<HealthScript>();
+			}
+
+			/// <summary>
+			/// The count starts again each time the bot comes out of the pool.
+			/// </summary>
+			void OnEnable () {
 				remainingHits = 1;
 				if (UpgradesListScript.HasUpgrade(UpgradeType.WeaponBotsBonus))
 					remainingHits++;

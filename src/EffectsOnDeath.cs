@@ -100,7 +100,7 @@ namespace Fenrirex {
 					SpawnEffects();
 					
 					if (shake)
-						CameraShaker.ShakeCamera(shakeDuration, shakeIntensity);
+						CameraShaker.ShakeCamera(shakeIntensity, shakeDuration);
 					if (!string.IsNullOrEmpty(sound))
 						SoundsBank.PlayOneShot(sound, transform);
 				}

@@ -343,6 +343,9 @@ namespace Fenrirex {
 			}
 
 			public void HealAll() {
+				// An overkill leaves hp below 0; healing starts from 0 so full health comes back.
+				if (hp < 0)
+					hp = 0;
 				Heal (Mathf.CeilToInt (startHp));
 			}
 			

@@ -246,8 +246,13 @@ public class ShotScript : MonoBehaviour
                     Loom.Current.StartCoroutine(Timer.Start(0.05f, () => SpecialEffectsBank.Create("DebrisLaser", pos )));
 
                     var ed = damagedGameObject.GetComponent<EffectsOnDeath>();
+                    // Destroy waits for the end of the frame, so the effects are turned off now
+                    // and the death this hit causes plays none of them.
                     if (ed != null && !ed.protectedFromLaserDestruction)
+                    {
+                        ed.enabled = false;
                         Destroy(ed);
+                    }
 
 					// remove points
 					var score = damagedGameObject.GetComponent<ScoreValues>();

@@ -12,9 +12,17 @@ public class UpgradesListScript : MonoBehaviour
 
     public List<Upgrade> upgrades = new List<Upgrade>();
 
+    void Awake()
+    {
+        instance = this;
+    }
+
+    /// <summary>
+    /// False when the scene has no upgrade list.
+    /// </summary>
     public static bool HasUpgrade(UpgradeType type)
     {
-        throw new NotImplementedException();
+        return instance != null && instance.upgrades.Exists(u => u.type == type);
     }
 
     /// <summary>
@@ -22,7 +30,18 @@ public class UpgradesListScript : MonoBehaviour
     /// </summary>
     public static float GetCumulatedValue(UpgradeType type, bool flag = false)
     {
-        throw new NotImplementedException();
+        float total = 0f;
+        if (instance != null)
+        {
+            foreach (Upgrade upgrade in instance.upgrades)
+            {
+                if (upgrade.type == type)
+                {
+                    total += flag ? upgrade.value2 : upgrade.value;
+                }
+            }
+        }
+        return total;
     }
 
     public static float GetWeaponDropRateBonusForClass(WeaponClass weaponClass)
@@ -32,7 +51,7 @@ public class UpgradesListScript : MonoBehaviour
 
     public static float GetBotsHPBonus()
     {
-        throw new NotImplementedException();
+        return GetCumulatedValue(UpgradeType.WeaponBotsBonus);
     }
 
     /// <summary>
@@ -40,6 +59,6 @@ public class UpgradesListScript : MonoBehaviour
     /// </summary>
     public static float GetBotsAmmoBonus()
     {
-        throw new NotImplementedException();
+        return GetCumulatedValue(UpgradeType.WeaponBotsBonus, true);
     }
 }

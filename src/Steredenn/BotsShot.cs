@@ -86,9 +86,9 @@ namespace Fenrirex.Steredenn
                     this.loaded = false;
                     this.ammoLeft = 0;
                 };
-            // The HP bonus is added once per Awake, so a pooled bot reused through Reset keeps the
-            // HP it had and does not stack the bonus again.
+            // The HP bonus is added once per Awake; Reset gives a pooled bot this full HP back.
             this.health.hp += UpgradesListScript.GetBotsHPBonus();
+            this.baseHp = this.health.hp;
 
             this.targeter = FindObjectOfType<EnemyTargeter>();
 
@@ -101,17 +101,20 @@ namespace Fenrirex.Steredenn
             this.muzzleRate = Mathf.Max(0.25f, shootingRate);
             this.muzzleCooldown = this.muzzleRate;
 
-            if (PlayerManagerScript.Player1 != null)
-            {
-                // The matching unsubscribe is in DestroyShotProperly, so every path that ends the
-                // bot has to go through it or the pause handler stays attached.
-                PlayerManagerScript.Player1.OnPause += OnPlayerPause;
-            }
         }
 
 
         void OnEnable()
         {
+            if (PlayerManagerScript.Player1 != null)
+            {
+                // Subscribed once on each use from the pool. The matching unsubscribe is in
+                // DestroyShotProperly, so every path that ends the bot has to go through it or the
+                // pause handler stays attached.
+                PlayerManagerScript.Player1.OnPause -= OnPlayerPause;
+                PlayerManagerScript.Player1.OnPause += OnPlayerPause;
+            }
+
             this.animator.enabled = true;
             // Shooting only starts once the "load" animation completes and sets loaded; until then
             // UpdateMe does not count down any cooldown.
@@ -428,7 +431,7 @@ namespace Fenrirex.Steredenn
             SpecialEffectsBank.Create("ExplosionSmall01", transform.position);
             if (PlayerManagerScript.Player1 != null)
             {
-                // Removing the pause handler here pairs with the subscription in Awake.
+                // Removing the pause handler here pairs with the subscription in OnEnable.
                 PlayerManagerScript.Player1.OnPause -= OnPlayerPause;
             }
 
@@ -446,6 +449,13 @@ namespace Fenrirex.Steredenn
 
             currentTarget = null;
             searchesCount = 0;
+
+            // A bot back from the pool died last time: its HP and collider come back.
+            if (this.health != null)
+            {
+                this.health.hp = this.baseHp;
+                this.Collider2d.enabled = true;
+            }
 
             // Pooled bots start facing -90° (pointing along +X if the sprite points up), matching
             // the forward launch in OnEnable.

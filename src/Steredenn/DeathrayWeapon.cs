@@ -20,7 +20,7 @@ namespace Fenrirex.Steredenn
         [Header("Deathray")]
         public Color flashColor = Color.white;
         public float playerStopTime = 0.4f;
-        public string reloadSound = "pw_deathRayReload ";
+        public string reloadSound = "pw_deathRayReload";
 
         private PlayerScript player;
 
@@ -36,8 +36,10 @@ namespace Fenrirex.Steredenn
         /// The ray trail is hidden and cleared before Start, and its base position is saved so
         /// every shot restarts from there.
         /// </summary>
-        private void Awake()
+        protected override void Awake()
         {
+            base.Awake();
+
             rayTrace.gameObject.SetActive(false);
             rayTrace.Stop();
             rayTrace.Clear();

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 namespace Fenrirex.Steredenn
@@ -9,11 +8,30 @@ namespace Fenrirex.Steredenn
     public class EnemyTargeter : MonoBehaviour
     {
         /// <summary>
-        /// A valid target for the seeker, or null.
+        /// A valid target for the seeker, or null: the nearest enemy that can take damage inside
+        /// the logical scrolling area.
         /// </summary>
         public HealthScript AquireTarget(GameObject seeker)
         {
-            throw new NotImplementedException();
+            HealthScript target = null;
+            float nearest = float.MaxValue;
+
+            foreach (HealthScript health in FindObjectsOfType<HealthScript>())
+            {
+                if (health.tag != "Enemy" || !health.IsValidTarget)
+                {
+                    continue;
+                }
+
+                float distance = Vector3.Distance(health.transform.position, seeker.transform.position);
+                if (distance < nearest)
+                {
+                    nearest = distance;
+                    target = health;
+                }
+            }
+
+            return target;
         }
     }
 }

@@ -71,7 +71,7 @@ namespace Fenrirex.Steredenn
 			}
 			else
 			{
-				this.duration += Time.deltaTime * this.reloadSpeed;
+				this.duration += Time.deltaTime * (this.reloadSpeed + this.reloadSpeedBonus);
 				// The clamp keeps the upgraded cap; with maxDuration 10 and one upgrade, the
 				// duration refills to 12.
 				this.duration = Mathf.Clamp(this.duration, 0, this.maxDuration + bonusDuration);
@@ -171,7 +171,7 @@ namespace Fenrirex.Steredenn
 
 		public override void UpgradeShootingRate (float percent)
 		{
-			// Adds to the bonus total only; reloadSpeed itself is never raised here.
+			// The bonus is added to reloadSpeed when the shield refills.
 			this.reloadSpeedBonus += baseReloadSpeed * percent;
 		}
 

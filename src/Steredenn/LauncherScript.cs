@@ -55,7 +55,7 @@ namespace Fenrirex.Steredenn
 		public float DamagesBonus {get;set;}
 		public bool Activated {get;set;}
 
-		void Awake()
+		protected virtual void Awake()
 		{
 			if(shotPrefab == null)
 				Logger.LogError (this + ": Missing weapon shot prefab!", "red");

@@ -42,9 +42,13 @@ namespace Fenrirex.Steredenn
         {
             if (interpolateSpeed)
             {
-                // Lerp by deltaTime moves currentSpeed toward speed, but the movement below always
-                // uses speed, not currentSpeed.
+                // Lerp by deltaTime moves currentSpeed toward speed, and the movement below uses
+                // currentSpeed.
                 currentSpeed = Mathf.Lerp(currentSpeed, speed, Time.deltaTime);
+            }
+            else
+            {
+                currentSpeed = speed;
             }
 
             if (ApplyScrolling && PlayerScript.Scrolling != null)
@@ -62,7 +66,7 @@ namespace Fenrirex.Steredenn
             {
                 // Uses timeScale rather than deltaTime, so the movement per frame is fixed and
                 // depends on the frame rate; a timeScale of 0 stops it.
-                this.movement = direction * (speed * speedFactor) * Time.timeScale;
+                this.movement = direction * (currentSpeed * speedFactor) * Time.timeScale;
             }
 
             // With a Rigidbody2D the movement is applied as velocity in FixedUpdate, so it is not

@@ -57,9 +57,10 @@ namespace Fenrirex.Steredenn
 
 			List<RaycastHit2D> hits = new List<RaycastHit2D>();
 
-			hits.AddRange(Physics2D.RaycastAll(top, top + new Vector2(20, 0)));
-			hits.AddRange(Physics2D.RaycastAll(mid, mid + new Vector2(20, 0)));
-			hits.AddRange(Physics2D.RaycastAll(bot, bot + new Vector2(20, 0)));
+			// Each ray looks 20 units straight ahead.
+			hits.AddRange(Physics2D.RaycastAll(top, Vector2.right, 20));
+			hits.AddRange(Physics2D.RaycastAll(mid, Vector2.right, 20));
+			hits.AddRange(Physics2D.RaycastAll(bot, Vector2.right, 20));
 
 			GameObject closestGo = null;
 			RaycastHit2D closestHit = new RaycastHit2D();

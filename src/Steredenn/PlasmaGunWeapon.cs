@@ -105,7 +105,8 @@ namespace Fenrirex.Steredenn
 
 		void Overload()
 		{
-			this.StopWeapon();
+			// Only the attack stops: the weapon stays in use, with its heat gauge shown.
+			this.StopAttack();
 			SpecialEffectsBank.Create(this.overloadEffect, this.transform.position, false, this.transform);
 
 			PlayerScript player = PlayerManagerScript.Player1;

@@ -21,6 +21,7 @@ namespace Fenrirex.Steredenn {
 		float stupidCooldown;
 		private float baseSpeed;
 		private float interpolationTime;
+		private bool boosted;
 
 		protected override void Start() {
 			base.Start();
@@ -71,10 +72,11 @@ namespace Fenrirex.Steredenn {
 					this.move.interpolateSpeed = false;
 
 					// StartCoroutine cannot run on an inactive object, hence the check.
-					if (this.gameObject.activeInHierarchy) {
+					if (this.gameObject.activeInHierarchy && !this.boosted) {
 
-						// This branch runs every frame after the turn, so a new speed curve starts
-						// each frame.
+						// This branch runs every frame after the turn; the speed curve starts
+						// once.
+						this.boosted = true;
 						StartCoroutine(
 							Interpolators.Curve(
 								Interpolators.EaseInCurve, 
@@ -135,6 +137,7 @@ namespace Fenrirex.Steredenn {
 			}
 			target = null;
 			hadTarget = false;
+			boosted = false;
 			trailAnimation = false;
 			// The full targeting delay restarts on each reuse.
 			stupidCooldown = targetTime;

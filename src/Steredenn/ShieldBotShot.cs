@@ -48,9 +48,12 @@ namespace Fenrirex.Steredenn {
 		internal override void Reset() {
 			base.Reset();
 			transform.rotation = Quaternion.identity;
-			// Reset restores the Player tags that Shoot removed.
+			// Reset restores the Player tags, the shield state and the damage that Shoot
+			// removed.
 			this.tag = "Player";
 			shield.tag = "Player";
+			shieldEnabled = false;
+			health.allowDamages = true;
 			this.animator.Play("off");
 			animator.Play("load");
 		}

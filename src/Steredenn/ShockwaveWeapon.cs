@@ -63,7 +63,9 @@ namespace Fenrirex.Steredenn
 
 			if (shockwave != null)
 			{
-				newShot.transform.localScale = Vector3.one * 0.75f;
+				// A wave reused from the pool does not run Start again, so its scale follows the
+				// charge here, as SetCharge does for a new one.
+				newShot.transform.localScale = shockwave.startScale * value;
 				newShot.damage = newShot.BaseDamage * value * (1 + this.DamagesBonus);
 				shockwave.charge = value;
 			}

@@ -1,0 +1,288 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Fenrirex;
+using Fenrirex.Steredenn;
+using InControl;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The Game scene as the player ship needs it, built as the engine would load it: the boot scene first (save,
+/// sounds, language), the run's weapons set by the menu (LevelGeneratorParameters), then the scene's objects and
+/// the player prefab (tag "Player", HealthScript, DamageOnCollisionScript, EffectsOnDeath, PlayerScript), the banks
+/// (WeaponBank: SMG, Shotgun, Laser; SpecialEffectsBank: Explosion, Impact (pooled), bonus), the camera, the scrolling
+/// layer, the score, the targeter, the rumbler and the GameUI weapon view. The keyboard device built from
+/// PlayerKeyboardProfile drives the ship (arrows move, X shoots, C swaps, Space picks, P pauses).
+/// </summary>
+public static class PlayerScene
+{
+    public const float Step = 1f / 60f;
+
+    static readonly string dataPath = Directory.CreateTempSubdirectory("steredenn-game").FullName;
+
+    public static PlayerScript Player { get; private set; }
+
+    public static UnityInputDevice Keyboard { get; private set; }
+
+    public static ScoreScript Score { get; private set; }
+
+    public static WeaponWidget WeaponView { get; private set; }
+
+    /// <summary>Boots, sets the run's weapons (SMG and weapon2) and loads the Game scene; the ship has started.</summary>
+    public static PlayerScript Load(WeaponEnum weapon2 = WeaponEnum.None)
+    {
+        Boot();
+        LevelGeneratorParameters.SetGameParameters(0, 1, false, false, WeaponEnum.SMG, weapon2, true, false, null);
+        Engine.Frame(Step);
+
+        Engine.RegisterScene("Game", Build);
+        SceneManager.LoadScene("Game");
+        Player = Object.FindObjectOfType<PlayerScript>();
+        Score = Object.FindObjectOfType<ScoreScript>();
+        Keyboard = new UnityInputDevice(new PlayerKeyboardProfile());
+        InputManager.AttachDevice(Keyboard);
+        Player.InputDevice = Keyboard;
+        Engine.Frame(Step);
+        return Player;
+    }
+
+    public static void Frames(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            Engine.Frame(Step);
+        }
+    }
+
+    /// <summary>Presses the key, runs the frames, releases it and runs one more frame.</summary>
+    public static void Hold(KeyCode key, int frames)
+    {
+        Engine.PressKey(key);
+        Frames(frames);
+        Engine.ReleaseKey(key);
+        Frames(1);
+    }
+
+    /// <summary>An enemy as its prefab holds it: tag "Enemy", a box collider, points, contact damage, health.</summary>
+    public static HealthScript Enemy(Vector3 position, float hp, int points)
+    {
+        GameObject prefab = Prefab("Enemy", "Enemy");
+        prefab.AddComponent<SpriteRenderer>();
+        prefab.AddComponent<BoxCollider2D>();
+        prefab.AddComponent<ScoreValues>().points = points;
+        prefab.AddComponent<DamageOnCollisionScript>();
+        HealthScript health = prefab.AddComponent<HealthScript>();
+        health.hp = hp;
+        health.effects = new HealthDamageEffects[0];
+        return Spawn(prefab, position).GetComponent<HealthScript>();
+    }
+
+    /// <summary>An enemy bullet (tag "Enemy") standing still at the position.</summary>
+    public static ShotScript EnemyShot(Vector3 position, float damage)
+    {
+        GameObject prefab = Prefab("EnemyBullet", "Enemy");
+        prefab.AddComponent<SpriteRenderer>();
+        prefab.AddComponent<CircleCollider2D>().isTrigger = true;
+        ShotScript shot = prefab.AddComponent<ShotScript>();
+        shot.damage = damage;
+        return Spawn(prefab, position).GetComponent<ShotScript>();
+    }
+
+    public static GameObject Spawn(GameObject prefab, Vector3 position)
+    {
+        GameObject go = Object.Instantiate(prefab);
+        go.transform.position = position;
+        return go;
+    }
+
+    /// <summary>A new object out of the scene (an asset): its components wake only in its copies.</summary>
+    public static GameObject Prefab(string name, string tag, GameObject parent = null)
+    {
+        var go = new GameObject(name) { tag = tag };
+        if (parent != null)
+        {
+            go.transform.parent = parent.transform;
+        }
+        else
+        {
+            Engine.Prefab(go);
+        }
+        return go;
+    }
+
+    static void Boot()
+    {
+        bool loaded = false;
+        Action onLoaded = () => loaded = true;
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
+        GameSaveHandler.OnLoadComplete += onLoaded;
+        Engine.RegisterScene("Boot", Program.BuildBootScene);
+        SceneManager.LoadScene("Boot");
+        for (int frame = 0; frame < 60 && !loaded; frame++)
+        {
+            Engine.Frame(Step);
+        }
+        GameSaveHandler.OnLoadComplete -= onLoaded;
+    }
+
+    static void Build()
+    {
+        new GameObject("InControl").AddComponent<InControlManager>();
+
+        var camera = new GameObject("Main Camera") { tag = "MainCamera" };
+        camera.transform.position = new Vector3(0f, 0f, -10f);
+        camera.AddComponent<Camera>();
+        camera.AddComponent<CameraAspectRatio>();
+        camera.AddComponent<PixelPerfectCamera>();
+
+        var uiRoot = new GameObject("UI Root");
+        var uiCamera = new GameObject("Camera");
+        uiCamera.transform.parent = uiRoot.transform;
+        uiCamera.AddComponent<Camera>();
+        uiCamera.AddComponent<UICamera>();
+
+        new GameObject("Scrolling").AddComponent<LogicalScrollingScript>().speed = 0f;
+        new GameObject("Score").AddComponent<ScoreScript>();
+        new GameObject("Targeter").AddComponent<EnemyTargeter>();
+        new GameObject("Players").AddComponent<PlayerManagerScript>();
+        new GameObject("Rumbler").AddComponent<Rumbler>();
+
+        BuildBanks();
+        BuildGameUI(uiRoot);
+        BuildPlayer();
+    }
+
+    static void BuildBanks()
+    {
+        GameObject bullet = Prefab("Bullet", "Player");
+        bullet.AddComponent<SpriteRenderer>();
+        bullet.AddComponent<CircleCollider2D>().isTrigger = true;
+        bullet.AddComponent<Rigidbody2D>();
+        ShotScript shot = bullet.AddComponent<ShotScript>();
+        shot.timeToLiveInSeconds = 1f;
+        shot.impactEffect = "Impact";
+        MoveScript move = bullet.AddComponent<MoveScript>();
+        move.speed = 12f;
+        move.direction = new Vector2(1f, 0f);
+
+        var weapons = new GameObject("Weapons").AddComponent<WeaponBank>();
+        weapons.dataName = "Weapons";
+        weapons.sources = new List<WeaponScript>
+        {
+            Weapon("SMG", WeaponEnum.SMG, WeaponClass.Bullets, WeaponChassis.Bullets, bullet, 0.1f, 1, false),
+            Weapon("Shotgun", WeaponEnum.Shotgun, WeaponClass.Bullets, WeaponChassis.Heavy, bullet, 0.5f, 5, true),
+            Weapon("Laser", WeaponEnum.Laser, WeaponClass.Energy, WeaponChassis.Energy, bullet, 0.2f, 1, false),
+        };
+
+        var effects = new GameObject("Effects").AddComponent<SpecialEffectsBank>();
+        effects.dataName = "Effects";
+        effects.sources = new List<SpecialEffectScript> { Effect("Explosion", false), Effect("Impact", true), Bonus() };
+    }
+
+    /// <summary>A launcher weapon: the weapon on its object, one launcher child shooting the shot prefab.</summary>
+    static WeaponScript Weapon(string name, WeaponEnum value, WeaponClass weaponClass, WeaponChassis chassis, GameObject shot, float rate, int count, bool oneShotPerPress)
+    {
+        GameObject prefab = Prefab(name, "Player");
+        LauncherWeaponScript weapon = prefab.AddComponent<LauncherWeaponScript>();
+        weapon.weapon = value;
+        weapon.weaponClass = weaponClass;
+        weapon.chassis = chassis;
+        weapon.shortName = name;
+        weapon.oneShotPerPress = oneShotPerPress;
+
+        LauncherScript launcher = Prefab("Cannon", "Player", prefab).AddComponent<LauncherScript>();
+        launcher.shotPrefab = shot;
+        launcher.shootingRate = rate;
+        launcher.count = count;
+        launcher.dispersionAngle = count > 1 ? 30f : 0f;
+        return weapon;
+    }
+
+    /// <summary>An effect that plays three frames and ends.</summary>
+    static SpecialEffectScript Effect(string name, bool pooled)
+    {
+        GameObject prefab = Prefab(name, "Untagged");
+        prefab.AddComponent<SpriteRenderer>();
+        SimpleAnimator animator = prefab.AddComponent<SimpleAnimator>();
+        animator.destroyAtEnd = true;
+        animator.defaultAnimation = new SimpleAnimation { name = "default", frames = new Sprite[3], frameRate = 30f };
+        SpecialEffectScript effect = prefab.AddComponent<SpecialEffectScript>();
+        effect.enablePooling = pooled;
+        effect.poolCapacity = 3;
+        return effect;
+    }
+
+    /// <summary>The weapon bonus a cargo drops ("bonus" effect), with its pop-up widget.</summary>
+    static SpecialEffectScript Bonus()
+    {
+        GameObject widget = Prefab("BonusWidget", "Untagged");
+        GameObject label = Prefab("Label", "Untagged", widget);
+        GameObject holo = Prefab("Holo", "Untagged", widget);
+        label.AddComponent<TweenAlpha>();
+        holo.AddComponent<TweenScale>();
+        BonusWidget view = widget.AddComponent<BonusWidget>();
+        view.label = label.AddComponent<UILabel>();
+        view.holo = holo.AddComponent<UI2DSprite>();
+
+        GameObject prefab = Prefab("bonus", "Untagged");
+        prefab.AddComponent<SpriteRenderer>();
+        prefab.AddComponent<CircleCollider2D>().isTrigger = true;
+        prefab.AddComponent<SimpleAnimator>();
+        prefab.AddComponent<BonusScript>().panelPrefab = view;
+        return prefab.AddComponent<SpecialEffectScript>();
+    }
+
+    static void BuildGameUI(GameObject uiRoot)
+    {
+        var ui = new GameObject("GameUI");
+        ui.transform.parent = uiRoot.transform;
+        GameUI gameUI = ui.AddComponent<GameUI>();
+
+        var view = new GameObject("Weapons");
+        view.transform.parent = ui.transform;
+        WeaponView = view.AddComponent<WeaponWidget>();
+        WeaponView.primarySlot = Slot("Primary", view);
+        WeaponView.secondarySlot = Slot("Secondary", view);
+        gameUI.hudWeaponView = WeaponView;
+
+        var bonuses = new GameObject("Bonuses");
+        bonuses.transform.parent = ui.transform;
+        gameUI.bonusWidgetParent = bonuses.transform;
+    }
+
+    static WeaponSlotWidget Slot(string name, GameObject parent)
+    {
+        var go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        WeaponSlotWidget slot = go.AddComponent<WeaponSlotWidget>();
+        slot.weaponName = go.AddComponent<UILabel>();
+        var category = new GameObject("Category");
+        category.transform.parent = go.transform;
+        slot.categoryName = category.AddComponent<UILabel>();
+        return slot;
+    }
+
+    static void BuildPlayer()
+    {
+        var player = new GameObject("Player") { tag = "Player" };
+        player.transform.position = new Vector3(-5f, 0f, 0f);
+        player.AddComponent<SpriteRenderer>();
+        player.AddComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.3f);
+        player.AddComponent<Rigidbody2D>();
+
+        HealthScript health = player.AddComponent<HealthScript>();
+        health.hp = 3f;
+        health.invincibleTimeInSeconds = 1f;
+        health.effects = new HealthDamageEffects[0];
+
+        DamageOnCollisionScript contact = player.AddComponent<DamageOnCollisionScript>();
+        contact.damagesToOthers = 5;
+
+        EffectsOnDeath effects = player.AddComponent<EffectsOnDeath>();
+        effects.effects = new[] { new EffectOnDeath { name = "Explosion", minInstances = 1, maxInstances = 1 } };
+
+        player.AddComponent<PlayerScript>().startWeapon1 = WeaponEnum.SMG;
+    }
+}
