@@ -188,8 +188,8 @@ public class PlayerScript : MonoBehaviour
 
         // The options swap the swap and pick buttons of a gamepad, as the settings show them.
         bool inverse = !InputDevice.IsKeyboard() && GameSaveHandler.Settings.gamepadInverseXY;
-        InControl.InputControl swapButton = inverse ? InputDevice.Action4 : InputDevice.Action3;
-        InControl.InputControl pickButton = inverse ? InputDevice.Action3 : InputDevice.Action4;
+        InputControl swapButton = inverse ? InputDevice.Action4 : InputDevice.Action3;
+        InputControl pickButton = inverse ? InputDevice.Action3 : InputDevice.Action4;
 
         if (swapButton.WasPressed)
         {
