@@ -100,7 +100,6 @@ namespace Fenrirex.Steredenn
             // faster; with the default 0.1 s, about one shot in three shows a flash.
             this.muzzleRate = Mathf.Max(0.25f, shootingRate);
             this.muzzleCooldown = this.muzzleRate;
-
         }
 
 

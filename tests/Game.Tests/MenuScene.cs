@@ -29,7 +29,13 @@ public class MenuScene : IDisposable
         InControlNGUI.BlockAllInputs = false;
         PlayerManagerScript.LockUpdate = false;
         UICamera.selectedObject = null;
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", DataPath);
+        Boot(DataPath);
+    }
+
+    /// <summary>Runs examples/Host's boot scene on the data folder until the save is loaded.</summary>
+    public static void Boot(string dataPath)
+    {
+        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
 
         bool loaded = false;
         Action onLoad = () => loaded = true;

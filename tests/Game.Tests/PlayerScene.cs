@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using Fenrirex;
@@ -9,8 +8,8 @@ using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The Game scene as the player ship needs it, built as the engine would load it: the boot scene first (save,
-/// sounds, language), the run's weapons set by the menu (LevelGeneratorParameters), then the scene's objects and
+/// The Game scene as the player ship needs it, built as the engine would load it: the boot scene first (MenuScene.Boot:
+/// save, sounds, language), the run's weapons set by the menu (LevelGeneratorParameters), then the scene's objects and
 /// the player prefab (tag "Player", HealthScript, DamageOnCollisionScript, EffectsOnDeath, PlayerScript), the banks
 /// (WeaponBank: SMG, Shotgun, Laser; SpecialEffectsBank: Explosion, Impact (pooled), bonus), the camera, the scrolling
 /// layer, the score, the targeter, the rumbler and the GameUI weapon view. The keyboard device built from
@@ -33,7 +32,7 @@ public static class PlayerScene
     /// <summary>Boots, sets the run's weapons (SMG and weapon2) and loads the Game scene; the ship has started.</summary>
     public static PlayerScript Load(WeaponEnum weapon2 = WeaponEnum.None)
     {
-        Boot();
+        MenuScene.Boot(dataPath);
         LevelGeneratorParameters.SetGameParameters(0, 1, false, false, WeaponEnum.SMG, weapon2, true, false, null);
         Engine.Frame(Step);
 
@@ -110,21 +109,6 @@ public static class PlayerScene
             Engine.Prefab(go);
         }
         return go;
-    }
-
-    static void Boot()
-    {
-        bool loaded = false;
-        Action onLoaded = () => loaded = true;
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
-        GameSaveHandler.OnLoadComplete += onLoaded;
-        Engine.RegisterScene("Boot", Program.BuildBootScene);
-        SceneManager.LoadScene("Boot");
-        for (int frame = 0; frame < 60 && !loaded; frame++)
-        {
-            Engine.Frame(Step);
-        }
-        GameSaveHandler.OnLoadComplete -= onLoaded;
     }
 
     static void Build()
