@@ -13,9 +13,10 @@ namespace Fenrirex.Steredenn
                 bestScoreLabel = GetComponent<UILabel>();
             if (bestScoreLabel != null) {
                 // The label is filled asynchronously when the service answers. An entry of 42
-                // points shows as 000000042.
+                // points shows as 000000042; a player with no score on the board gets null, shown
+                // as 000000000.
                 GameServices.LeaderboardService.GetBestScoreForCurrentUser((s) => {
-                    bestScoreLabel.text = s.points.ToString("000000000");
+                    bestScoreLabel.text = (s != null ? s.points : 0).ToString("000000000");
                 }); 
             }
 		}

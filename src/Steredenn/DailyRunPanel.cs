@@ -78,6 +78,9 @@ namespace Fenrirex.Steredenn
             // Resets the view every time the panel is enabled, so lines from an earlier visit
             // never stay on screen while the new request is pending.
             InitEmpty();
+            // Nothing from an earlier visit counts until this visit's answer arrives.
+            isLoaded = false;
+            isAuthorized = false;
 
             service = GameServices.DailyrunService;
             service.GetDailyScore(OnDailyScoreRetrieved);
@@ -179,10 +182,10 @@ namespace Fenrirex.Steredenn
 
         private void RefreshCounter()
         {
-            // Only hours, minutes and seconds are shown, so a gap of a day or more loses its days
-            // (26 h shows as 02:00:00).
-            TimeSpan current = service.NextDailyRun - System.DateTime.Now;
-            string timeString = current.Hours.ToString("00") + ":" + current.Minutes.ToString("00") + ":" + current.Seconds.ToString("00");
+            // NextDailyRun is UTC, so it is compared with the UTC clock; whole days count in the
+            // hours (26 h shows as 26:00:00).
+            TimeSpan current = service.NextDailyRun - DailyrunService.UtcNow();
+            string timeString = ((int) current.TotalHours).ToString("00") + ":" + current.Minutes.ToString("00") + ":" + current.Seconds.ToString("00");
 
             string counterString = string.Format(I18n.GetString("Daily_Button_Tomorrow"), timeString) ;
             SetLabel(startLabel, counterString, true);
@@ -190,14 +193,14 @@ namespace Fenrirex.Steredenn
 
         private void FIllInfo()
         {
+            int seed;
             int runs;
-            int addUpgradeDepth;
             WeaponEnum mainWeapon;
             WeaponEnum secondaryWeapon;
             bool cargo, doubleCargo;
             List<UpgradeType> selectedUpgrades;
 
-            LevelGeneratorParameters.GetDailyParameters(GameServices.DailyrunService.CurrentDaily, out runs, out addUpgradeDepth, out mainWeapon, out secondaryWeapon, out cargo, out doubleCargo, out selectedUpgrades);
+            LevelGeneratorParameters.GetDailyParameters(GameServices.DailyrunService.CurrentDaily, out seed, out runs, out mainWeapon, out secondaryWeapon, out cargo, out doubleCargo, out selectedUpgrades);
 
             // The colour is stored without '#' for NGUI's [RRGGBB] colour tags, which are closed
             // by [-].
@@ -210,7 +213,7 @@ namespace Fenrirex.Steredenn
                 && cargo
                 && !doubleCargo
                 && selectedUpgrades == null
-                && addUpgradeDepth == 1)
+                && runs == 1)
             {
                 stringBuilder.Append(I18n.GetString("Daily_Panel_Normal"));
             }

@@ -72,22 +72,27 @@ namespace Fenrirex.Steredenn {
 			return name;
 		}
 
+		/// <summary>
+		/// The UTC clock the dailies follow (DateTime.UtcNow).
+		/// </summary>
+		public static Func<DateTime> UtcNow = () => DateTime.UtcNow;
+
 		public DateTime CurrentDaily {
 			get {
-				var now = DateTime.UtcNow;
-				// Always today's date at dailyHour UTC, even before that hour, so between midnight
-				// and 2AM this is later than now.
+				var now = UtcNow();
+				// Today's date at dailyHour UTC; before that hour, the previous day's daily is
+				// still the current one.
 				var date = new DateTime(now.Year, now.Month, now.Day, dailyHour, 0, 0, DateTimeKind.Utc); 
+				if (now < date)
+					date = date.AddDays(-1);
 				return date;
 			}
 		}
 
 		public DateTime NextDailyRun {
 			get {
-				var now = DateTime.UtcNow;
 				// Exactly one day after CurrentDaily.
-				var date = new DateTime(now.Year, now.Month, now.Day, dailyHour, 0, 0, DateTimeKind.Utc).AddDays(1); 
-				return date;
+				return CurrentDaily.AddDays(1);
 			}
 		}
 

@@ -15,8 +15,12 @@ namespace Fenrirex.Steredenn
 			this.entry = steamEntry;
 		}
 
+		/// <summary>
+		/// Puts back the points above Int32.MaxValue that the upload kept in the details.
+		/// </summary>
 		public void AddUberscore(int uberScore)
 		{
+			points += (long) uberScore << 32;
 		}
 	}
 }

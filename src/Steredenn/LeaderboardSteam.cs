@@ -60,7 +60,7 @@ namespace Fenrirex.Steredenn
 			{
 				IsServiceAvailable = false;
 
-				Logger.LogError("STEAM - Daily run - Steam is not initialized!", "red");
+				Logger.LogError("STEAM - Leaderboards - Steam is not initialized!", "red");
 				return;
 			}
 

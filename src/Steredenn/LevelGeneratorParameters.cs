@@ -82,8 +82,11 @@ namespace Fenrirex.Steredenn
         }
 
         /// <summary>
-        /// The daily run of a date: the seed comes from the date (DailyrunService.GetSeedFromDate)
-        /// and the run is a plain one (first loop, SMG alone, cargos, no starting upgrades).
+        /// The daily run of a date: the seed comes from the date (DailyrunService.GetSeedFromDate).
+        /// Most days get the plain run (first loop, SMG alone, cargos, no starting upgrades). On a
+        /// date CheckForSpecialDates names, the modifiers are drawn from the seed, so every player
+        /// gets the same special run: two start weapons from WeaponBank (the second may be None),
+        /// cargos allowed, none or double, one to three forced upgrades, and a run of 1 to 3.
         /// </summary>
         public static void GetDailyParameters(DateTime d, out int seed, out int run, out WeaponEnum wpn1, out WeaponEnum wpn2, out bool allowcargos, out bool doubleCargosOnly, out List<UpgradeType> upgrades)
         {
@@ -94,6 +97,44 @@ namespace Fenrirex.Steredenn
             allowcargos = true;
             doubleCargosOnly = false;
             upgrades = null;
+
+            if (!CheckForSpecialDates(d))
+            {
+                return;
+            }
+
+            var random = new System.Random(seed);
+
+            // Sorted by enum so that the draw does not depend on the bank's loading order.
+            var weapons = (WeaponBank.GetWeapons() ?? new List<WeaponScript>())
+                .Select(w => w.weapon)
+                .Where(w => w != WeaponEnum.None && w != WeaponEnum.Empty)
+                .Distinct()
+                .OrderBy(w => w)
+                .ToList();
+            if (weapons.Count > 0)
+            {
+                wpn1 = weapons[random.Next(weapons.Count)];
+                weapons.Remove(wpn1);
+                weapons.Add(WeaponEnum.None);
+                wpn2 = weapons[random.Next(weapons.Count)];
+            }
+
+            // 0: cargos allowed, 1: no cargos, 2: double cargos only
+            var cargoRule = random.Next(3);
+            allowcargos = cargoRule != 1;
+            doubleCargosOnly = cargoRule == 2;
+
+            var offered = Enum.GetValues(typeof(UpgradeType)).Cast<UpgradeType>().Where(u => Upgrade.GetMaxCount(u) > 0).ToList();
+            upgrades = new List<UpgradeType>();
+            for (int count = random.Next(1, 4); count > 0; count--)
+            {
+                var upgrade = offered[random.Next(offered.Count)];
+                offered.Remove(upgrade);
+                upgrades.Add(upgrade);
+            }
+
+            run = random.Next(1, 4);
         }
 
         /// <summary>

@@ -84,8 +84,8 @@ namespace Fenrirex.Steredenn
 				avatar.sprite2D = a;
 			}
 
-			// The avatar's vertical scale is negated on every call.
-			avatar.transform.localScale = new Vector3 (avatar.transform.localScale.x, - avatar.transform.localScale.y, avatar.transform.localScale.z);
+			// The avatar is drawn with a negative vertical scale, however often this is called.
+			avatar.transform.localScale = new Vector3 (avatar.transform.localScale.x, - Mathf.Abs (avatar.transform.localScale.y), avatar.transform.localScale.z);
 		}
 	}
 }

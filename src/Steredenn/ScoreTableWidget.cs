@@ -144,9 +144,10 @@ namespace Fenrirex.Steredenn
 					GameServices.LeaderboardService.GetBestScoreForCurrentUser ((bestScore) => {
 						int rank = (bestScore != null) ? bestScore.rank : -1;
 						if (resetPage) {
-							// Opens on the page that holds the player's rank. With 10 per page,
-							// rank 57 gives page 5. With no best score, rank -1 gives page 0.
-							page = rank / pageCount;
+							// Opens on the page that holds the player's rank (ranks start at 1).
+							// With 10 per page, rank 57 gives page 5 and rank 10 page 0. With no
+							// best score, rank -1 gives page 0.
+							page = (rank - 1) / pageCount;
 						}
 						PrepareLoadScores (showFriendsOnly, mode, page, pageCount, rank);
 					});
@@ -232,9 +233,9 @@ namespace Fenrirex.Steredenn
 			// Line position
 			go.transform.parent = lineModel.transform.parent;
 			go.transform.localScale = lineModel.transform.localScale;
-			// Each line is placed 30 units below the one before it, starting at the model's
-			// position.
-			go.transform.localPosition = new Vector2 (lineModel.transform.localPosition.x, lineModel.transform.localPosition.y - (position * 30));
+			// Each line is placed spaceBetweenLines units below the one before it, starting at the
+			// model's position.
+			go.transform.localPosition = new Vector2 (lineModel.transform.localPosition.x, lineModel.transform.localPosition.y - (position * spaceBetweenLines));
 			ScoreLineWidget widget = go.GetComponent<ScoreLineWidget> ();
 			
 			// Score of the line

@@ -20,6 +20,20 @@ namespace Steamworks
             }
         }
 
+        /// <summary>Drops the queued answers, the waiting calls and what the user and the servers keep.</summary>
+        internal static void Reset()
+        {
+            queue.Clear();
+            CallResult<LeaderboardFindResult_t>.Reset();
+            CallResult<LeaderboardScoresDownloaded_t>.Reset();
+            CallResult<LeaderboardScoreUploaded_t>.Reset();
+            Callback<UserStatsReceived_t>.Reset();
+            Callback<UserStatsStored_t>.Reset();
+            Callback<UserAchievementStored_t>.Reset();
+            SteamUserStats.Reset();
+            SteamFriends.names.Clear();
+        }
+
         /// <summary>Queues the answer to a new API call and returns the call's handle.</summary>
         internal static SteamAPICall_t Answer<T>(T result)
         {
@@ -54,6 +68,11 @@ namespace Steamworks
             var callback = new Callback<T>(func);
             registered.Add(new WeakReference<Callback<T>>(callback));
             return callback;
+        }
+
+        internal static void Reset()
+        {
+            registered.Clear();
         }
 
         internal static void Deliver(T data)
@@ -98,6 +117,11 @@ namespace Steamworks
             waiting.Remove(call);
             call = hAPICall.m_SteamAPICall;
             waiting[call] = this;
+        }
+
+        internal static void Reset()
+        {
+            waiting.Clear();
         }
 
         internal static void Deliver(SteamAPICall_t hAPICall, T result)

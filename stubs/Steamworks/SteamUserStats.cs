@@ -38,6 +38,15 @@ namespace Steamworks
         static readonly List<(LeaderboardEntry_t entry, int[] details)[]> downloads = new List<(LeaderboardEntry_t entry, int[] details)[]>();
         static long uploads;
 
+        internal static void Reset()
+        {
+            stats.Clear();
+            achieved.Clear();
+            achievedSinceStore.Clear();
+            boards.Clear();
+            downloads.Clear();
+        }
+
         static ulong GameID
         {
             get { return (ulong) new CGameID(SteamUtils.GetAppID()); }

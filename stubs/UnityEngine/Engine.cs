@@ -31,7 +31,8 @@ namespace UnityEngine
         /// <summary>
         /// One frame: Time advances; pending Starts (and those of scripts that they add); if time runs: FixedUpdate,
         /// rigidbody motion, trigger and collision messages; Update; coroutines; LateUpdate; OnGUI; end-of-frame
-        /// coroutines; due Destroys; then a scene load asked for during the frame.
+        /// coroutines; due Destroys; then, if a scene load was asked for during the frame,
+        /// the Starts still pending and the load.
         /// </summary>
         public static void Frame(float deltaSeconds)
         {
@@ -40,20 +41,7 @@ namespace UnityEngine
             inFrame = true;
             try
             {
-                // Scripts that a Start adds are started too, before any Update.
-                for (bool pending = true; pending; )
-                {
-                    pending = false;
-                    foreach (MonoBehaviour b in Behaviours())
-                    {
-                        if (!b.started && Runs(b))
-                        {
-                            b.started = true;
-                            Send(b, "Start");
-                            pending = true;
-                        }
-                    }
-                }
+                StartNew();
                 if (Time.deltaTime > 0f)
                 {
                     Broadcast("FixedUpdate");
@@ -67,6 +55,11 @@ namespace UnityEngine
                 Event.current = null;
                 RunCoroutines(true);
                 ProcessDestroys();
+                if (SceneManager.IsLoadPending)
+                {
+                    // What this frame made starts before the load it asked for (a kept object's Start calls DontDestroyOnLoad).
+                    StartNew();
+                }
                 coroutines.RemoveAll(c => c.done);
             }
             finally
@@ -120,7 +113,7 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Drops every object (without messages), coroutines, PlayerPrefs, scenes, keys, Time and settings.</summary>
+        /// <summary>Drops every object (without messages), coroutines, PlayerPrefs, scenes, keys, Time, settings and what the Steam stand-in keeps.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects)
@@ -149,6 +142,7 @@ namespace UnityEngine
             Physics2D.Reset();
             LayerMask.Reset();
             Application.Reset();
+            Steamworks.SteamAPI.Reset();
         }
 
         internal static void Report(Exception e)
@@ -159,6 +153,24 @@ namespace UnityEngine
             }
             Exceptions.Add(e);
             Console.Error.WriteLine(e);
+        }
+
+        private static void StartNew()
+        {
+            // Scripts that a Start adds are started too, before any Update.
+            for (bool pending = true; pending; )
+            {
+                pending = false;
+                foreach (MonoBehaviour b in Behaviours())
+                {
+                    if (!b.started && Runs(b))
+                    {
+                        b.started = true;
+                        Send(b, "Start");
+                        pending = true;
+                    }
+                }
+            }
         }
 
         private static MonoBehaviour[] Behaviours()

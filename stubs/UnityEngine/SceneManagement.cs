@@ -46,6 +46,11 @@ namespace UnityEngine.SceneManagement
             }
         }
 
+        internal static bool IsLoadPending
+        {
+            get { return pending != null; }
+        }
+
         internal static void LoadPending()
         {
             string name = pending;
