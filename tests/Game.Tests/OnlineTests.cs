@@ -83,11 +83,43 @@ public class OnlineTests : IDisposable
         Environment.SetEnvironmentVariable("STEAM_PERSONA", null);
     }
 
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go.AddComponent<T>();
+    }
+
+    /// <summary>The score table of the score panel's prefab: a ScoreWidget over a ScoreTableWidget and its line model.</summary>
+    static ScoreWidget ScoreTable(GameObject parent)
+    {
+        var table = Child<ScoreTableWidget>(parent, "Table");
+        table.spaceBetweenLines = 40;
+        table.lineModel = new GameObject("Line");
+        table.lineModel.transform.parent = table.transform;
+        var line = table.lineModel.AddComponent<ScoreLineWidget>();
+        line.rank = Child<UILabel>(line.gameObject, "Rank");
+        line.player = Child<UILabel>(line.gameObject, "Player");
+        line.points = Child<UILabel>(line.gameObject, "Points");
+        line.avatar = Child<UI2DSprite>(line.gameObject, "Avatar");
+        line.selector = Child<UISprite>(line.gameObject, "Selector");
+        var widget = table.gameObject.AddComponent<ScoreWidget>();
+        widget.lines = table;
+        return widget;
+    }
+
+    static ScoreLineWidget[] Lines(ScoreWidget widget)
+    {
+        return widget.GetComponentsInChildren<ScoreLineWidget>();
+    }
+
+    static readonly Color Highlight = new Color(0.929f, 0.576f, 0.003f);
+
     [Fact]
-    public void ScoreUploadedWithItsDetailsIsKeptBestAndReadBack()
+    public void ScoreUploadedWithItsDetailsIsReadBackOnThePlayersPage()
     {
         Boot(DateTime.UtcNow);
-        UploadOthers(1000, 900, 800);
+        UploadOthers(Enumerable.Range(0, 13).Select(i => 2000L - 100 * i).ToArray());
         bool uploaded = false;
         GameServices.LeaderboardService.AddGameScore(Entry(850, WeaponEnum.Laser, UpgradeType.DamageBonus, UpgradeType.MiniShield), () => uploaded = true, null);
         Frames(0.2f);
@@ -95,18 +127,57 @@ public class OnlineTests : IDisposable
         GameServices.LeaderboardService.AddGameScore(Entry(10), null, null);
         Frames(0.2f);
 
-        LeaderboardEntry best = null;
-        GameServices.LeaderboardService.GetBestScoreForCurrentUser(e => best = e);
-        LeaderboardEntry[] page = null;
-        GameServices.LeaderboardService.Get(0, 10, false, (lines, previous, next) => page = lines);
+        var menu = new GameObject("Menu");
+        var best = Child<UILabel>(menu, "Best");
+        best.gameObject.AddComponent<BestScoreWidget>();
+        var last = Child<UILabel>(menu, "Last");
+        last.gameObject.AddComponent<LastScoreWidget>();
         Frames(0.2f);
+        var panel = new GameObject("Scores");
+        panel.SetActive(false);
+        var scores = ScoreTable(panel);
+        panel.SetActive(true);
+        Frames(0.3f);
 
-        Assert.Equal(3, best.rank);
-        Assert.Equal(850, best.points);
-        Assert.Equal("Player", best.name);
-        Assert.Equal(WeaponEnum.Laser, best.wpn1);
-        Assert.Equal(new[] { UpgradeType.DamageBonus, UpgradeType.MiniShield }, best.upgrades);
-        Assert.Equal(new[] { "Rival 0", "Rival 1", "Player", "Rival 2" }, page.Select(e => e.name));
+        Assert.Equal(new[] { "#011", "#012", "#013", "#014" }, Lines(scores).Select(l => l.rank.text));
+        Assert.Equal(new[] { "Rival 10", "Rival 11", "Player", "Rival 12" }, Lines(scores).Select(l => l.player.text));
+        Assert.Equal(Highlight, Lines(scores)[2].player.color);
+        Assert.Equal(Color.white, Lines(scores)[1].player.color);
+        Assert.Equal(-80f, Lines(scores)[2].transform.localPosition.y);
+        Assert.True(scores.HasPrevious);
+        Assert.False(scores.HasNext);
+        var mine = Lines(scores)[2].Score;
+        Assert.Equal(WeaponEnum.Laser, mine.wpn1);
+        Assert.Equal(new[] { UpgradeType.DamageBonus, UpgradeType.MiniShield }, mine.upgrades);
+        Assert.Equal("000000850", best.text);
+        Assert.Equal("10", last.text);
+    }
+
+    [Fact]
+    public void BestScoreWithoutEntryPageOfRankTenAndReusedLine()
+    {
+        Boot(DateTime.UtcNow);
+        var best = new GameObject("Best").AddComponent<UILabel>();
+        best.text = "?";
+        best.gameObject.AddComponent<BestScoreWidget>();
+        Frames(0.2f);
+        Assert.Equal("000000000", best.text);
+
+        UploadOthers(Enumerable.Range(0, 12).Select(i => 2000L - 100 * i).ToArray());
+        GameServices.LeaderboardService.AddGameScore(Entry(1150), null, null);
+        Frames(0.2f);
+        var panel = new GameObject("Scores");
+        panel.SetActive(false);
+        var scores = ScoreTable(panel);
+        panel.SetActive(true);
+        Frames(0.3f);
+        Assert.Equal("#010", Lines(scores)[9].rank.text);
+        Assert.Equal(Highlight, Lines(scores)[9].player.color);
+
+        var line = Lines(scores)[9];
+        line.SetScore(line.Score, true);
+        Assert.Equal(-1f, line.avatar.transform.localScale.y);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
