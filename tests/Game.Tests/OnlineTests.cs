@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Fenrirex.Steredenn;
 using Steamworks;
@@ -9,25 +7,18 @@ using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// Leaderboards, the daily run, achievements and the offline services, on the Steam stand-in, after the boot
-/// scene of examples/Host has started the services.
+/// Leaderboards, the daily run, achievements and the offline services on the Steam stand-in, after the boot scene
+/// has started the services: the score and daily panels driven by keys, the achievements by the game script's refresh.
 /// </summary>
-public class OnlineTests : IDisposable
+public class OnlineTests : MenuScene
 {
-    readonly string dataPath = Directory.CreateTempSubdirectory("steredenn").FullName;
+    static readonly Color Highlight = new Color(0.929f, 0.576f, 0.003f);
 
-    public OnlineTests()
-    {
-        Engine.Reset();
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
-    }
-
-    public void Dispose()
+    public override void Dispose()
     {
         DailyrunService.UtcNow = () => DateTime.UtcNow;
-        Environment.SetEnvironmentVariable("STEAM_USER_ID", null);
-        Environment.SetEnvironmentVariable("STEAM_PERSONA", null);
-        Directory.Delete(dataPath, true);
+        Environment.SetEnvironmentVariable("STEAM_OFFLINE", null);
+        base.Dispose();
     }
 
     static void Frames(float seconds)
@@ -36,16 +27,6 @@ public class OnlineTests : IDisposable
         {
             Engine.Frame(0.1f);
         }
-    }
-
-    /// <summary>The day's clock is set before boot, since the daily service finds the day's board then.</summary>
-    static void Boot(DateTime utcNow)
-    {
-        DailyrunService.UtcNow = () => utcNow;
-        Engine.RegisterScene("Boot", Program.BuildBootScene);
-        SceneManager.LoadScene("Boot");
-        Frames(0.3f);
-        Assert.NotNull(GameSaveHandler.Save);
     }
 
     /// <summary>The weapon bank as a scene holds it: inactive weapon prefabs, all droppable.</summary>
@@ -70,14 +51,14 @@ public class OnlineTests : IDisposable
         return new LeaderboardEntry(-1, "-1", "", points, 3, 2, wpn1, WeaponEnum.None, upgrades, 77);
     }
 
-    /// <summary>Other players' scores, uploaded as they would from their own game.</summary>
-    static void UploadOthers(params long[] points)
+    /// <summary>Scores uploaded by other players ("Rival 0", ...), each from their own game.</summary>
+    static void UploadOthers(Action<LeaderboardEntry> upload, params long[] points)
     {
         for (int i = 0; i < points.Length; i++)
         {
             Environment.SetEnvironmentVariable("STEAM_USER_ID", (1000 + i).ToString());
             Environment.SetEnvironmentVariable("STEAM_PERSONA", "Rival " + i);
-            GameServices.LeaderboardService.AddGameScore(Entry(points[i]), null, null);
+            upload(Entry(points[i]));
         }
         Environment.SetEnvironmentVariable("STEAM_USER_ID", null);
         Environment.SetEnvironmentVariable("STEAM_PERSONA", null);
@@ -90,36 +71,62 @@ public class OnlineTests : IDisposable
         return go.AddComponent<T>();
     }
 
-    /// <summary>The score table of the score panel's prefab: a ScoreWidget over a ScoreTableWidget and its line model.</summary>
-    static ScoreWidget ScoreTable(GameObject parent)
+    /// <summary>A score line as the prefabs hold it.</summary>
+    static ScoreLineWidget Line(GameObject parent, string name)
     {
-        var table = Child<ScoreTableWidget>(parent, "Table");
-        table.spaceBetweenLines = 40;
-        table.lineModel = new GameObject("Line");
-        table.lineModel.transform.parent = table.transform;
-        var line = table.lineModel.AddComponent<ScoreLineWidget>();
+        var line = Child<ScoreLineWidget>(parent, name);
         line.rank = Child<UILabel>(line.gameObject, "Rank");
         line.player = Child<UILabel>(line.gameObject, "Player");
         line.points = Child<UILabel>(line.gameObject, "Points");
         line.avatar = Child<UI2DSprite>(line.gameObject, "Avatar");
         line.selector = Child<UISprite>(line.gameObject, "Selector");
-        var widget = table.gameObject.AddComponent<ScoreWidget>();
-        widget.lines = table;
-        return widget;
+        return line;
     }
 
-    static ScoreLineWidget[] Lines(ScoreWidget widget)
+    /// <summary>The score panel's prefab: its pads and labels, a ScoreWidget over a ScoreTableWidget and its line model.</summary>
+    ScorePanel ScorePanel()
     {
-        return widget.GetComponentsInChildren<ScoreLineWidget>();
+        var panel = Panel<ScorePanel>("Scores");
+        panel.tableView.gameObject.AddComponent<TweenPosition>();
+        var table = Child<ScoreTableWidget>(panel.tableView.gameObject, "Table");
+        table.spaceBetweenLines = 40;
+        table.lineModel = Line(table.gameObject, "Line").gameObject;
+        panel.scoreWidget = table.gameObject.AddComponent<ScoreWidget>();
+        panel.scoreWidget.lines = table;
+        return Popover(panel);
     }
 
-    static readonly Color Highlight = new Color(0.929f, 0.576f, 0.003f);
+    /// <summary>A popover of the start panel, closed on Back.</summary>
+    static T Popover<T>(T panel) where T : PopoverPanel
+    {
+        panel.OnBack += p => p.Hide(() => p.gameObject.SetActive(false));
+        panel.gameObject.SetActive(false);
+        return panel;
+    }
+
+    /// <summary>Opens a popover as the start panel does.</summary>
+    static void Open(PopoverPanel panel)
+    {
+        UICamera.selectedObject = panel.gameObject;
+        panel.gameObject.SetActive(true);
+        panel.Show();
+        Frames(0.3f);
+    }
+
+    static ScoreLineWidget[] Lines(Component root)
+    {
+        return root.GetComponentsInChildren<ScoreLineWidget>().Where(l => l.name != "Line").ToArray();
+    }
+
+    static string[] Ranks(Component root)
+    {
+        return Lines(root).Select(l => l.rank.text).ToArray();
+    }
 
     [Fact]
-    public void ScoreUploadedWithItsDetailsIsReadBackOnThePlayersPage()
+    public void ScoreUploadedIsReadBackOnThePlayersPageAndPagedByKeys()
     {
-        Boot(DateTime.UtcNow);
-        UploadOthers(Enumerable.Range(0, 13).Select(i => 2000L - 100 * i).ToArray());
+        UploadOthers(e => GameServices.LeaderboardService.AddGameScore(e, null, null), Enumerable.Range(0, 13).Select(i => 2000L - 100 * i).ToArray());
         bool uploaded = false;
         GameServices.LeaderboardService.AddGameScore(Entry(850, WeaponEnum.Laser, UpgradeType.DamageBonus, UpgradeType.MiniShield), () => uploaded = true, null);
         Frames(0.2f);
@@ -127,56 +134,122 @@ public class OnlineTests : IDisposable
         GameServices.LeaderboardService.AddGameScore(Entry(10), null, null);
         Frames(0.2f);
 
-        var menu = new GameObject("Menu");
-        var best = Child<UILabel>(menu, "Best");
-        best.gameObject.AddComponent<BestScoreWidget>();
-        var last = Child<UILabel>(menu, "Last");
-        last.gameObject.AddComponent<LastScoreWidget>();
+        ScorePanel panel = null;
+        UILabel best = null, last = null;
+        Load("Menu", () =>
+        {
+            best = Child<UILabel>(UIRoot, "Best");
+            best.gameObject.AddComponent<BestScoreWidget>();
+            last = Child<UILabel>(UIRoot, "Last");
+            last.gameObject.AddComponent<LastScoreWidget>();
+            panel = ScorePanel();
+        });
         Frames(0.2f);
-        var panel = new GameObject("Scores");
-        panel.SetActive(false);
-        var scores = ScoreTable(panel);
-        panel.SetActive(true);
-        Frames(0.3f);
-
-        Assert.Equal(new[] { "#011", "#012", "#013", "#014" }, Lines(scores).Select(l => l.rank.text));
-        Assert.Equal(new[] { "Rival 10", "Rival 11", "Player", "Rival 12" }, Lines(scores).Select(l => l.player.text));
-        Assert.Equal(Highlight, Lines(scores)[2].player.color);
-        Assert.Equal(Color.white, Lines(scores)[1].player.color);
-        Assert.Equal(-80f, Lines(scores)[2].transform.localPosition.y);
-        Assert.True(scores.HasPrevious);
-        Assert.False(scores.HasNext);
-        var mine = Lines(scores)[2].Score;
-        Assert.Equal(WeaponEnum.Laser, mine.wpn1);
-        Assert.Equal(new[] { UpgradeType.DamageBonus, UpgradeType.MiniShield }, mine.upgrades);
         Assert.Equal("000000850", best.text);
         Assert.Equal("10", last.text);
+
+        Open(panel);
+        Assert.Equal(new[] { "#011", "#012", "#013", "#014" }, Ranks(panel));
+        ScoreLineWidget mine = Lines(panel)[2];
+        Assert.Equal("Player", mine.player.text);
+        Assert.Equal(Highlight, mine.player.color);
+        Assert.Equal(Color.white, Lines(panel)[1].player.color);
+        Assert.Equal(-80f, mine.transform.localPosition.y);
+        Assert.Equal(WeaponEnum.Laser, mine.Score.wpn1);
+        Assert.Equal(new[] { UpgradeType.DamageBonus, UpgradeType.MiniShield }, mine.Score.upgrades);
+        Assert.True(panel.previousButton.IsVisible());
+        Assert.False(panel.nextButton.IsVisible());
+
+        Press(KeyCode.DownArrow);
+        Assert.True(Lines(panel)[1].selector.gameObject.activeSelf);
+        Assert.False(Lines(panel)[0].selector.gameObject.activeSelf);
+        Press(KeyCode.LeftArrow);
+        Frames(0.2f);
+        Assert.Equal("#001", Ranks(panel)[0]);
+        Assert.Equal(10, Ranks(panel).Length);
+        Press(KeyCode.RightArrow);
+        Frames(0.2f);
+        Assert.Equal("#011", Ranks(panel)[0]);
+
+        Press(KeyCode.Tab);
+        Frames(0.2f);
+        Assert.Equal("#001", Ranks(panel)[0]);
+        Assert.Equal("SHOW ME", panel.focusLabel.text);
+        Press(KeyCode.LeftControl);
+        Frames(0.2f);
+        Assert.Equal(new[] { "#013" }, Ranks(panel));
+        Assert.Equal("SHOW ALL", panel.friendsLabel.text);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>The daily panel as its prefab holds it: pads, labels, the line model and the line under the top ten.</summary>
+    DailyRunPanel DailyPanel()
+    {
+        var panel = Panel<DailyRunPanel>("Daily");
+        panel.tableView.gameObject.AddComponent<TweenPosition>();
+        panel.linesContainer = new GameObject("Lines");
+        panel.linesContainer.transform.parent = panel.tableView.transform;
+        panel.lineModel = Line(panel.linesContainer, "Line").gameObject;
+        panel.currentPlayer = Line(panel.tableView.gameObject, "Current player");
+        return Popover(panel);
     }
 
     [Fact]
-    public void BestScoreWithoutEntryPageOfRankTenAndReusedLine()
+    public void DailyPanelOnASpecialDateThenItsRankAndCountdown()
     {
-        Boot(DateTime.UtcNow);
-        var best = new GameObject("Best").AddComponent<UILabel>();
-        best.text = "?";
-        best.gameObject.AddComponent<BestScoreWidget>();
-        Frames(0.2f);
-        Assert.Equal("000000000", best.text);
+        DailyRunPanel panel = null;
+        Load("Menu", () =>
+        {
+            AddWeaponBank(WeaponEnum.SMG, WeaponEnum.Laser, WeaponEnum.Flamethrower, WeaponEnum.Shotgun);
+            panel = DailyPanel();
+        });
+        Engine.RegisterScene("Game", () => { });
+        DailyrunService.UtcNow = () => new DateTime(2027, 1, 1, 10, 0, 0, DateTimeKind.Utc);
 
-        UploadOthers(Enumerable.Range(0, 12).Select(i => 2000L - 100 * i).ToArray());
-        GameServices.LeaderboardService.AddGameScore(Entry(1150), null, null);
-        Frames(0.2f);
-        var panel = new GameObject("Scores");
-        panel.SetActive(false);
-        var scores = ScoreTable(panel);
-        panel.SetActive(true);
-        Frames(0.3f);
-        Assert.Equal("#010", Lines(scores)[9].rank.text);
-        Assert.Equal(Highlight, Lines(scores)[9].player.color);
+        Open(panel);
+        Assert.Equal("TODAY: [ED9301]LASER[-], [ED9301]1 UPGRADES[-], DOUBLE CARGO SHIPS, [ED9301]LOOP 1[-]", panel.resultLabel.text);
+        Assert.Equal("PLAY", panel.startLabel.text);
+        Assert.Equal("Daily Run - 01/01/2027 - Laser with Double cargos with 1 upgrades in loop 1",
+            DailyrunService.GetLeaderboardName(GameServices.DailyrunService.CurrentDaily));
 
-        var line = Lines(scores)[9];
-        line.SetScore(line.Score, true);
-        Assert.Equal(-1f, line.avatar.transform.localScale.y);
+        // Back, and Steam goes down: the next visit waits for its own answer.
+        Press(KeyCode.Escape);
+        Frames(1f);
+        Environment.SetEnvironmentVariable("STEAM_OFFLINE", "1");
+        Open(panel);
+        Assert.Equal("LOADING...", panel.resultLabel.text);
+        Press(KeyCode.Return);
+        Frames(2.5f);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+        Press(KeyCode.Escape);
+        Frames(1f);
+        Environment.SetEnvironmentVariable("STEAM_OFFLINE", null);
+
+        Open(panel);
+        Press(KeyCode.Return);
+        Frames(2.5f);
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        var run = UnityEngine.Object.FindObjectOfType<LevelGeneratorParameters>();
+        Assert.True(run.isDaily);
+        Assert.Equal(20270101, run.seed);
+        Assert.Equal(2, run.run);
+        Assert.Equal(WeaponEnum.Laser, run.weapon1);
+        Assert.Equal(WeaponEnum.None, run.weapon2);
+        Assert.True(run.doubleCargosOnly);
+        Assert.Equal(new[] { UpgradeType.WeaponBulletBonus }, run.upgrades);
+
+        // The run's score is uploaded; other players play the day too. Back in the menu, 16 h before the next daily.
+        GameServices.DailyrunService.AddDailyScore(Entry(1500), null, null);
+        UploadOthers(e => GameServices.DailyrunService.AddDailyScore(e, null, null), 2000, 1000);
+        Load("Menu", () => panel = DailyPanel());
+        Open(panel);
+        Assert.Equal("RANK 2 - SCORE " + string.Format("{0:n0}", 1500).ToUpper(), panel.resultLabel.text);
+        Assert.Equal("NEXT RUN IN 16:00:00", panel.startLabel.text);
+        Assert.Equal(new[] { "Rival 0", "Player", "Rival 1" }, Lines(panel.linesContainer.transform).Select(l => l.player.text));
+        Assert.Equal(Highlight, Lines(panel.linesContainer.transform)[1].player.color);
+        Press(KeyCode.Return);
+        Frames(2.5f);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -186,7 +259,6 @@ public class OnlineTests : IDisposable
         AddWeaponBank(WeaponEnum.SMG, WeaponEnum.Laser);
         // The arenas' list comes from ChallengeBanks; this player already holds the arenas' achievement.
         SteamUserStats.SetAchievement("A_ARENAS");
-        Boot(DateTime.UtcNow);
         Time.timeScale = 0f;
         Frames(1.2f);
 
@@ -233,6 +305,33 @@ public class OnlineTests : IDisposable
         Assert.Equal(700, board.LastScore.points);
         Assert.Equal(300, dailyScore.points);
         Assert.Equal(1, dailyScore.rank);
+    }
+
+    [Fact]
+    public void BestScoreWithoutEntryPageOfRankTenAndReusedLine()
+    {
+        UILabel best = null;
+        Load("Menu", () =>
+        {
+            best = Child<UILabel>(UIRoot, "Best");
+            best.text = "?";
+            best.gameObject.AddComponent<BestScoreWidget>();
+        });
+        Frames(0.2f);
+        Assert.Equal("000000000", best.text);
+
+        UploadOthers(e => GameServices.LeaderboardService.AddGameScore(e, null, null), Enumerable.Range(0, 12).Select(i => 2000L - 100 * i).ToArray());
+        GameServices.LeaderboardService.AddGameScore(Entry(1150), null, null);
+        ScorePanel panel = null;
+        Load("Menu", () => panel = ScorePanel());
+        Open(panel);
+        Assert.Equal("#010", Ranks(panel)[9]);
+        Assert.Equal(Highlight, Lines(panel)[9].player.color);
+
+        ScoreLineWidget line = Lines(panel)[9];
+        line.SetScore(line.Score, true);
+        Assert.Equal(-1f, line.avatar.transform.localScale.y);
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]
