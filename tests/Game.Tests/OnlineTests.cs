@@ -29,23 +29,6 @@ public class OnlineTests : MenuScene
         }
     }
 
-    /// <summary>The weapon bank as a scene holds it: inactive weapon prefabs, all droppable.</summary>
-    static void AddWeaponBank(params WeaponEnum[] weapons)
-    {
-        var go = new GameObject("WeaponBank");
-        go.SetActive(false);
-        var bank = go.AddComponent<WeaponBank>();
-        bank.dataName = "Weapons";
-        bank.sources = weapons.Select(w =>
-        {
-            var weapon = Engine.Prefab(new GameObject(w.ToString())).AddComponent<LauncherWeaponScript>();
-            weapon.weapon = w;
-            weapon.displayName = w.ToString();
-            return (WeaponScript)weapon;
-        }).ToList();
-        go.SetActive(true);
-    }
-
     static LeaderboardEntry Entry(long points, WeaponEnum wpn1 = WeaponEnum.SMG, params UpgradeType[] upgrades)
     {
         return new LeaderboardEntry(-1, "-1", "", points, 3, 2, wpn1, WeaponEnum.None, upgrades, 77);
@@ -200,16 +183,16 @@ public class OnlineTests : MenuScene
         DailyRunPanel panel = null;
         Load("Menu", () =>
         {
-            AddWeaponBank(WeaponEnum.SMG, WeaponEnum.Laser, WeaponEnum.Flamethrower, WeaponEnum.Shotgun);
+            PlayerScene.BuildBanks();
             panel = DailyPanel();
         });
         Engine.RegisterScene("Game", () => { });
         DailyrunService.UtcNow = () => new DateTime(2027, 1, 1, 10, 0, 0, DateTimeKind.Utc);
 
         Open(panel);
-        Assert.Equal("TODAY: [ED9301]LASER[-], [ED9301]1 UPGRADES[-], DOUBLE CARGO SHIPS, [ED9301]LOOP 1[-]", panel.resultLabel.text);
+        Assert.Equal("TODAY: [ED9301]SHOTGUN[-], [ED9301]1 UPGRADES[-], DOUBLE CARGO SHIPS, [ED9301]LOOP 1[-]", panel.resultLabel.text);
         Assert.Equal("PLAY", panel.startLabel.text);
-        Assert.Equal("Daily Run - 01/01/2027 - Laser with Double cargos with 1 upgrades in loop 1",
+        Assert.Equal("Daily Run - " + new DateTime(2027, 1, 1).ToString("dd/MM/yyyy") + " - Shotgun with Double cargos with 1 upgrades in loop 1",
             DailyrunService.GetLeaderboardName(GameServices.DailyrunService.CurrentDaily));
 
         // Back, and Steam goes down: the next visit waits for its own answer.
@@ -233,7 +216,7 @@ public class OnlineTests : MenuScene
         Assert.True(run.isDaily);
         Assert.Equal(20270101, run.seed);
         Assert.Equal(2, run.run);
-        Assert.Equal(WeaponEnum.Laser, run.weapon1);
+        Assert.Equal(WeaponEnum.Shotgun, run.weapon1);
         Assert.Equal(WeaponEnum.None, run.weapon2);
         Assert.True(run.doubleCargosOnly);
         Assert.Equal(new[] { UpgradeType.WeaponBulletBonus }, run.upgrades);
@@ -256,7 +239,11 @@ public class OnlineTests : MenuScene
     [Fact]
     public void AchievementReachedIsSetAndItsStatsStored()
     {
-        AddWeaponBank(WeaponEnum.SMG, WeaponEnum.Laser);
+        Load("Menu", () =>
+        {
+            PlayerScene.BuildBanks();
+            new GameObject("Game").AddComponent<SteredennGameScript>();
+        });
         // The arenas' list comes from ChallengeBanks; this player already holds the arenas' achievement.
         SteamUserStats.SetAchievement("A_ARENAS");
         Time.timeScale = 0f;
@@ -341,6 +328,8 @@ public class OnlineTests : MenuScene
         DailyrunService.UtcNow = () => new DateTime(2026, 3, 15, 1, 59, 0, DateTimeKind.Utc);
         Assert.Equal(new DateTime(2026, 3, 14, 2, 0, 0, DateTimeKind.Utc), daily.CurrentDaily);
         Assert.Equal(new DateTime(2026, 3, 15, 2, 0, 0, DateTimeKind.Utc), daily.NextDailyRun);
+        // A plain day's board has no modifiers.
+        Assert.Equal("Daily Run - " + daily.CurrentDaily.ToString("dd/MM/yyyy"), DailyrunService.GetLeaderboardName(daily.CurrentDaily));
         DailyrunService.UtcNow = () => new DateTime(2026, 3, 15, 2, 0, 0, DateTimeKind.Utc);
         Assert.Equal(new DateTime(2026, 3, 15, 2, 0, 0, DateTimeKind.Utc), daily.CurrentDaily);
         Assert.Equal(new DateTime(2026, 3, 16, 2, 0, 0, DateTimeKind.Utc), daily.NextDailyRun);

@@ -138,7 +138,8 @@ public static class PlayerScene
         BuildPlayer();
     }
 
-    static void BuildBanks()
+    /// <summary>The scene's banks (also the menu's weapons); called inside a scene's build.</summary>
+    public static void BuildBanks()
     {
         GameObject bullet = Prefab("Bullet", "Player");
         bullet.AddComponent<SpriteRenderer>();
@@ -174,6 +175,7 @@ public static class PlayerScene
         weapon.weaponClass = weaponClass;
         weapon.chassis = chassis;
         weapon.shortName = name;
+        weapon.displayName = name;
         weapon.oneShotPerPress = oneShotPerPress;
 
         LauncherScript launcher = Prefab("Cannon", "Player", prefab).AddComponent<LauncherScript>();
