@@ -114,11 +114,11 @@ namespace Fenrirex.Steredenn
 
 		/// <summary>
 		/// Reads the key in OnGUI because Event.current holds the pressed key code only during GUI
-		/// events.
+		/// events; events without a key code (layout) are skipped.
 		/// </summary>
 		private void OnGUI()
 		{
-			if (isRecording && Input.anyKeyDown && OnKeyRecord != null)
+			if (isRecording && Input.anyKeyDown && OnKeyRecord != null && Event.current.keyCode != KeyCode.None)
 			{
 				OnKeyRecord(Event.current.keyCode);
 			}

@@ -45,16 +45,16 @@ namespace Fenrirex.Steredenn {
                     Logger.LogWarning("View - PILLARBOXING impossible for `" + this+"`. No horizontal anchors.", "#ff5000ff");
                     return;
                 }
-                // This works out to Screen.width times ratio, the width the target aspect allows
-                // at the current height; for example 2560x1080 at 16:9 gives 1920, leaving 640, so
-                // 320 per side.
+                // This works out to Screen.width divided by ratio, the width the target aspect
+                // allows at the current height; for example 2560x1080 at 16:9 gives 1920, leaving
+                // 640, so 320 per side, each band reaching inwards from its edge.
                 float widthymagic = 1f / ratio;
-                float result = Screen.width * 1 / widthymagic;
+                float result = Screen.width * widthymagic;
 
                 int max = Screen.width - (int)result;
 
-                leftBand.rightAnchor.absolute = -1 * max / 2;
-                rightBand.leftAnchor.absolute = 1 * max / 2;
+                leftBand.rightAnchor.absolute = 1 * max / 2;
+                rightBand.leftAnchor.absolute = -1 * max / 2;
             }
         }
         

@@ -218,6 +218,21 @@ namespace Fenrirex.Steredenn
             SoundsBank.SetSoundVolume(this.soundVolume);
         }
 
+        /// <summary>
+        /// ScreenFlashs keeps its own flag, which only its Enable and Disable set.
+        /// </summary>
+        public void ApplyFlashs()
+        {
+            if (this.allowFlashs)
+            {
+                ScreenFlashs.Enable();
+            }
+            else
+            {
+                ScreenFlashs.Disable();
+            }
+        }
+
         public static void ApplyCinemaMode()
         {
             if(GameUI.instance != null)

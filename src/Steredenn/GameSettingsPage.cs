@@ -275,6 +275,7 @@ namespace Fenrirex.Steredenn
             if (!isInitializing)
             {
                 GameSaveHandler.Settings.allowFlashs = newValue;
+                GameSaveHandler.Settings.ApplyFlashs();
             }
         }
 

@@ -394,6 +394,8 @@ namespace Fenrirex.Steredenn
                 };
             }
 
+            // A panel already bound by BindSubView keeps its single back handler.
+            panel.OnBack -= ExitSubView;
             panel.OnBack += ExitSubView;
 
             return fireSubview;

@@ -141,7 +141,7 @@ namespace Fenrirex.Steredenn
           case 6:
           case 7:
           case 8:
-            // Sound first, then arm recording; the key arrives later through OnGUI.
+            // Sound first, then arm recording; the key arrives on a later frame through OnGUI.
             settingsPanel.TriggerToggle();
             RecordKeyboardMapping(ConvertIndexToMapping(currentIndex));
             break;
@@ -216,10 +216,15 @@ namespace Fenrirex.Steredenn
     private void RecordKeyboardMapping(KeyMapping mapping)
     {
       IsRecording = true;
-      OnKeyRecorded = (code) =>
+      // Armed at the end of this frame, so the submit press that started the recording is not
+      // taken as the key by this frame's OnGUI.
+      StartCoroutine(Timer.NextFrame(() =>
       {
-        HandleKeyboardMapping(mapping, code);
-      };
+        OnKeyRecorded = (code) =>
+        {
+          HandleKeyboardMapping(mapping, code);
+        };
+      }));
     }
 
     private void HandleKeyboardMapping(KeyMapping mapping, KeyCode code)

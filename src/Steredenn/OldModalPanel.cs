@@ -40,8 +40,14 @@ namespace Fenrirex.Steredenn {
 		}
 
 		public void Update() {
+            // Nothing is polled while the modal is not in use, so the callbacks of a hidden modal
+            // never run again.
+            if (!OldModalPanel.IsUsed) {
+                return;
+            }
+
             // solver is polled every frame. When it returns true the modal hides and callback
-            // runs, and then the polling stops because Hide has been called.
+            // runs.
             if (this.solverFunction != null && this.solverFunction()) {
                 Hide();
                 EventEx.Raise(this.callback);

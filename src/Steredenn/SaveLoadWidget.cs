@@ -31,10 +31,14 @@ namespace Fenrirex.Steredenn
 
 		private void ShowPanel (string key)
 		{
+			rootPanel.SetActive (true);
+			label.text = I18n.GetString (key).ToUpper ();
+			StartCoroutine (OnAnimateStart ());
 		}
 
 		private void HidePanel ()
 		{
+			StartCoroutine (OnAnimateEnd ());
 		}
 
 		/// <summary>

@@ -92,8 +92,8 @@ namespace Fenrirex.Steredenn
         // Set initial value
         slider.value = initialValue;
 
-        // Handle events
-        EventDelegate.Add(slider.onChange, () =>
+        // Handle events: the page's one handler, replaced on each visit rather than added again
+        EventDelegate.Set(slider.onChange, () =>
         {
           handler(slider.value);
         });
@@ -107,8 +107,8 @@ namespace Fenrirex.Steredenn
         // Set initial value
         toggle.value = initialValue;
         
-        // Handle events
-        EventDelegate.Add(toggle.onChange, () =>
+        // Handle events: the page's one handler, replaced on each visit rather than added again
+        EventDelegate.Set(toggle.onChange, () =>
         {
           handler(toggle.value);
         });

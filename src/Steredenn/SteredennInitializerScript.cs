@@ -55,7 +55,7 @@ namespace Fenrirex.Steredenn
         }
 
         /// <summary>
-        /// Apply games settings to game (resolution, music and sound volumes, language)
+        /// Apply games settings to game (resolution, music and sound volumes, language, flashes)
         /// </summary>
         void LoadSettings()
         {
@@ -68,6 +68,9 @@ namespace Fenrirex.Steredenn
 
             // Language
             GameSaveHandler.Settings.ApplyLang();
+
+            // Screen flashes
+            GameSaveHandler.Settings.ApplyFlashs();
         }
 
         private void OnApplicationQuit()

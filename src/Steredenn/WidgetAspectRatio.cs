@@ -40,10 +40,10 @@ namespace Fenrirex.Steredenn {
                     Logger.LogWarning("View - PILLARBOXING impossible for `" + this + "`. No horizontal anchors.", "#ff5000ff");
                     return;
                 }
-                // Result equals Screen.width times ratio; at 2560x1080 and 16:9 it is 1920, so
-                // each side moves in by 320.
+                // Result equals Screen.width divided by ratio; at 2560x1080 and 16:9 it is 1920,
+                // so each side moves in by 320.
                 float widthymagic = 1 / ratio;
-                float result = Screen.width * 1 / widthymagic;
+                float result = Screen.width * widthymagic;
 
                 int max = Screen.width - (int)result;
 

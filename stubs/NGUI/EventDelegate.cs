@@ -27,9 +27,11 @@ public class EventDelegate
         }
     }
 
-    public static EventDelegate Add(List<EventDelegate> list, Callback callback)
+    /// <summary>Replaces the whole list with this one callback.</summary>
+    public static EventDelegate Set(List<EventDelegate> list, Callback callback)
     {
         EventDelegate del = new EventDelegate(callback);
+        list.Clear();
         list.Add(del);
         return del;
     }
