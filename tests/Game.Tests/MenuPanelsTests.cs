@@ -1,27 +1,22 @@
 using System;
-using System.IO;
+using System.Linq;
+using System.Reflection;
+using Fenrirex;
 using Fenrirex.Steredenn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>
-/// The boot warning, the save notice and the 16:9 bands, run from their MonoBehaviours by engine frames.
+/// The menu scenes' panels run from their MonoBehaviours: the boot warning, the intro and the start menu with its
+/// popovers (settings with its pages, credits), the save notice, the modal and the 16:9 bands, driven by key presses.
 /// </summary>
-public class MenuPanelsTests : IDisposable
+public class MenuPanelsTests : MenuScene
 {
-    readonly string dataPath = Directory.CreateTempSubdirectory("steredenn").FullName;
-
-    public MenuPanelsTests()
-    {
-        Engine.Reset();
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
-    }
-
-    public void Dispose()
-    {
-        Directory.Delete(dataPath, true);
-    }
+    IntroUI intro;
+    StartPanel menu;
+    SettingsPanel settings;
+    MusicPlayer music;
 
     static void Run(float seconds)
     {
@@ -31,68 +26,193 @@ public class MenuPanelsTests : IDisposable
         }
     }
 
-    /// <summary>The boot scene of examples/Host, with what the test adds to it, run until the save is loaded.</summary>
-    static void Boot(Action addToScene)
-    {
-        bool loaded = false;
-        Action onLoaded = () => loaded = true;
-        GameSaveHandler.OnLoadComplete += onLoaded;
-        Engine.RegisterScene("Boot", () =>
-        {
-            addToScene();
-            Program.BuildBootScene();
-        });
-        SceneManager.LoadScene("Boot");
-        for (int frame = 0; frame < 60 && !loaded; frame++)
-        {
-            Engine.Frame(1f / 60f);
-        }
-        GameSaveHandler.OnLoadComplete -= onLoaded;
-        Assert.True(loaded);
-    }
-
-    static T Child<T>(string name, Transform parent) where T : Component
+    static T Child<T>(string name, Component parent) where T : Component
     {
         var go = new GameObject(name);
-        go.transform.parent = parent;
+        go.transform.parent = parent.transform;
         return go.AddComponent<T>();
     }
 
-    /// <summary>The save notice as the scenes hold it: a hidden root panel with its label and two tweens.</summary>
-    static SaveLoadWidget AddSaveLoadWidget()
+    static void Hold(params KeyCode[] keys)
     {
-        var go = new GameObject("SaveLoadWidget");
-        go.SetActive(false);
-        var widget = go.AddComponent<SaveLoadWidget>();
-        widget.label = Child<UILabel>("Label", go.transform);
-        widget.rootPanel = widget.label.gameObject;
-        widget.scaleTween = widget.rootPanel.AddComponent<TweenScale>();
-        widget.alphaTween = widget.rootPanel.AddComponent<TweenAlpha>();
-        widget.scaleTween.enabled = widget.alphaTween.enabled = false;
-        widget.scaleTween.duration = widget.alphaTween.duration = 0.3f;
-        go.SetActive(true);
-        return widget;
+        foreach (KeyCode key in keys)
+        {
+            Engine.PressKey(key);
+        }
+        Engine.Frame(1f / 60f);
+    }
+
+    /// <summary>A prefab's panel: its widgets carry the tweens the panel plays; popovers share the overlay and start hidden.</summary>
+    T Popover<T>(string name, OverlayPanel overlay, bool active = false) where T : MonoBehaviour
+    {
+        T panel = Panel<T>(name);
+        foreach (FieldInfo field in typeof(T).GetFields())
+        {
+            if (field.GetValue(panel) is UIWidget widget && widget.GetComponent<UITweener>() == null)
+            {
+                widget.gameObject.AddComponent<TweenPosition>().enabled = false;
+                widget.gameObject.AddComponent<TweenAlpha>().enabled = false;
+                widget.gameObject.AddComponent<TweenScale>().enabled = false;
+            }
+            else if (field.FieldType == typeof(OverlayPanel))
+            {
+                field.SetValue(panel, overlay);
+            }
+        }
+        panel.gameObject.SetActive(active);
+        return panel;
+    }
+
+    OverlayPanel Overlay()
+    {
+        var overlay = Panel<OverlayPanel>("Overlay");
+        UITweener Layer(string name)
+        {
+            var tween = Child<UIWidget>(name, overlay).gameObject.AddComponent<TweenAlpha>();
+            tween.duration = 0.3f;
+            return tween;
+        }
+        overlay.blackOverlayTween = Layer("Black");
+        overlay.goldenOverlayTween = Layer("Golden");
+        overlay.gridOverlayTween = Layer("Grid");
+        overlay.blackOverlay = overlay.blackOverlayTween.gameObject;
+        overlay.goldenOverlay = overlay.goldenOverlayTween.gameObject;
+        overlay.gridOverlay = overlay.gridOverlayTween.gameObject;
+        return overlay;
+    }
+
+    T Page<T>(string name, int rows, bool active) where T : SettingsPage
+    {
+        T page = Panel<T>(name);
+        page.transform.parent = settings.transform;
+        page.settingsPanel = settings;
+        page.selectors = Enumerable.Range(0, rows).Select(i => Child<UIWidget>("Row " + i, page).gameObject.AddComponent<SelectorWidget>()).ToList();
+        page.gameObject.SetActive(active);
+        return page;
+    }
+
+    SettingsPanel Settings(OverlayPanel overlay)
+    {
+        settings = Popover<SettingsPanel>("Settings", overlay);
+        settings.sliderControls = Child<UIWidget>("Sliders", settings).gameObject;
+        settings.toggleControls = Child<UIWidget>("Toggles", settings).gameObject;
+        settings.chooserControls = Child<UIWidget>("Chooser", settings).gameObject;
+        var game = Page<GameSettingsPage>("Game", 6, true);
+        game.sliderSound = Child<UISlider>("Sound", game);
+        game.sliderMusic = Child<UISlider>("Music", game);
+        game.toggleCinema = Child<UIToggle>("Cinema", game);
+        game.toggleFlashes = Child<UIToggle>("Flashes", game);
+        game.toggleVibrations = Child<UIToggle>("Vibrations", game);
+        game.langContainer = Child<UIWidget>("Language", game).gameObject;
+        var graphics = Page<GraphicSettingsPage>("Graphics", 2, false);
+        graphics.toggleFullscreen = Child<UIToggle>("Fullscreen", graphics);
+        settings.settingsPage = game;
+        settings.graphicsPage = graphics;
+        settings.mappingsPage = Page<MappingSettingsPage>("Mappings", 10, false);
+        return settings;
+    }
+
+    /// <summary>
+    /// The Menu scene: the music, the intro's credits and the start menu, its buttons linked top to bottom (play,
+    /// superplay, arena, settings, credits, daily, scores, exit) and its popovers.
+    /// </summary>
+    void LoadMenu(bool tutorialDone)
+    {
+        GameSaveHandler.Save.game.tutorialDone = tutorialDone;
+        Engine.RegisterScene("Tutorial", () => { });
+        Load("Menu", () =>
+        {
+            music = new GameObject("Music").AddComponent<MusicPlayer>();
+            music.menuMusicAsset = new FMODAsset { name = "menu", path = "event:/Music/Menu" };
+            OverlayPanel overlay = Overlay();
+            menu = Popover<StartPanel>("Start", overlay, true);
+            NavigationWidget above = null;
+            foreach (UIWidget button in new[] { menu.playButton, menu.superplayButton, menu.arenaButton, menu.settingsButton,
+                menu.creditsButton, menu.challengesButton, menu.scoresButton, menu.exitButton })
+            {
+                button.gameObject.AddComponent<UIButton>();
+                var nav = button.gameObject.AddComponent<NavigationWidget>();
+                // The slide-in tween as the prefab holds it, there before the menu hides its buttons.
+                TweenDeltaPosition.Create(button, false, null, 0.3f, 0f, 0f, -50f);
+                if (above != null)
+                {
+                    above.bottomButton = nav;
+                    nav.topButton = above;
+                }
+                above = nav;
+            }
+            menu.playButton.GetComponent<NavigationWidget>().startSelected = true;
+            ButtonUnlockWidget Unlock(UIWidget button)
+            {
+                var unlock = button.gameObject.AddComponent<ButtonUnlockWidget>();
+                unlock.mainLabel = Child<UILabel>("Label", button);
+                unlock.unlockLabel = Child<UILabel>("Unlock", button);
+                return unlock;
+            }
+            menu.superplayUnlockButton = Unlock(menu.superplayButton);
+            menu.arenaUnlockButton = Unlock(menu.arenaButton);
+            menu.dailyUnlockButton = Unlock(menu.challengesButton);
+            menu.scoresUnlockButton = Unlock(menu.scoresButton);
+            menu.controlsPanel = Popover<ControlsPanel>("Controls", overlay);
+            menu.superplayPanel = Popover<SuperplayPanel>("Superplay", overlay);
+            menu.arenaPanel = Popover<ArenaBossPanel>("Arena", overlay);
+            menu.coopPanel = Popover<CoopPanel>("Coop", overlay);
+            var daily = Popover<DailyRunPanel>("Daily", overlay);
+            daily.linesContainer = Child<UIWidget>("Lines", daily).gameObject;
+            daily.lineModel = Child<ScoreLineWidget>("Line", daily).gameObject;
+            daily.currentPlayer = Child<ScoreLineWidget>("Player", daily);
+            menu.dailyRunPanel = daily;
+            menu.challengesPanel = Popover<ChallengePanel>("Challenges", overlay);
+            menu.scorePanel = Popover<ScorePanel>("Scores", overlay);
+            menu.settingsPanel = Settings(overlay);
+            menu.creditsPanel = Popover<CreditsPanel>("Credits", overlay);
+
+            intro = new GameObject("Intro").AddComponent<IntroUI>();
+            intro.menu = menu;
+            intro.credits = Popover<IntroPanel>("Intro credits", overlay);
+            intro.credits.logo.gameObject.AddComponent<TweenAlpha>();
+            foreach (UILabel label in intro.credits.GetComponentsInChildren<UILabel>())
+            {
+                label.text = label.name;
+            }
+        });
+    }
+
+    /// <summary>The menu after the credits are skipped with a key.</summary>
+    void OpenStartMenu()
+    {
+        LoadMenu(true);
+        Run(1f);
+        MenuScene.Press(KeyCode.Space);
+        Run(3f);
+    }
+
+    /// <summary>Opens the settings from the start menu: Down from Play skips the two locked modes.</summary>
+    void OpenSettings()
+    {
+        OpenStartMenu();
+        MenuScene.Press(KeyCode.DownArrow);
+        Assert.Equal(menu.settingsButton.gameObject, UICamera.selectedObject);
+        MenuScene.Press(KeyCode.Return);
+        Run(1.5f);
+        Assert.True(settings.gameObject.activeSelf);
     }
 
     [Fact]
     public void WarningFadesInShowsTheLoadingNoticeThenLoadsMenu()
     {
         SaveLoadWidget notice = null;
-        Boot(() => { });
         Engine.RegisterScene("Menu", () => { });
-        Engine.RegisterScene("Warning", () =>
+        Load("Warning", () =>
         {
-            var panel = new GameObject("WarningPanel").AddComponent<WarningPanel>();
-            panel.alpha = panel.gameObject.AddComponent<UIWidget>().gameObject.AddComponent<TweenAlpha>();
-            panel.alpha.enabled = false;
-            notice = AddSaveLoadWidget();
+            var panel = Popover<WarningPanel>("Warning", null, true);
+            panel.alpha = Child<UIWidget>("Text", panel).gameObject.AddComponent<TweenAlpha>();
+            notice = SaveNotice();
         });
-        SceneManager.LoadScene("Warning");
 
         Run(1.5f);
         Assert.True(notice.rootPanel.activeSelf);
         Assert.Equal("LOADING", notice.label.text);
-
         Run(5f);
         Assert.Equal("Warning", SceneManager.GetActiveScene().name);
         Run(1f);
@@ -100,13 +220,160 @@ public class MenuPanelsTests : IDisposable
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void IntroPlaysMenuMusicAndTheNextKeyOpensTheMenuOrTheTutorial(bool tutorialDone)
+    {
+        LoadMenu(tutorialDone);
+        Run(1f);
+        music.GetComponent<FMODOneShotEventEmitter>().evt.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
+        Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, state);
+        Assert.True(intro.IsCreditsActive);
+        Assert.False(intro.IsMenuActive);
+
+        MenuScene.Press(KeyCode.Space);
+        Assert.Equal("Keyboard", PlayerManagerScript.Player1Device.Name);
+        Run(3f);
+        Assert.False(intro.IsCreditsActive);
+        Assert.Equal(tutorialDone, intro.IsMenuActive);
+        Assert.Equal(tutorialDone ? "Menu" : "Tutorial", SceneManager.GetActiveScene().name);
+        if (tutorialDone)
+        {
+            Assert.True(menu.playButton.gameObject.activeSelf);
+            Assert.Equal(menu.playButton.gameObject, UICamera.selectedObject);
+        }
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void StartMenuKeepsLockedModesClosedOpensSettingsAndBackReturns()
+    {
+        OpenSettings();
+        Assert.StartsWith("BUILD#" + VersionChecker.CURRENT_VERSION + " (STEAM)", menu.buildLabel.text);
+        Assert.False(menu.superplayButton.GetComponent<UIButton>().isEnabled);
+        Assert.False(menu.arenaButton.GetComponent<UIButton>().isEnabled);
+        Assert.False(menu.arenaPanel.gameObject.activeSelf);
+        Assert.False(menu.superplayPanel.gameObject.activeSelf);
+        Assert.False(menu.IsAvailable());
+
+        MenuScene.Press(KeyCode.Escape);
+        Run(3f);
+        Assert.False(settings.gameObject.activeSelf);
+        Assert.True(menu.IsAvailable());
+        Assert.Equal(menu.settingsButton.gameObject, UICamera.selectedObject);
+
+        Engine.RegisterScene("Tester", () => { });
+        Hold(KeyCode.LeftControl, KeyCode.LeftShift, KeyCode.LeftAlt);
+        MenuScene.Press(KeyCode.T);
+        Assert.Equal("Tester", SceneManager.GetActiveScene().name);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void FlashesSettingIsAppliedAtOnceAndSavedWhenTheSettingsHide()
+    {
+        OpenSettings();
+        var page = (GameSettingsPage)settings.settingsPage;
+        Assert.True(page.toggleFlashes.value);
+        for (int row = 0; row < 3; row++)
+        {
+            MenuScene.Press(KeyCode.DownArrow);
+        }
+        MenuScene.Press(KeyCode.Return);
+        Assert.False(page.toggleFlashes.value);
+        Assert.False(GameSaveHandler.Settings.allowFlashs);
+        ScreenFlashs.Flash(1f, 0.1f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ScreenFlashs>());
+
+        // Saved on hide; a new load of the save applies it again.
+        MenuScene.Press(KeyCode.Escape);
+        Run(1f);
+        ScreenFlashs.Enable();
+        GameSaveHandler.LoadSave();
+        Assert.False(GameSaveHandler.Settings.allowFlashs);
+        ScreenFlashs.Flash(1f, 0.1f);
+        Assert.Null(UnityEngine.Object.FindObjectOfType<ScreenFlashs>());
+        ScreenFlashs.Enable();
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>
+    /// Return starts the recording without being recorded; a key already bound is refused with the error; back on
+    /// the base page (its second visit), a toggle fires its change once.
+    /// </summary>
+    [Fact]
+    public void MappingsRefuseADuplicateKeyAndTheBasePageTogglesOnceAfterTwoVisits()
+    {
+        OpenSettings();
+        MappingSettingsPage mappings = settings.mappingsPage;
+        MenuScene.Press(KeyCode.LeftControl);
+        Assert.True(mappings.gameObject.activeSelf);
+        MenuScene.Press(KeyCode.DownArrow);
+        MenuScene.Press(KeyCode.Return);
+        Assert.True(mappings.IsCurrentlyRecording());
+        Assert.Equal("UPARROW", mappings.keyUp.text);
+
+        MenuScene.Press(KeyCode.X);
+        Assert.Equal("KEY ALREADY USED", mappings.errorLabel.text);
+        Assert.True(mappings.errorLabel.gameObject.activeSelf);
+        Assert.Equal(KeyCode.UpArrow, InputScript.KeyboardBinding.up);
+
+        MenuScene.Press(KeyCode.T);
+        Assert.Equal("T", mappings.keyUp.text);
+        Assert.Equal(KeyCode.T, GameSaveHandler.Bindings.GetBinding("Keyboard").up);
+        MenuScene.Press(KeyCode.Escape);
+        Run(0.5f);
+        Assert.False(mappings.IsCurrentlyRecording());
+        Assert.Equal(KeyCode.DownArrow, InputScript.KeyboardBinding.down);
+
+        MenuScene.Press(KeyCode.Escape);
+        var page = (GameSettingsPage)settings.settingsPage;
+        Assert.True(page.gameObject.activeSelf);
+        Assert.Single(page.toggleFlashes.onChange);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>After a game the daily run panel reopens over the menu; Back hides it once and shows the menu.</summary>
+    [Fact]
+    public void SubViewIsRestoredAfterAGameAndBackReturnsToTheMenuOnce()
+    {
+        StartPanel.SubViewToRestore = StartPanel.RestorableSubView.DailyRun;
+        LoadMenu(true);
+        Run(2f);
+        Assert.Equal(StartPanel.RestorableSubView.None, StartPanel.SubViewToRestore);
+        Assert.False(intro.IsCreditsActive);
+        Assert.True(menu.dailyRunPanel.gameObject.activeSelf);
+        var handlers = (Delegate)typeof(PopoverPanel).GetField("OnBack", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(menu.dailyRunPanel);
+        Assert.Single(handlers.GetInvocationList());
+
+        MenuScene.Press(KeyCode.Escape);
+        Run(3f);
+        Assert.False(menu.dailyRunPanel.gameObject.activeSelf);
+        Assert.True(menu.IsAvailable());
+        Assert.True(menu.playButton.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>The save notice as the scenes hold it: a hidden root panel with its label and two tweens.</summary>
+    static SaveLoadWidget SaveNotice()
+    {
+        var go = new GameObject("SaveLoadWidget");
+        var widget = go.AddComponent<SaveLoadWidget>();
+        widget.label = Child<UILabel>("Label", widget);
+        widget.rootPanel = widget.label.gameObject;
+        widget.scaleTween = widget.rootPanel.AddComponent<TweenScale>();
+        widget.alphaTween = widget.rootPanel.AddComponent<TweenAlpha>();
+        widget.scaleTween.enabled = widget.alphaTween.enabled = false;
+        widget.scaleTween.duration = widget.alphaTween.duration = 0.3f;
+        return widget;
+    }
+
     [Fact]
     public void SaveNoticeShowsWhileTheGameSavesAndHidesAfter()
     {
         SaveLoadWidget notice = null;
-        Boot(() => notice = AddSaveLoadWidget());
-        Run(3f);
-        Assert.False(notice.rootPanel.activeSelf);
+        Load("Menu", () => notice = SaveNotice());
 
         GameSaveHandler.SaveGame();
         Assert.True(notice.rootPanel.activeSelf);
@@ -117,36 +384,77 @@ public class MenuPanelsTests : IDisposable
         Assert.False(notice.rootPanel.activeSelf);
     }
 
+    /// <summary>The modal blocks the menu; its submit runs once and a solved condition runs its callback once.</summary>
+    [Fact]
+    public void ModalShowsTheMessageBlocksTheMenuAndRunsItsCallbacksOnce()
+    {
+        var clicks = new int[1];
+        OldModalPanel modal = null;
+        Load("Menu", () =>
+        {
+            Button("Play", clicks, true);
+            modal = Popover<OldModalPanel>("Modal", null, true);
+            modal.rootPanel = modal.container.gameObject;
+            modal.container.gameObject.AddComponent<TweenDeltaPosition>().duration = 0.3f;
+            modal.alphaTween = modal.container.GetComponent<TweenAlpha>();
+            modal.alphaTween.duration = 0.3f;
+        });
+        int oks = 0, backs = 0;
+        OldModalPanel.Show(ModalMessages.InvalidProfile, () => false, null, () => { oks++; OldModalPanel.Hide(); }, () => backs++);
+        Run(0.5f);
+        Assert.True(modal.rootPanel.activeSelf);
+        Assert.Equal("INVALID PROFILE", modal.title.text);
+        MenuScene.Press(KeyCode.Return);
+        Assert.Equal(0, clicks[0]);
+
+        MenuScene.Press(KeyCode.X);
+        Run(1.5f);
+        Assert.False(modal.rootPanel.activeSelf);
+        // Once hidden, the shoot key (submit in menus) reaches the menu and no longer the modal.
+        MenuScene.Press(KeyCode.X);
+        MenuScene.Press(KeyCode.B);
+        Assert.Equal(1, oks);
+        Assert.Equal(0, backs);
+        Assert.Equal(1, clicks[0]);
+
+        bool connected = false;
+        int solved = 0;
+        OldModalPanel.Show(ModalMessages.MissingController, () => connected, () => solved++);
+        Run(0.5f);
+        Assert.Equal("CONTROLLER DISCONNECTED", modal.title.text);
+        connected = true;
+        Run(0.5f);
+        Assert.Equal(1, solved);
+        Assert.False(OldModalPanel.IsUsed);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     /// <summary>On a 21:9 screen the 16:9 area is 1920 wide: 320 of band on each side, reaching inwards.</summary>
     [Fact]
     public void BandsAndAspectRatioKeepSixteenByNineOnAWideScreen()
     {
         Engine.SetScreen(2560, 1080, 60);
-        var screen = new GameObject("Root").transform;
-        var bands = new GameObject("Bands");
-        bands.SetActive(false);
-        var boxing = bands.AddComponent<BoxingBands>();
-        boxing.topBand = Child<UISprite>("Top", bands.transform);
-        boxing.bottomBand = Child<UISprite>("Bottom", bands.transform);
-        boxing.leftBand = Child<UISprite>("Left", bands.transform);
-        boxing.rightBand = Child<UISprite>("Right", bands.transform);
-        boxing.leftBand.SetAnchor(screen.gameObject, 0, 0, 0, 0);
-        boxing.leftBand.rightAnchor.relative = 0f;
-        boxing.rightBand.SetAnchor(screen.gameObject, 0, 0, 0, 0);
-        boxing.rightBand.leftAnchor.relative = 1f;
-        bands.SetActive(true);
-
-        var view = new GameObject("View");
-        view.SetActive(false);
-        view.AddComponent<UIWidget>().SetAnchor(screen.gameObject, 0, 0, 0, 0);
-        view.AddComponent<WidgetAspectRatio>();
-        view.SetActive(true);
-        Engine.Frame(1f / 60f);
+        BoxingBands boxing = null;
+        UIWidget view = null;
+        Load("Menu", () =>
+        {
+            boxing = new GameObject("Bands").AddComponent<BoxingBands>();
+            boxing.topBand = Child<UISprite>("Top", boxing);
+            boxing.bottomBand = Child<UISprite>("Bottom", boxing);
+            boxing.leftBand = Child<UISprite>("Left", boxing);
+            boxing.rightBand = Child<UISprite>("Right", boxing);
+            boxing.leftBand.SetAnchor(UIRoot, 0, 0, 0, 0);
+            boxing.leftBand.rightAnchor.relative = 0f;
+            boxing.rightBand.SetAnchor(UIRoot, 0, 0, 0, 0);
+            boxing.rightBand.leftAnchor.relative = 1f;
+            view = new GameObject("View").AddComponent<UIWidget>();
+            view.SetAnchor(UIRoot, 0, 0, 0, 0);
+            view.gameObject.AddComponent<WidgetAspectRatio>();
+        });
 
         Assert.Equal(320, boxing.leftBand.rightAnchor.absolute);
         Assert.Equal(-320, boxing.rightBand.leftAnchor.absolute);
-        var widget = view.GetComponent<UIWidget>();
-        Assert.Equal(320, widget.leftAnchor.absolute);
-        Assert.Equal(-320, widget.rightAnchor.absolute);
+        Assert.Equal(320, view.leftAnchor.absolute);
+        Assert.Equal(-320, view.rightAnchor.absolute);
     }
 }
