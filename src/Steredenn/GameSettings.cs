@@ -219,7 +219,7 @@ namespace Fenrirex.Steredenn
         }
 
         /// <summary>
-        /// ScreenFlashs keeps its own flag, which only its Enable and Disable set.
+        /// Passes the flashes setting to ScreenFlashs, whose own flag only Enable and Disable set.
         /// </summary>
         public void ApplyFlashs()
         {
