@@ -78,6 +78,7 @@ namespace Fenrirex {
 
 			private HealthDamageEffects effect;
 			private float effectCooldown;
+			private LaserInvincibilityScript laserShield;
 
 			/// <summary>
 			/// CanDamage may rewrite the incoming damage. With several subscribers, only the return
@@ -137,6 +138,7 @@ namespace Fenrirex {
 				sprite = GetComponentInChildren<SpriteRenderer>();
 				col = GetComponent<Collider2D>();
 				effect = null;
+				laserShield = GetComponentInChildren<LaserInvincibilityScript>();
 			}
 
 			void Start() {
@@ -233,6 +235,14 @@ namespace Fenrirex {
 				// and the events.
 				if (IsInvincible || hp <= 0)
 					return;
+
+				// An enemy laser (an enemy Energy shot) is dropped while the laser shield protects.
+				if (laserShield != null && UpgradesListScript.HasUpgrade(UpgradeType.InvincibilityLaser)) {
+					ShotScript laser = source != null ? source.GetComponent<ShotScript>() : null;
+					if (laser != null && laser.weaponClass == WeaponClass.Energy && laser.tag != gameObject.tag
+						&& laserShield.IsProtected())
+						return;
+				}
 
 				if (!allowDamages)
 					damageCount = 0.0f;

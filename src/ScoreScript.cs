@@ -135,6 +135,9 @@ public class ScoreScript : MonoBehaviour
 	public void LoseCombo(int amount)
 	{
 		PreviousCombo = Combo;
+		// The upgrade halves the loss, rounded up: a loss of 3 takes 2.
+		if(UpgradesListScript.HasUpgrade(UpgradeType.ScoreComboLossBonus))
+			amount = Mathf.CeilToInt(amount / 2f);
 		// Combo never drops below 1, so a large amount only resets it to the base factor.
 		Combo -= amount;
 		Combo = Mathf.Max(1, Combo);

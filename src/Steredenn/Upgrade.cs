@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 
 namespace Fenrirex.Steredenn {
     /// <summary>
@@ -69,9 +70,13 @@ namespace Fenrirex.Steredenn {
         #region Applying upgrades
         public virtual void ApplyUpgrade() {
             PlayerScript      player = PlayerManagerScript.Player1;
-            // Only the weapons present when this runs are found. A weapon created after the pick
-            // does not get the damage, rate or level changes below.
-            WeaponScript[]    weapons = MonoBehaviour.FindObjectsOfType<WeaponScript>() as WeaponScript[];
+            // The weapons found and the ship's two slots, active or not, get the weapon part now.
+            // A weapon the ship creates later gets it through ApplyToWeapon.
+            List<WeaponScript> weapons = new List<WeaponScript>(MonoBehaviour.FindObjectsOfType<WeaponScript>());
+            weapons.Add( player.Weapon1 );
+            weapons.Add( player.Weapon2 );
+            foreach( WeaponScript weapon in weapons )
+                ApplyToWeapon( weapon );
             ScoreScript       score = UnityEngine.Object.FindObjectOfType<ScoreScript>();
             BonusDropScript   supply = UnityEngine.Object.FindObjectOfType<BonusDropScript>();
 
@@ -80,13 +85,8 @@ namespace Fenrirex.Steredenn {
             // branch and log an error.
             switch( type ) {
                 case UpgradeType.DamageBonus:               // + 10% dégats (global)
-                    foreach( WeaponScript weapon in weapons )
-                        weapon.UpgradeDamages( this.value );
-                    break;
-
                 case UpgradeType.ReloadTimeBonus:           // -10% cooldown (global)
-                    foreach( WeaponScript weapon in weapons )
-                        weapon.UpgradeShootingRate( this.value );
+                    // weapon part only, in ApplyToWeapon
                     break; 
 
                 case UpgradeType.ShieldBreaker:                 // +1 damage contre les boucliers uniquement
@@ -155,7 +155,7 @@ namespace Fenrirex.Steredenn {
                     break;
 
                 case UpgradeType.ScoreComboLossBonus:
-                    // handled in ScoreScript.UpdateCombo
+                    // handled in ScoreScript.LoseCombo
                     break;
 
                 case UpgradeType.AllowOneMiss:
@@ -167,8 +167,8 @@ namespace Fenrirex.Steredenn {
                     break;
 
                 // The drop-rate types share one path. weaponClass picks which supply history is
-                // reset, and value2 (0.15 by default) is the damage bonus. value itself is not
-                // read here.
+                // reset, and value2 (0.15 by default) is the damage bonus, in ApplyToWeapon. value
+                // itself is not read here.
                 case UpgradeType.DropRateContactBonus:                  // +xx% d'apparition + degats pour Contact (supply)
                 case UpgradeType.DropRateHeavyBonus:                    // +xx% d'apparition + degats pour Heavy (supply)
                 case UpgradeType.DropRateEnergyBonus:                   // +xx% d'apparition + degats pour Energy (supply)
@@ -176,49 +176,14 @@ namespace Fenrirex.Steredenn {
                 case UpgradeType.DropRateBotsBonus:                     // +xx% d'apparition + degats pour Bot (supply & weapons)
                     if( supply != null )
                         supply.ResetHistoryForType( weaponClass );
-
-                    // This loop goes through every weapon found, whatever its class, unlike the
-                    // per-class loops below.
-                    foreach( WeaponScript weapon in weapons )
-                        weapon.UpgradeDamages( value2 );
                     break;
 
-                case UpgradeType.WeaponBulletBonus:     // +1 level for all Heavy weapons
-                    foreach( WeaponScript weapon in weapons )
-                        if( weapon.weaponClass == WeaponClass.Heavy )
-                            weapon.UpgradeClass();
-                    break;
-
-                case UpgradeType.WeaponEnergyBonus:     // +1 Energy level for all Energy weapons
-                    foreach( WeaponScript weapon in weapons )
-                        if( weapon.weaponClass == WeaponClass.Energy )
-                            weapon.UpgradeClass();
-                    break;
-
-                // Contact weapons get the damage bonus from value before their class level goes
-                // up.
-                case UpgradeType.WeaponContactBonus:    // +1 Contact level + damages for all Contact weapons
-                    foreach( WeaponScript weapon in weapons )
-                        if( weapon.weaponClass == WeaponClass.Contact ) {
-                            weapon.UpgradeDamages( value );
-                            weapon.UpgradeClass();
-                        }
-                    break;
-
-                case UpgradeType.WeaponHeavyBonus:      // +1 Heavy level for all Heavy weapons
-                    foreach( WeaponScript weapon in weapons )
-                        if( weapon.weaponClass == WeaponClass.Heavy )
-                            weapon.UpgradeClass();
-                    break;
-                
-                // Shield weapons go up one level, then their shooting rate is upgraded by value
-                // (0.2 by default).
-                case UpgradeType.WeaponShieldBonus:           // +1 Shield level +20% cadence for all Shield weapons
-                    foreach( WeaponScript weapon in weapons )
-                        if( weapon.weaponClass == WeaponClass.Shield ) {
-                            weapon.UpgradeClass();
-                            weapon.UpgradeShootingRate( this.value );
-                        }
+                case UpgradeType.WeaponBulletBonus:
+                case UpgradeType.WeaponEnergyBonus:
+                case UpgradeType.WeaponContactBonus:
+                case UpgradeType.WeaponHeavyBonus:
+                case UpgradeType.WeaponShieldBonus:
+                    // weapon part only, in ApplyToWeapon
                     break;
                     
             // An unknown type is only logged. The ApplyUpgradeSpecials call after the switch still
@@ -231,6 +196,75 @@ namespace Fenrirex.Steredenn {
             // Custom stuff handled here for the player. In other places, better to do it "upgrade" side.
             player.ApplyUpgradeSpecials( type );
 
+        }
+
+        /// <summary>
+        /// The weapons that already got the weapon part of this upgrade.
+        /// </summary>
+        [NonSerialized]
+        List<WeaponScript> upgradedWeapons;
+
+        /// <summary>
+        /// Gives the weapon the weapon part of this upgrade (damage, rate, class level), once.
+        /// </summary>
+        public void ApplyToWeapon( WeaponScript weapon ) {
+            if( upgradedWeapons == null )
+                upgradedWeapons = new List<WeaponScript>();
+            if( weapon == null || upgradedWeapons.Contains( weapon ) )
+                return;
+            upgradedWeapons.Add( weapon );
+
+            switch( type ) {
+                case UpgradeType.DamageBonus:               // + 10% dégats (global)
+                    weapon.UpgradeDamages( this.value );
+                    break;
+
+                case UpgradeType.ReloadTimeBonus:           // -10% cooldown (global)
+                    weapon.UpgradeShootingRate( this.value );
+                    break; 
+
+                // Every weapon, whatever its class, unlike the per-class cases below.
+                case UpgradeType.DropRateContactBonus:
+                case UpgradeType.DropRateHeavyBonus:
+                case UpgradeType.DropRateEnergyBonus:
+                case UpgradeType.DropRateBulletsBonus:
+                case UpgradeType.DropRateBotsBonus:
+                    weapon.UpgradeDamages( value2 );
+                    break;
+
+                case UpgradeType.WeaponBulletBonus:     // +1 level for all Heavy weapons
+                    if( weapon.weaponClass == WeaponClass.Heavy )
+                        weapon.UpgradeClass();
+                    break;
+
+                case UpgradeType.WeaponEnergyBonus:     // +1 Energy level for all Energy weapons
+                    if( weapon.weaponClass == WeaponClass.Energy )
+                        weapon.UpgradeClass();
+                    break;
+
+                // Contact weapons get the damage bonus from value before their class level goes
+                // up.
+                case UpgradeType.WeaponContactBonus:    // +1 Contact level + damages for all Contact weapons
+                    if( weapon.weaponClass == WeaponClass.Contact ) {
+                        weapon.UpgradeDamages( value );
+                        weapon.UpgradeClass();
+                    }
+                    break;
+
+                case UpgradeType.WeaponHeavyBonus:      // +1 Heavy level for all Heavy weapons
+                    if( weapon.weaponClass == WeaponClass.Heavy )
+                        weapon.UpgradeClass();
+                    break;
+                
+                // Shield weapons go up one level, then their shooting rate is upgraded by value
+                // (0.2 by default).
+                case UpgradeType.WeaponShieldBonus:           // +1 Shield level +20% cadence for all Shield weapons
+                    if( weapon.weaponClass == WeaponClass.Shield ) {
+                        weapon.UpgradeClass();
+                        weapon.UpgradeShootingRate( this.value );
+                    }
+                    break;
+            }
         }
         #endregion
 

@@ -7,7 +7,8 @@ namespace Fenrirex.Steredenn
 {
     /// <summary>
     /// Upgrade pickup that circles its spot once Pickable, can be taken only after Open(), and on
-    /// pickup records the unlock and plays a scripted sequence.
+    /// pickup records the unlock, adds the upgrade to the run, applies it and plays a scripted
+    /// sequence.
     /// </summary>
     public class UpgradePickableScript : PickableScript
     {
@@ -158,6 +159,10 @@ namespace Fenrirex.Steredenn
 
             // save
             GameSaveHandler.Save.unlocks.UnlockUpgrade(upgrade.type);
+
+            // the run owns it from now on
+            UpgradesListScript.instance.upgrades.Add(upgrade);
+            upgrade.ApplyUpgrade();
 
             StartCoroutine(PickedAnimation(player));
         }
