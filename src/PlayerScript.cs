@@ -25,6 +25,7 @@ public class PlayerScript : MonoBehaviour
     /// </summary>
     private const float BLINK_RATE = 0.08f;
     private const float SHIELD_BLINK_DURATION = 0.2f;
+    private const string UPGRADE_ANIMATION = "upgrade";
 
     private SpriteRenderer spriteRenderer;
     private SimpleAnimator animator;
@@ -370,7 +371,17 @@ public class PlayerScript : MonoBehaviour
         go.name = prefab.name;
         go.transform.parent = transform;
         go.transform.localPosition = prefab.transform.localPosition;
-        return go.GetComponent<WeaponScript>();
+        WeaponScript created = go.GetComponent<WeaponScript>();
+
+        // A weapon armed later gets the weapon part of each upgrade already owned.
+        if (UpgradesListScript.instance != null)
+        {
+            foreach (Upgrade upgrade in UpgradesListScript.instance.upgrades)
+            {
+                upgrade.ApplyToWeapon(created);
+            }
+        }
+        return created;
     }
 
     void StartWeapon(WeaponScript weapon)
@@ -499,6 +510,7 @@ public class PlayerScript : MonoBehaviour
         if (bonus != null)
         {
             TakeWeapon(bonus.weaponValue);
+            GameSaveHandler.Save.unlocks.UnlockWeapon(bonus.weaponValue, bonus.weaponClass);
         }
 
         pickable.Picked(this);
@@ -592,9 +604,31 @@ public class PlayerScript : MonoBehaviour
         EventEx.Raise(OnPause, false);
     }
 
+    /// <summary>
+    /// The part of an upgrade that the ship itself holds: its shields and its trigger.
+    /// </summary>
     public void ApplyUpgradeSpecials(UpgradeType type)
     {
-        throw new NotImplementedException();
+        switch (type)
+        {
+            case UpgradeType.MiniShield:
+                foreach (MinishieldScript minishield in GetComponentsInChildren<MinishieldScript>())
+                {
+                    minishield.UpgradePicked();
+                }
+                break;
+
+            case UpgradeType.InvincibilityLaser:
+                foreach (LaserInvincibilityScript laserShield in GetComponentsInChildren<LaserInvincibilityScript>())
+                {
+                    laserShield.UpgradePicked();
+                }
+                break;
+
+            case UpgradeType.OneShotPerPressConstraint:
+                AutoAttack = true;
+                break;
+        }
     }
 
     /// <summary>
@@ -602,7 +636,16 @@ public class PlayerScript : MonoBehaviour
     /// </summary>
     public void UpgradePickedAnimation(Action onEnd)
     {
-        throw new NotImplementedException();
+        SoundsBank.PlayOneShot(SoundsList.UpgradePicked, transform);
+
+        // onEnd follows the animation's length, even if another animation cuts it.
+        float duration = 0f;
+        if (animator != null && animator.Contains(UPGRADE_ANIMATION))
+        {
+            animator.Play(UPGRADE_ANIMATION, true, true);
+            duration = animator.Current.Duration;
+        }
+        StartCoroutine(Timer.Start(duration, onEnd));
     }
 
     public void ChangeWeaponAnimation(WeaponChassis from, WeaponChassis to)
@@ -657,6 +700,14 @@ public class PlayerScript : MonoBehaviour
     public void PrepareWarp()
     {
         StopAttacking();
+        foreach (MinishieldScript minishield in GetComponentsInChildren<MinishieldScript>())
+        {
+            minishield.Disable();
+        }
+        foreach (LaserInvincibilityScript laserShield in GetComponentsInChildren<LaserInvincibilityScript>())
+        {
+            laserShield.Disable();
+        }
         PlayAnimation("warpPrepare");
     }
 
@@ -669,6 +720,14 @@ public class PlayerScript : MonoBehaviour
     public void EndWarp(float duration)
     {
         PlayAnimation("warpEnd");
+        foreach (MinishieldScript minishield in GetComponentsInChildren<MinishieldScript>())
+        {
+            minishield.Enable();
+        }
+        foreach (LaserInvincibilityScript laserShield in GetComponentsInChildren<LaserInvincibilityScript>())
+        {
+            laserShield.Enable();
+        }
         StartCoroutine(Timer.Start(duration, () =>
         {
             if (animator != null)

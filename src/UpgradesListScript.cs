@@ -44,9 +44,20 @@ public class UpgradesListScript : MonoBehaviour
         return total;
     }
 
+    /// <summary>
+    /// Sum of the values of the owned drop-rate upgrades of that weapon class.
+    /// </summary>
     public static float GetWeaponDropRateBonusForClass(WeaponClass weaponClass)
     {
-        throw new NotImplementedException();
+        switch (weaponClass)
+        {
+            case WeaponClass.Bullets: return GetCumulatedValue(UpgradeType.DropRateBulletsBonus);
+            case WeaponClass.Energy: return GetCumulatedValue(UpgradeType.DropRateEnergyBonus);
+            case WeaponClass.Heavy: return GetCumulatedValue(UpgradeType.DropRateHeavyBonus);
+            case WeaponClass.Contact: return GetCumulatedValue(UpgradeType.DropRateContactBonus);
+            case WeaponClass.Bots: return GetCumulatedValue(UpgradeType.DropRateBotsBonus);
+            default: return 0f;
+        }
     }
 
     public static float GetBotsHPBonus()

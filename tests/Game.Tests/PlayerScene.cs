@@ -10,9 +10,11 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The Game scene as the player ship needs it, built as the engine would load it: the boot scene first (MenuScene.Boot:
 /// save, sounds, language), the run's weapons set by the menu (LevelGeneratorParameters), then the scene's objects and
-/// the player prefab (tag "Player", HealthScript, DamageOnCollisionScript, EffectsOnDeath, PlayerScript), the banks
-/// (WeaponBank: SMG, Shotgun, Laser; SpecialEffectsBank: Explosion, Impact (pooled), bonus), the camera, the scrolling
-/// layer, the score, the targeter, the rumbler and the GameUI weapon view. The keyboard device built from
+/// the player prefab (tag "Player", HealthScript, DamageOnCollisionWithUpgradeScript, EffectsOnDeath, PlayerScript,
+/// the mini shield and laser shield children), the banks (WeaponBank: SMG, Shotgun, Laser, MachineGun;
+/// SpecialEffectsBank: Explosion, Impact (pooled), ExplosionMedium-01, ContactShockwave, bonus), the camera, the
+/// scrolling layer, the score, the upgrades list, the supply (BonusDropScript), the targeter, the rumbler and the
+/// GameUI weapon view. The keyboard device built from
 /// PlayerKeyboardProfile drives the ship (arrows move, X shoots, C swaps, Space picks, P pauses).
 /// </summary>
 public static class PlayerScene
@@ -132,6 +134,8 @@ public static class PlayerScene
         new GameObject("Targeter").AddComponent<EnemyTargeter>();
         new GameObject("Players").AddComponent<PlayerManagerScript>();
         new GameObject("Rumbler").AddComponent<Rumbler>();
+        new GameObject("Upgrades").AddComponent<UpgradesListScript>();
+        new GameObject("Supply").AddComponent<BonusDropScript>();
 
         BuildBanks();
         BuildGameUI(uiRoot);
@@ -159,11 +163,15 @@ public static class PlayerScene
             Weapon("SMG", WeaponEnum.SMG, WeaponClass.Bullets, WeaponChassis.Bullets, bullet, 0.1f, 1, false),
             Weapon("Shotgun", WeaponEnum.Shotgun, WeaponClass.Bullets, WeaponChassis.Heavy, bullet, 0.5f, 5, true),
             Weapon("Laser", WeaponEnum.Laser, WeaponClass.Energy, WeaponChassis.Energy, bullet, 0.2f, 1, false),
+            Weapon("MachineGun", WeaponEnum.MachineGun, WeaponClass.Bullets, WeaponChassis.Bullets, bullet, 0.1f, 1, false),
         };
 
         var effects = new GameObject("Effects").AddComponent<SpecialEffectsBank>();
         effects.dataName = "Effects";
-        effects.sources = new List<SpecialEffectScript> { Effect("Explosion", false), Effect("Impact", true), Bonus() };
+        effects.sources = new List<SpecialEffectScript>
+        {
+            Effect("Explosion", false), Effect("Impact", true), Effect("ExplosionMedium-01", false), Effect("ContactShockwave", false), Bonus()
+        };
     }
 
     /// <summary>A launcher weapon: the weapon on its object, one launcher child shooting the shot prefab.</summary>
@@ -220,6 +228,14 @@ public static class PlayerScene
         return prefab.AddComponent<SpecialEffectScript>();
     }
 
+    /// <summary>An animator whose clips play three frames at 30 fps.</summary>
+    public static SimpleAnimator Animator(GameObject go, params string[] clips)
+    {
+        SimpleAnimator animator = go.AddComponent<SimpleAnimator>();
+        animator.clips = System.Array.ConvertAll(clips, name => new SimpleAnimation { name = name, frames = new Sprite[3], frameRate = 30f });
+        return animator;
+    }
+
     static void BuildGameUI(GameObject uiRoot)
     {
         var ui = new GameObject("GameUI");
@@ -263,8 +279,28 @@ public static class PlayerScene
         health.invincibleTimeInSeconds = 1f;
         health.effects = new HealthDamageEffects[0];
 
-        DamageOnCollisionScript contact = player.AddComponent<DamageOnCollisionScript>();
+        DamageOnCollisionWithUpgradeScript contact = player.AddComponent<DamageOnCollisionWithUpgradeScript>();
         contact.damagesToOthers = 5;
+
+        // The upgrades' shields: the mini shield bubble (its own body and trigger) and the laser shield.
+        var bubble = new GameObject("Minishield") { tag = "Player" };
+        bubble.transform.parent = player.transform;
+        bubble.transform.localPosition = Vector3.zero;
+        MinishieldScript minishield = bubble.AddComponent<MinishieldScript>();
+        minishield.sprite = bubble.AddComponent<SpriteRenderer>();
+        minishield.animator = Animator(bubble, "load", "hit", "reload");
+        minishield.rbody2d = bubble.AddComponent<Rigidbody2D>();
+        CircleCollider2D bubbleCollider = bubble.AddComponent<CircleCollider2D>();
+        bubbleCollider.radius = 0.6f;
+        bubbleCollider.isTrigger = true;
+        minishield.collider2d = bubbleCollider;
+        minishield.collisionScript = contact;
+        var laser = new GameObject("LaserShield");
+        laser.transform.parent = player.transform;
+        laser.transform.localPosition = Vector3.zero;
+        LaserInvincibilityScript laserShield = laser.AddComponent<LaserInvincibilityScript>();
+        laserShield.laserShieldSprite = laser.AddComponent<SpriteRenderer>();
+        laserShield.laserShieldAnimator = Animator(laser, "load", "hit");
 
         EffectsOnDeath effects = player.AddComponent<EffectsOnDeath>();
         effects.effects = new[] { new EffectOnDeath { name = "Explosion", minInstances = 1, maxInstances = 1 } };
