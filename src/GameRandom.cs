@@ -12,7 +12,16 @@ namespace Fenrirex
     /// </summary>
     public static class GameRandom
     {
-        private static readonly System.Random random = new System.Random();
+        private static System.Random random = new System.Random();
+
+        /// <summary>
+        /// Starts the sequence over from the seed, so a run with the same seed draws the same
+        /// backdrops, events and waves.
+        /// </summary>
+        public static void Reseed(int seed)
+        {
+            random = new System.Random(seed);
+        }
 
         /// <summary>
         /// An int from min (included) to max (excluded), so Range(0, list.Count) is a valid index.

@@ -217,9 +217,9 @@ namespace Fenrirex.Steredenn
             if (bg != null)
             {
                 CurrentBackground = bg;
-                // Boss backdrops are never queued, so they never take part in the no-repeat
-                // rotation.
-                if (!boss)
+                // Boss, intro and loop backdrops are never queued, so they never take part in the
+                // no-repeat rotation.
+                if (!boss && !intro)
                 {
                     usedBackgrounds.Enqueue(bg);
                 }

@@ -156,11 +156,11 @@ namespace Fenrirex.Steredenn
 
                 if (direction.y < 0f)
                 {
-                    limitLocation.y = topBorder;
+                    limitLocation.y = bottomBorder;
                 }
                 else if (direction.y > 0f)
                 {
-                    limitLocation.y = bottomBorder;
+                    limitLocation.y = topBorder;
                 }
 
                 var firstPart = backgroundParts.FirstOrDefault();
@@ -212,11 +212,11 @@ namespace Fenrirex.Steredenn
 
                             if (direction.y < 0f)
                             {
-                                newLocation = new Vector3(newLocation.x, Mathf.Max(newLocation.y, screenWorldSize.y - firstPart.bounds.size.y / 2f));
+                                newLocation = new Vector3(newLocation.x, Mathf.Max(newLocation.y, screenWorldSize.y + firstPart.bounds.size.y / 2f));
                             }
                             else if (direction.y > 0f)
                             {
-                                newLocation = new Vector3(newLocation.x, Mathf.Max(newLocation.y, screenWorldSize.y + firstPart.bounds.size.y / 2f));
+                                newLocation = new Vector3(newLocation.x, Mathf.Min(newLocation.y, -screenWorldSize.y - firstPart.bounds.size.y / 2f));
                             }
         
                             firstPart.transform.position = newLocation;

@@ -20,7 +20,7 @@ namespace Fenrirex.Steredenn
         /// </summary>
         private bool bonusGenerated;
 
-        private void Start()
+        protected override void StartMe()
         {
             health.CanDamage += CanDamage;
             foreach (var drop in dropSources)

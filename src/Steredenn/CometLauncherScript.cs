@@ -43,7 +43,7 @@ namespace Fenrirex.Steredenn {
 			}				
 			// Leaves time for the last rocks to finish before the launcher goes away.
 			yield return new WaitForSeconds(20);
-			Destroy(gameObject);
+			Disappear();
 		}
 		
 		// draw zone

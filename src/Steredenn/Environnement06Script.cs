@@ -73,7 +73,7 @@ namespace Fenrirex.Steredenn
 			
 			foreach(var effect in effects) {
 				if (effect != null) {
-					Destroy(effect);
+					SpecialEffectsBank.Remove(effect);
 				}
 			}
 			

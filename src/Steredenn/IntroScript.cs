@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Fenrirex.Steredenn
 {
@@ -13,9 +14,21 @@ namespace Fenrirex.Steredenn
         /// </summary>
         public GameObject background;
 
+        /// <summary>
+        /// Keeps this object and its backdrop across the load into "Game": the backdrop loader
+        /// takes the backdrop for the first level and its first scene clearing destroys the intro.
+        /// </summary>
         public void PlayIntroAndLaunchGame()
         {
-            throw new NotImplementedException();
+            DontDestroyOnLoad(gameObject);
+            if (background != null)
+            {
+                background.transform.parent = null;
+                DontDestroyOnLoad(background);
+            }
+
+            Logger.Log("INTRO - Launching the game", "default");
+            SceneManager.LoadScene("Game");
         }
     }
 }

@@ -9,5 +9,11 @@ namespace Fenrirex.Steredenn
     {
         public WaveType waveType;
         public WaveElement[] elements;
+
+        /// <summary>
+        /// Score multiplier of a random event wave while it runs, shown under the I18n key.
+        /// </summary>
+        public float eventMultiplier = 1f;
+        public string eventMultiplierNameKey = string.Empty;
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Fenrirex.Steredenn
@@ -9,11 +10,135 @@ namespace Fenrirex.Steredenn
     public class WaveScript : MonoBehaviour
     {
         /// <summary>
+        /// An enemy told to the wave, with its health kept to tell a kill from a miss once it is
+        /// gone.
+        /// </summary>
+        private class Entry
+        {
+            public GenericEnemyScript enemy;
+            public HealthScript health;
+            public bool gone;
+        }
+
+        /// <summary>
+        /// The wave played.
+        /// </summary>
+        public Wave wave;
+
+        private readonly List<Entry> enemies = new List<Entry>();
+        private List<EventScript> events;
+
+        /// <summary>
+        /// True once the wave is over (see Update).
+        /// </summary>
+        public bool IsEnded { get; private set; }
+
+        /// <summary>
+        /// Enemies counting for the perfect bonus.
+        /// </summary>
+        public int EnemiesToKill { get; private set; }
+
+        /// <summary>
+        /// Enemies counting for the perfect bonus that went away with hp left.
+        /// </summary>
+        public int EnemiesMissed { get; private set; }
+
+        /// <summary>
+        /// Plays the wave: a wave object at the camera's position holding a clone of each
+        /// element's prefab at the element's position.
+        /// </summary>
+        public static WaveScript Play(Wave wave)
+        {
+            var go = new GameObject(wave.name);
+            Vector3 camera = Camera.main != null ? Camera.main.transform.position : Vector3.zero;
+            go.transform.position = new Vector3(camera.x, camera.y, 0f);
+            var script = go.AddComponent<WaveScript>();
+            script.wave = wave;
+
+            if (wave.elements != null)
+            {
+                foreach (WaveElement element in wave.elements)
+                {
+                    GameObject instance = Instantiate(element.prefab);
+                    instance.transform.parent = go.transform;
+                    instance.transform.localPosition = element.position;
+                }
+            }
+
+            Logger.Log("WAVE - " + wave.name + " (" + wave.waveType + ")", "default");
+            return script;
+        }
+
+        void Start()
+        {
+            events = new List<EventScript>(GetComponentsInChildren<EventScript>());
+        }
+
+        void Update()
+        {
+            if (IsEnded)
+            {
+                return;
+            }
+
+            bool labyrinth = wave != null && wave.waveType == WaveType.Labyrinth;
+            bool left = false;
+            foreach (Entry entry in enemies)
+            {
+                if (entry.enemy == null)
+                {
+                    if (!entry.gone)
+                    {
+                        entry.gone = true;
+                        if (entry.enemy.countForPerfect && entry.health != null && entry.health.hp > 0f)
+                        {
+                            EnemiesMissed++;
+                        }
+                    }
+                }
+                else if (labyrinth ? entry.enemy.countForWaveEndInLabyrinths : entry.enemy.countForWaveEnd)
+                {
+                    left = true;
+                }
+            }
+
+            WaveType type = wave != null ? wave.waveType : WaveType.KillAll;
+            if (type == WaveType.Cosmetic)
+            {
+                IsEnded = true;
+            }
+            else if (type == WaveType.RandomEvent)
+            {
+                IsEnded = events.Count == 0;
+            }
+            else
+            {
+                IsEnded = !left;
+            }
+        }
+
+        /// <summary>
         /// Called from each child enemy's start, while the enemy is still disabled.
         /// </summary>
         public void TriggerWave(GenericEnemyScript enemy)
         {
-            throw new NotImplementedException();
+            if (enemies.Exists(e => ReferenceEquals(e.enemy, enemy)))
+            {
+                return;
+            }
+            enemies.Add(new Entry { enemy = enemy, health = enemy.GetComponent<HealthScript>() });
+            if (enemy.countForPerfect)
+            {
+                EnemiesToKill++;
+            }
+        }
+
+        /// <summary>
+        /// An event of this wave is over; returns whether it was one of them.
+        /// </summary>
+        public bool EventIsEnded(EventScript eventScript)
+        {
+            return events != null && events.Remove(eventScript);
         }
     }
 }
