@@ -78,6 +78,11 @@ namespace Fenrirex.Steredenn
         {
             if (IsEnded)
             {
+                // Kept while something it spawned is still there.
+                if (transform.childCount == 0)
+                {
+                    Destroy(gameObject);
+                }
                 return;
             }
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using Fenrirex.BulletML;
 using Fenrirex.Steredenn;
 using UnityEngine;
@@ -57,5 +58,51 @@ public static class EnemyBuilder
         var script = enemy.AddComponent<SimpleEnemyScript>();
         enemy.SetActive(true);
         return script;
+    }
+
+    /// <summary>A step of a path: the move, then the pause; attacking on the way and/or during the pause.</summary>
+    public static PatternPoint Point(float x, float y, float pause = 0f, bool attackMoving = false, bool attackPaused = false)
+    {
+        return new PatternPoint { relativePosition = new Vector2(x, y), pauseDuration = pause, attackWhileMoving = attackMoving, attackOnPause = attackPaused };
+    }
+
+    /// <summary>
+    /// An EnemyScript ship as its prefab holds it (tag "Enemy", box collider, points, health, behavior), placed at the
+    /// position of its wave element, following the path at speed; with a pattern, a "gun" child fires it.
+    /// </summary>
+    public static T PathEnemy<T>(string name, Vector3 position, float hp, float speed, string pattern, params PatternPoint[] path) where T : EnemyScript
+    {
+        GameObject prefab = PlayerScene.Prefab(name, "Enemy");
+        prefab.transform.position = position;
+        prefab.AddComponent<SpriteRenderer>();
+        prefab.AddComponent<SimpleAnimator>();
+        prefab.AddComponent<BoxCollider2D>();
+        prefab.AddComponent<ScoreValues>().points = 50;
+        HealthScript health = prefab.AddComponent<HealthScript>();
+        health.hp = hp;
+        health.effects = new HealthDamageEffects[0];
+        BehaviorScript behavior = prefab.AddComponent<BehaviorScript>();
+        behavior.speed = speed;
+        behavior.behavior = new EntityBehavior { points = path.ToList() };
+        if (pattern != null)
+        {
+            PlayerScene.Prefab("gun", "Enemy", prefab).AddComponent<BulletSourceScript>().xmlFile = new TextAsset(pattern);
+        }
+        return prefab.AddComponent<T>();
+    }
+
+    public static GameObject PathEnemy(string name, Vector3 position, float hp, float speed, params PatternPoint[] path)
+    {
+        return PathEnemy<EnemyScript>(name, position, hp, speed, null, path).gameObject;
+    }
+
+    /// <summary>The enemies bank's cargo: a CargoScript crossing the screen from the right, dropping nothing.</summary>
+    public static EnemyType Cargo(string name, ShipEnum ship)
+    {
+        CargoScript cargo = PathEnemy<CargoScript>(name, Vector3.zero, 5f, 4f, null, Point(-30f, 0f));
+        cargo.dropSources = new CargoDrop[0];
+        EnemyType type = cargo.gameObject.AddComponent<EnemyType>();
+        type.shipType = ship;
+        return type;
     }
 }

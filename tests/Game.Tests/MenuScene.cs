@@ -100,8 +100,13 @@ public class MenuScene : IDisposable
     /// </summary>
     public T Panel<T>(string name) where T : MonoBehaviour
     {
+        return Panel<T>(name, UIRoot.transform);
+    }
+
+    public static T Panel<T>(string name, Transform parent) where T : MonoBehaviour
+    {
         var go = new GameObject(name);
-        go.transform.parent = UIRoot.transform;
+        go.transform.parent = parent;
         T panel = go.AddComponent<T>();
         foreach (FieldInfo field in typeof(T).GetFields())
         {

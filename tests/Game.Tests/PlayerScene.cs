@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using Fenrirex;
@@ -38,8 +39,24 @@ public static class PlayerScene
         LevelGeneratorParameters.SetGameParameters(0, 1, false, false, WeaponEnum.SMG, weapon2, true, false, null);
         Engine.Frame(Step);
 
-        Engine.RegisterScene("Game", Build);
+        Register();
         SceneManager.LoadScene("Game");
+        return Drive();
+    }
+
+    /// <summary>Registers the Game scene: these objects, then what rest adds.</summary>
+    public static void Register(Action rest = null)
+    {
+        Engine.RegisterScene("Game", () =>
+        {
+            Build();
+            rest?.Invoke();
+        });
+    }
+
+    /// <summary>Once the Game scene is loaded: the keyboard drives the ship, which has started after one frame.</summary>
+    public static PlayerScript Drive()
+    {
         Player = Object.FindObjectOfType<PlayerScript>();
         Score = Object.FindObjectOfType<ScoreScript>();
         Keyboard = new UnityInputDevice(new PlayerKeyboardProfile());
@@ -195,7 +212,7 @@ public static class PlayerScene
     }
 
     /// <summary>An effect that plays three frames and ends.</summary>
-    static SpecialEffectScript Effect(string name, bool pooled)
+    public static SpecialEffectScript Effect(string name, bool pooled)
     {
         GameObject prefab = Prefab(name, "Untagged");
         prefab.AddComponent<SpriteRenderer>();

@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Fenrirex;
+using Fenrirex.Steredenn;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// The Game scene with its run (PlayerScene's objects plus the level's): the wave bank, the cargo in the enemies bank,
+/// the backdrops (bank "Env1", "Env2"; special "Intro", "Boss", "Loop") and their loader, the hyperspace effects, the
+/// GameUI's warning bands, victory and HUD, the upgrade list, the game over panel and the LevelGenerator with the
+/// boss waves. Each load boots on a fresh save.
+/// </summary>
+public static class LevelScene
+{
+    public static LevelGenerator Generator { get; private set; }
+
+    public static BackgroundLoaderScript Backdrops { get; private set; }
+
+    public static GameOverPanel GameOver { get; private set; }
+
+    public static string DataPath { get; private set; }
+
+    /// <summary>The run's menu parameters: seed 1, run 1, scores saved, cargos allowed.</summary>
+    public static void PlainRun()
+    {
+        LevelGeneratorParameters.SetGameParameters(1, 1, true, false, WeaponEnum.SMG, WeaponEnum.None, true, false, null);
+    }
+
+    /// <summary>Boots, sets the parameters (PlainRun by default), loads the Game scene; the ship has started.</summary>
+    public static PlayerScript Load(Wave[] bank, Wave[] bosses, Action<LevelGenerator> setup = null, Action parameters = null)
+    {
+        Boot();
+        (parameters ?? PlainRun)();
+        Engine.Frame(PlayerScene.Step);
+        Register(bank, bosses, setup);
+        SceneManager.LoadScene("Game");
+        return PlayerScene.Drive();
+    }
+
+    public static void Boot()
+    {
+        DataPath = Directory.CreateTempSubdirectory("steredenn-level").FullName;
+        MenuScene.Boot(DataPath);
+    }
+
+    public static void Register(Wave[] bank, Wave[] bosses, Action<LevelGenerator> setup = null)
+    {
+        PlayerScene.Register(() => Build(bank, bosses, setup));
+    }
+
+    /// <summary>Frames until the condition holds (false after the limit).</summary>
+    public static bool Until(Func<bool> condition, int limit = 3000)
+    {
+        for (int i = 0; i < limit && !condition(); i++)
+        {
+            Engine.Frame(PlayerScene.Step);
+        }
+        return condition();
+    }
+
+    public static Wave Wave(string name, WaveType type, params GameObject[] enemies)
+    {
+        var wave = new Wave { name = name, waveType = type };
+        wave.elements = enemies.Select(e => new WaveElement { prefab = e, position = e.transform.position }).ToArray();
+        return wave;
+    }
+
+    public static BackgroundScript Backdrop(string name, bool special = false)
+    {
+        GameObject prefab = PlayerScene.Prefab(name, "Untagged");
+        prefab.AddComponent<SpriteRenderer>();
+        BackgroundScript backdrop = prefab.AddComponent<BackgroundScript>();
+        backdrop.isSpecial = special;
+        return backdrop;
+    }
+
+    static void Build(Wave[] bank, Wave[] bosses, Action<LevelGenerator> setup)
+    {
+        Object.FindObjectOfType<Camera>().gameObject.AddComponent<CC_RGBSplit>();
+        EnemyBuilder.BulletManager("bullet");
+
+        var waves = new GameObject("Waves").AddComponent<WaveBank>();
+        waves.dataName = "Waves";
+        waves.sources = bank.ToList();
+
+        var enemies = new GameObject("Enemies").AddComponent<EnemiesPrefabsBank>();
+        enemies.dataName = "Enemies";
+        enemies.sources = new List<EnemyType> { EnemyBuilder.Cargo("Cargo", ShipEnum.Cargo), EnemyBuilder.Cargo("CargoDouble", ShipEnum.CargoDouble) };
+
+        var backdrops = new GameObject("Backgrounds").AddComponent<BackgroundBank>();
+        backdrops.dataName = "Backgrounds";
+        backdrops.sources = new List<BackgroundScript> { Backdrop("Env1"), Backdrop("Env2") };
+        backdrops.sources[1].backgroundScoreMultipler = 2f;
+        backdrops.sources[1].backgroundMultiplerNameKey = "Over_Label_Loop";
+        Backdrops = new GameObject("Background").AddComponent<BackgroundLoaderScript>();
+        Backdrops.introBackground = Backdrop("Intro", true);
+        Backdrops.bossBackground = Backdrop("Boss", true);
+        Backdrops.loopBackground = Backdrop("Loop", true);
+        Backdrops.firstEnv = "Env1";
+
+        // The hyperspace runs on its lightspeed layer.
+        SpecialEffectScript lightspeed = PlayerScene.Effect("Lightspeed", false);
+        lightspeed.gameObject.AddComponent<BackgroundScrollingScript>().speed = 1f;
+        Object.FindObjectOfType<SpecialEffectsBank>().sources.Add(lightspeed);
+
+        BuildGameUI();
+        if (Object.FindObjectOfType<UpgradesListScript>() == null)
+        {
+            new GameObject("Upgrades").AddComponent<UpgradesListScript>();
+        }
+
+        var generator = new GameObject("Level");
+        Generator = generator.AddComponent<LevelGenerator>();
+        Generator.bossWaves = bosses;
+        Generator.wavesPerLevel = 1;
+        Generator.cargosPerLevel = 0;
+        Generator.gameOverPanel = GameOver;
+        setup?.Invoke(Generator);
+    }
+
+    static void BuildGameUI()
+    {
+        GameUI ui = Object.FindObjectOfType<GameUI>();
+        ui.warningPanel = Child<WarningWidget>(ui.gameObject, "Warning");
+        ui.warningPanel.topBand = Child<UISprite>(ui.warningPanel.gameObject, "Top");
+        ui.warningPanel.bottomBand = Child<UISprite>(ui.warningPanel.gameObject, "Bottom");
+        ui.warningPanel.titleBand = Child<UISprite>(ui.warningPanel.gameObject, "Title");
+        ui.warningPanel.h1 = Child<UILabel>(ui.warningPanel.gameObject, "H1");
+        ui.warningPanel.h2 = Child<UILabel>(ui.warningPanel.gameObject, "H2");
+        ui.warningPanel.h3 = Child<UILabel>(ui.warningPanel.gameObject, "H3");
+        ui.victoryWidget = Child<VictoryWidget>(ui.gameObject, "Victory");
+        ui.victoryWidget.textLabel = Child<UILabel>(ui.victoryWidget.gameObject, "Text");
+        ui.victoryWidget.fadeScreenSprite = Child<UISprite>(ui.victoryWidget.gameObject, "Fade");
+        ui.hudView = Child<GameUIHUDWidget>(ui.gameObject, "HUD");
+        UIWidget health = Child<UIWidget>(ui.hudView.gameObject, "Health");
+        Child<UI2DSprite>(health.gameObject, "Bar");
+        ui.hudView.healthBlock = health.gameObject.AddComponent<GameUIBlockWidget>();
+
+        GameOver = MenuScene.Panel<GameOverPanel>("GameOver", ui.transform);
+        GameOver.gameObject.SetActive(false);
+    }
+
+    static T Child<T>(GameObject parent, string name) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.parent = parent.transform;
+        return go.AddComponent<T>();
+    }
+}
