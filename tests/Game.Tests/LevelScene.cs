@@ -140,8 +140,29 @@ public static class LevelScene
         Child<UI2DSprite>(health.gameObject, "Bar");
         ui.hudView.healthBlock = health.gameObject.AddComponent<GameUIBlockWidget>();
 
-        GameOver = MenuScene.Panel<GameOverPanel>("GameOver", ui.transform);
-        GameOver.gameObject.SetActive(false);
+        GameOver = BuildGameOver(ui.transform);
+    }
+
+    /// <summary>The game over panel as its prefab holds it, inactive: buttons sliding in, views fading in, the sliders.</summary>
+    static GameOverPanel BuildGameOver(Transform parent)
+    {
+        GameOverPanel panel = MenuScene.Panel<GameOverPanel>("GameOver", parent);
+        panel.gameObject.SetActive(false);
+        ScorePanel scores = MenuScene.Panel<ScorePanel>("Scores", parent);
+        scores.gameObject.SetActive(false);
+        panel.scoresPanel = scores;
+        foreach (UIWidget button in new[] { panel.restartButton, panel.scoresButton, panel.menuButton })
+        {
+            button.gameObject.AddComponent<UIButton>();
+            button.gameObject.AddComponent<TweenDeltaPosition>();
+            Child<UILabel>(button.gameObject, "Label");
+        }
+        panel.scoreView.gameObject.AddComponent<TweenAlpha>();
+        panel.sliderView.gameObject.AddComponent<TweenAlpha>();
+        panel.recapView.gameObject.AddComponent<TweenScale>();
+        panel.sliderProgress = Child<UISlider>(panel.sliderView.gameObject, "Progress");
+        panel.sliderThumb = Child<UISlider>(panel.sliderView.gameObject, "Thumb");
+        return panel;
     }
 
     static T Child<T>(GameObject parent, string name) where T : Component

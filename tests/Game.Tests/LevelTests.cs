@@ -153,4 +153,137 @@ public class LevelTests
         Assert.Equal(string.Empty, PlayerScene.Score.WaveBonusType);
         Assert.Empty(Engine.Exceptions);
     }
+
+    [Fact]
+    public void WhenTheShipDiesTheWavesStopAndTheRunIsScoredSavedSentAndOver()
+    {
+        GameObject target = PathEnemy("Target", new Vector3(3f, 0f), 1f, 1f, Point(0f, 0f, 999f));
+        LevelScene.Load(new[] { LevelScene.Wave("Target", WaveType.KillAll, target) }, new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) },
+            generator => generator.wavesPerLevel = 2);
+        // The first target's wave commits 50 points; the second falls at combo 3, and the ship dies before its wave ends.
+        Engine.PressKey(KeyCode.X);
+        Assert.True(LevelScene.Until(() => PlayerScene.Score.TotalWave == 150));
+        Engine.ReleaseKey(KeyCode.X);
+        PlayerScene.Player.Health.Kill(null);
+
+        PlayerScene.Frames(2);
+        LeaderboardEntry last = LevelScene.Generator.LastScore;
+        Assert.Equal((200L, 1, 1, WeaponEnum.SMG, WeaponEnum.None, 1), (last.points, last.level, last.run, last.wpn1, last.wpn2, last.seed));
+        Assert.Equal(1, GameSaveHandler.Save.game.bestLevel);
+        Assert.True(GameSaveHandler.Save.game.totalPlayTime > 0.5f);
+        Assert.Same(last, GameServices.LeaderboardService.LastScore);
+        Assert.True(LevelScene.GameOver.gameObject.activeInHierarchy);
+        PlayerScene.Frames(120);
+        Assert.Empty(Engine.Exceptions);
+        Assert.Equal("COMBO x3   0 LOOPS", LevelScene.GameOver.dataLabel.text);
+        Assert.True(LevelScene.GameOver.scoreView.gameObject.activeSelf);
+        Assert.Equal(0f, GameUI.instance.hudView.healthBlock.GetComponent<UIWidget>().alpha);
+        Assert.Equal(50, PlayerScene.Score.Total);
+        Assert.Null(CurrentWave());
+
+        LeaderboardEntry best = null;
+        GameServices.LeaderboardService.GetBestScoreForCurrentUser(entry => best = entry);
+        Assert.True(LevelScene.Until(() => best != null, 10));
+        Assert.True(best.points >= 200);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AfterTheLoopsLastBossTheNextRunStartsOnTheLoopBackdropWithStrongerEnemies()
+    {
+        GameObject guard = PathEnemy("Guard", new Vector3(5f, -3f), 1f, 1f, Point(0f, 0f, 999f));
+        guard.AddComponent<LoopScript>().suicideBulletsCount = 0;
+        LevelScene.Load(new[] { LevelScene.Wave("Guards", WaveType.KillAll, guard) }, new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) });
+        Assert.True(LevelScene.Until(() => Object.FindObjectOfType<LoopScript>() != null));
+        Assert.Equal(1f, Object.FindObjectOfType<LoopScript>().GetComponent<HealthScript>().hp);
+        Object.FindObjectOfType<LoopScript>().GetComponent<HealthScript>().Kill(null);
+        Assert.True(LevelScene.Until(() => CurrentWave()?.wave.name == "Boss"));
+
+        Object.FindObjectOfType<EnemyScript>().Health.Kill(null);
+        Assert.True(LevelScene.Until(() => LevelScene.Generator.Run == 2, 10));
+        Assert.Equal(1, LevelScene.Generator.Level);
+        Assert.True(GameUI.instance.victoryWidget.gameObject.activeSelf);
+        Assert.Equal(2, GameSaveHandler.Save.game.bestRun);
+        Assert.True(LevelScene.Until(() => LevelScene.Backdrops.CurrentBackground == LevelScene.Backdrops.loopBackground, 600));
+        Assert.True(LevelScene.Until(() => !GameUI.instance.victoryWidget.gameObject.activeSelf, 600));
+
+        Assert.True(LevelScene.Until(() => Object.FindObjectOfType<LoopScript>() != null, 600));
+        Assert.Equal(11f, Object.FindObjectOfType<LoopScript>().GetComponent<HealthScript>().hp);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheIntroFromTheControlsPanelCarriesItsBackdropIntoTheFirstLevelUntilTheFirstJump()
+    {
+        using var menu = new MenuScene();
+        IntroScript intro = null;
+        ControlsPanel controls = null;
+        menu.Load("Menu", () =>
+        {
+            intro = new GameObject("Intro").AddComponent<IntroScript>();
+            intro.background = new GameObject("Menu backdrop");
+            intro.background.AddComponent<BackgroundScript>();
+            controls = menu.Panel<ControlsPanel>("Controls");
+            controls.introScript = intro;
+        });
+        LevelScene.Register(new[] { LevelScene.Wave("Drifters", WaveType.KillAll, PathEnemy("Drifter", new Vector3(9f, 3f), 1f, 30f, Point(-40f, 0f))) },
+            new[] { LevelScene.Wave("Boss1", WaveType.Boss, Boss("Boss1")), LevelScene.Wave("Boss2", WaveType.Boss, Boss("Boss2")) });
+
+        controls.StartGame();
+        Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Assert.False(GameUI.instance.hudView.gameObject.activeSelf);
+        PlayerScene.Drive();
+        Assert.True(intro != null && intro.background != null);
+        Assert.Equal(new[] { intro.background }, Object.FindObjectsOfType<BackgroundScript>().Select(b => b.gameObject));
+
+        Assert.True(LevelScene.Until(() => CurrentWave()?.wave.name == "Boss1"));
+        Assert.True(GameUI.instance.hudView.gameObject.activeSelf);
+        Assert.True(intro != null);
+        Object.FindObjectOfType<EnemyScript>().Health.Kill(null);
+        Assert.True(LevelScene.Until(() => intro == null, 600));
+        Assert.True(LevelScene.Until(() => intro.background == null, 600));
+        Assert.Equal(2, LevelScene.Generator.Level);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Theory]
+    [InlineData(-1f, 0f)]
+    [InlineData(0f, 1f)]
+    public void ALoopingLayerRecyclesItsPartsSoTheScreenStaysCovered(float dx, float dy)
+    {
+        EnemyBuilder.Camera();
+        var layer = new GameObject("Stars").AddComponent<BackgroundScrollingScript>();
+        layer.direction = new Vector2(dx, dy);
+        layer.speed = 0.1f;
+        layer.isLooping = true;
+        layer.transform.position = dx != 0f ? new Vector3(-8f, 0f) : new Vector3(0f, 6f);
+        var texture = new Texture2D(800, 800);
+        var parts = new List<SpriteRenderer>();
+        for (int i = 0; i < 4; i++)
+        {
+            var part = new GameObject("Part" + i);
+            part.transform.parent = layer.transform;
+            // Side by side along the scroll, the first past the screen's edge where the scroll ends: 8 wide, or 4 high.
+            part.transform.localPosition = dx != 0f ? new Vector3(8f * i, 0f) : new Vector3(0f, -4f * i);
+            SpriteRenderer sprite = part.AddComponent<SpriteRenderer>();
+            sprite.sprite = Sprite.Create(texture, new Rect(0f, 0f, dx != 0f ? 800f : 1800f, dx != 0f ? 1000f : 400f), new Vector2(0.5f, 0.5f));
+            parts.Add(sprite);
+        }
+
+        Rect view = UnityEngine.Camera.main.GetRect();
+        for (int frame = 0; frame < 400; frame++)
+        {
+            Engine.Frame(PlayerScene.Step);
+            float covered = dx != 0f ? view.xMin : view.yMin;
+            foreach (Bounds b in parts.Select(p => p.bounds).OrderBy(b => dx != 0f ? b.min.x : b.min.y))
+            {
+                if ((dx != 0f ? b.min.x : b.min.y) <= covered + 0.01f)
+                {
+                    covered = Mathf.Max(covered, dx != 0f ? b.max.x : b.max.y);
+                }
+            }
+            Assert.True(covered >= (dx != 0f ? view.xMax : view.yMax), "uncovered at frame " + frame);
+        }
+        Assert.Empty(Engine.Exceptions);
+    }
 }
