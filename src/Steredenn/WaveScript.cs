@@ -11,7 +11,7 @@ namespace Fenrirex.Steredenn
     {
         /// <summary>
         /// An enemy told to the wave, with its health kept to tell a kill from a miss once it is
-        /// gone.
+        /// gone (its fields can still be read then).
         /// </summary>
         private class Entry
         {
@@ -95,7 +95,7 @@ namespace Fenrirex.Steredenn
                     if (!entry.gone)
                     {
                         entry.gone = true;
-                        if (entry.enemy.countForPerfect && entry.health != null && entry.health.hp > 0f)
+                        if (entry.enemy.countForPerfect && !ReferenceEquals(entry.health, null) && entry.health.hp > 0f)
                         {
                             EnemiesMissed++;
                         }

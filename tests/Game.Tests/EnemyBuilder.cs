@@ -99,7 +99,7 @@ public static class EnemyBuilder
     /// <summary>The enemies bank's cargo: a CargoScript crossing the screen from the right, dropping nothing.</summary>
     public static EnemyType Cargo(string name, ShipEnum ship)
     {
-        CargoScript cargo = PathEnemy<CargoScript>(name, Vector3.zero, 5f, 4f, null, Point(-30f, 0f));
+        CargoScript cargo = PathEnemy<CargoScript>(name, Vector3.zero, 5f, 20f, null, Point(-30f, 0f));
         cargo.dropSources = new CargoDrop[0];
         EnemyType type = cargo.gameObject.AddComponent<EnemyType>();
         type.shipType = ship;

@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 /// The Game scene with its run (PlayerScene's objects plus the level's): the wave bank, the cargo in the enemies bank,
 /// the backdrops (bank "Env1", "Env2"; special "Intro", "Boss", "Loop") and their loader, the hyperspace effects, the
 /// GameUI's warning bands, victory and HUD, the upgrade list, the game over panel and the LevelGenerator with the
-/// boss waves. Each load boots on a fresh save.
+/// boss waves (none without them). Env2 has plasma jets; Boss doubles the score. Each load boots on a fresh save.
 /// </summary>
 public static class LevelScene
 {
@@ -24,17 +24,17 @@ public static class LevelScene
 
     public static string DataPath { get; private set; }
 
-    /// <summary>The run's menu parameters: seed 1, run 1, scores saved, cargos allowed.</summary>
-    public static void PlainRun()
+    /// <summary>The run's menu parameters: the seed (1 by default), run 1, scores saved, cargos allowed.</summary>
+    public static void PlainRun(int seed = 1)
     {
-        LevelGeneratorParameters.SetGameParameters(1, 1, true, false, WeaponEnum.SMG, WeaponEnum.None, true, false, null);
+        LevelGeneratorParameters.SetGameParameters(seed, 1, true, false, WeaponEnum.SMG, WeaponEnum.None, true, false, null);
     }
 
     /// <summary>Boots, sets the parameters (PlainRun by default), loads the Game scene; the ship has started.</summary>
     public static PlayerScript Load(Wave[] bank, Wave[] bosses, Action<LevelGenerator> setup = null, Action parameters = null)
     {
         Boot();
-        (parameters ?? PlainRun)();
+        (parameters ?? (() => PlainRun()))();
         Engine.Frame(PlayerScene.Step);
         Register(bank, bosses, setup);
         SceneManager.LoadScene("Game");
@@ -78,6 +78,19 @@ public static class LevelScene
         return backdrop;
     }
 
+    /// <summary>A backdrop whose plasma jets burst every half second.</summary>
+    static BackgroundScript PlasmaBackdrop(string name)
+    {
+        GameObject prefab = PlayerScene.Prefab(name, "Untagged");
+        prefab.AddComponent<SpriteRenderer>();
+        Environnement06Script backdrop = prefab.AddComponent<Environnement06Script>();
+        backdrop.halos = new List<Transform>();
+        backdrop.plasmaJet01Position = PlayerScene.Prefab("Jet1", "Untagged", prefab).transform;
+        backdrop.plasmaJet02Position = PlayerScene.Prefab("Jet2", "Untagged", prefab).transform;
+        backdrop.plasmaJet01Rate = backdrop.plasmaJet02Rate = 0.5f;
+        return backdrop;
+    }
+
     static void Build(Wave[] bank, Wave[] bosses, Action<LevelGenerator> setup)
     {
         Object.FindObjectOfType<Camera>().gameObject.AddComponent<CC_RGBSplit>();
@@ -93,19 +106,26 @@ public static class LevelScene
 
         var backdrops = new GameObject("Backgrounds").AddComponent<BackgroundBank>();
         backdrops.dataName = "Backgrounds";
-        backdrops.sources = new List<BackgroundScript> { Backdrop("Env1"), Backdrop("Env2") };
-        backdrops.sources[1].backgroundScoreMultipler = 2f;
-        backdrops.sources[1].backgroundMultiplerNameKey = "Over_Label_Loop";
+        backdrops.sources = new List<BackgroundScript> { Backdrop("Env1"), PlasmaBackdrop("Env2") };
         Backdrops = new GameObject("Background").AddComponent<BackgroundLoaderScript>();
         Backdrops.introBackground = Backdrop("Intro", true);
         Backdrops.bossBackground = Backdrop("Boss", true);
+        Backdrops.bossBackground.backgroundScoreMultipler = 2f;
+        Backdrops.bossBackground.backgroundMultiplerNameKey = "Over_Label_Loop";
         Backdrops.loopBackground = Backdrop("Loop", true);
         Backdrops.firstEnv = "Env1";
 
-        // The hyperspace runs on its lightspeed layer.
+        // The hyperspace runs on its lightspeed layer; Env2's plasma jets last.
         SpecialEffectScript lightspeed = PlayerScene.Effect("Lightspeed", false);
         lightspeed.gameObject.AddComponent<BackgroundScrollingScript>().speed = 1f;
-        Object.FindObjectOfType<SpecialEffectsBank>().sources.Add(lightspeed);
+        List<SpecialEffectScript> effects = Object.FindObjectOfType<SpecialEffectsBank>().sources;
+        effects.Add(lightspeed);
+        foreach (string jet in new[] { "PlasmaJet", "PlasmaJet02" })
+        {
+            SpecialEffectScript effect = PlayerScene.Effect(jet, false);
+            effect.GetComponent<SimpleAnimator>().destroyAtEnd = false;
+            effects.Add(effect);
+        }
 
         BuildGameUI();
         if (Object.FindObjectOfType<UpgradesListScript>() == null)
@@ -113,6 +133,10 @@ public static class LevelScene
             new GameObject("Upgrades").AddComponent<UpgradesListScript>();
         }
 
+        if (bosses == null)
+        {
+            return;
+        }
         var generator = new GameObject("Level");
         Generator = generator.AddComponent<LevelGenerator>();
         Generator.bossWaves = bosses;

@@ -83,23 +83,30 @@ public class LevelTests
     public void ALevelPlaysItsBankWavesACargoAndItsBossThenJumpsToLevelTwoAndSavesIt()
     {
         GameObject drifter = PathEnemy("Drifter", new Vector3(9f, 3f), 1f, 30f, Point(-40f, 0f));
+        GameObject wind = PlayerScene.Prefab("Wind", "Untagged");
+        wind.AddComponent<SolarWindScript>().duration = 999f;
         GameObject boss = Boss("Boss1");
-        LevelScene.Load(new[] { LevelScene.Wave("Drifters", WaveType.KillAll, drifter) },
+        LevelScene.Load(new[] { LevelScene.Wave("Drifters", WaveType.KillAll, drifter), LevelScene.Wave("Wind", WaveType.Cosmetic, wind) },
             new[] { LevelScene.Wave("Boss1", WaveType.Boss, boss), LevelScene.Wave("Boss2", WaveType.Boss, Boss("Boss2")) },
             generator =>
             {
-                generator.wavesPerLevel = 2;
+                generator.wavesPerLevel = 3;
                 generator.cargosPerLevel = 1;
-            });
+            }, () => LevelScene.PlainRun(2));
 
-        bool cargoSeen = false;
+        // The cosmetic wind ends its wave at once and blows on until the boss; the cargo's wave lasts while it flies.
+        bool cargoSeen = false, windSeen = false;
         List<string> played = WavesUntil(() =>
         {
             cargoSeen |= Object.FindObjectOfType<CargoScript>() != null;
+            windSeen |= Object.FindObjectOfType<SolarWindScript>() != null && Object.FindObjectOfType<EnemyScript>() != null;
             return CurrentWave()?.wave.name == "Boss1";
         });
-        Assert.Equal(new[] { "Drifters", "Drifters", "Cargo", "Boss1" }, played);
-        Assert.True(cargoSeen);
+        Assert.Equal(new[] { "Wind", "Drifters", "Drifters", "Cargo", "Boss1" }, played);
+        Assert.True(cargoSeen && windSeen);
+        Assert.Null(Object.FindObjectOfType<CargoScript>());
+        PlayerScene.Frames(1);
+        Assert.Null(Object.FindObjectOfType<SolarWindScript>());
         Assert.Equal(1, LevelScene.Generator.Level);
 
         // The boss goes down: the level ends, Level 2 is saved and the ship jumps to the boss backdrop.
@@ -107,6 +114,8 @@ public class LevelTests
         Assert.True(LevelScene.Until(() => LevelScene.Generator.Level == 2, 10));
         Assert.Equal(2, GameSaveHandler.Save.game.bestLevel);
         Assert.True(LevelScene.Until(() => LevelScene.Backdrops.CurrentBackground == LevelScene.Backdrops.bossBackground, 600));
+        Assert.Equal(2f, PlayerScene.Score.BackgroundBonus);
+        Assert.Equal("Loops", PlayerScene.Score.BackgroundBonusType);
         played = WavesUntil(() => CurrentWave() != null, 600);
         Assert.Equal(new[] { "Drifters" }, played);
         Assert.False(PlayerScene.Player.ControlsLocked);
@@ -284,6 +293,133 @@ public class LevelTests
             }
             Assert.True(covered >= (dx != 0f ? view.xMax : view.yMax), "uncovered at frame " + frame);
         }
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheSameSeedReplaysTheSameWaves()
+    {
+        Func<int, List<string>> run = seed =>
+        {
+            Engine.Reset();
+            Wave[] bank = new[] { "A", "B", "C" }.Select(n => LevelScene.Wave(n, WaveType.KillAll, PathEnemy(n, new Vector3(9f, 3f), 1f, 60f, Point(-40f, 0f)))).ToArray();
+            LevelScene.Load(bank, new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) }, g => g.wavesPerLevel = 6, () => LevelScene.PlainRun(seed));
+            return WavesUntil(() => CurrentWave()?.wave.name == "Boss");
+        };
+        List<string> first = run(5);
+        Assert.Equal(7, first.Count);
+        Assert.Equal(first, run(5));
+        Assert.NotEqual(first, run(6));
+    }
+
+    [Theory]
+    [InlineData(WaveType.KillAll, ScoreWaveType.KillAll)]
+    [InlineData(WaveType.Labyrinth, ScoreWaveType.Labyrinth)]
+    [InlineData(WaveType.Boss, ScoreWaveType.Boss)]
+    [InlineData(WaveType.Cosmetic, ScoreWaveType.KillAll)]
+    [InlineData(WaveType.RandomEvent, ScoreWaveType.KillAll)]
+    public void EachKindOfWaveTellsTheScoreItsObjective(WaveType kind, ScoreWaveType objective)
+    {
+        LevelScene.Load(new[] { LevelScene.Wave("Wave", kind, Boss("Enemy")) }, new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) });
+        var objectives = new List<ScoreWaveType>();
+        PlayerScene.Score.OnWaveTypeChanged += objectives.Add;
+        PlayerScene.Frames(3);
+        Assert.Equal(objective, objectives[0]);
+    }
+
+    [Fact]
+    public void WavesEndByTheirKindAndCountWhoLeftAlive()
+    {
+        PlayerScene.Load();
+        GameObject wall = PathEnemy("Wall", new Vector3(9f, 2f), 1f, 30f, Point(-40f, 0f));
+        wall.GetComponent<EnemyScript>().countForWaveEnd = false;
+        wall.GetComponent<EnemyScript>().countForPerfect = false;
+        GameObject post = Boss("Post");
+        post.GetComponent<EnemyScript>().countForWaveEndInLabyrinths = false;
+
+        // A labyrinth waits for its walls, not for what only counts elsewhere.
+        WaveScript maze = WaveScript.Play(LevelScene.Wave("Maze", WaveType.Labyrinth, wall, post));
+        PlayerScene.Frames(10);
+        Assert.False(maze.IsEnded);
+        Assert.True(LevelScene.Until(() => maze.IsEnded, 120));
+        Assert.Equal((1, 0), (maze.EnemiesToKill, maze.EnemiesMissed));
+
+        // A plain wave waits for its post; the runner that got away is missed, the killed one is not.
+        GameObject runner = PathEnemy("Runner", new Vector3(9f, -2f), 1f, 30f, Point(-40f, 0f));
+        WaveScript plain = WaveScript.Play(LevelScene.Wave("Plain", WaveType.KillAll, wall, runner, post));
+        PlayerScene.Frames(120);
+        Assert.False(plain.IsEnded);
+        plain.GetComponentsInChildren<EnemyScript>().Single(e => e.name.StartsWith("Post")).Health.Kill(null);
+        Assert.True(LevelScene.Until(() => plain.IsEnded, 10));
+        Assert.Equal((2, 1), (plain.EnemiesToKill, plain.EnemiesMissed));
+
+        WaveScript cosmetic = WaveScript.Play(LevelScene.Wave("Stars", WaveType.Cosmetic, post));
+        PlayerScene.Frames(2);
+        Assert.True(cosmetic.IsEnded);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Theory]
+    [InlineData(true, false, false, new[] { "Cargo" })]
+    [InlineData(true, true, true, new[] { "CargoDouble", "CargoDouble" })]
+    [InlineData(false, false, true, new string[0])]
+    public void CargosComeAsTheRunAllowsPlusOneForEachCargoBonus(bool allowed, bool doubleOnly, bool bonus, string[] cargos)
+    {
+        List<UpgradeType> upgrades = bonus ? new List<UpgradeType> { UpgradeType.CargoBonus } : null;
+        LevelScene.Load(new Wave[0], new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) }, g => g.cargosPerLevel = 1,
+            () => LevelGeneratorParameters.SetGameParameters(1, 1, true, false, WeaponEnum.SMG, WeaponEnum.None, allowed, doubleOnly, upgrades));
+        List<string> played = WavesUntil(() => CurrentWave()?.wave.name == "Boss");
+        Assert.Equal(cargos.Append("Boss"), played);
+        Assert.Equal(bonus, UpgradesListScript.HasUpgrade(UpgradeType.CargoBonus));
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void ADailyRunSendsItsScoreToTheDailyBoardAndASuperplayToNone(bool daily)
+    {
+        LevelScene.Load(new Wave[0], new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) }, null, () =>
+        {
+            if (daily)
+            {
+                LevelGeneratorParameters.SetDailyParameters(GameServices.DailyrunService.CurrentDaily);
+            }
+            else
+            {
+                LevelGeneratorParameters.SetGameParameters(1234, 1, false, false, WeaponEnum.SMG, WeaponEnum.None, true, false, null);
+            }
+        });
+        Assert.Equal(daily, LevelScene.Generator.isDailyRun);
+        PlayerScene.Player.Health.Kill(null);
+        PlayerScene.Frames(3);
+        Assert.NotNull(LevelScene.Generator.LastScore);
+        Assert.Null(GameServices.LeaderboardService.LastScore);
+
+        LeaderboardEntry entry = null;
+        GameServices.DailyrunService.GetDailyScore(e => entry = e);
+        PlayerScene.Frames(3);
+        Assert.Equal(daily, entry != null && entry.seed == LevelScene.Generator.LastScore.seed);
+    }
+
+    [Fact]
+    public void BackdropsTakeTurnsApartFromTheIntroAndLeaveNoPlasmaJetBehind()
+    {
+        LevelScene.Load(new Wave[0], null);
+        var backdrops = new List<string> { LevelScene.Backdrops.CurrentBackground.name };
+        Func<int, bool> jets = count => Object.FindObjectsOfType<SpriteRenderer>().Count(r => r.name.StartsWith("PlasmaJet")) >= count;
+        foreach (bool intro in new[] { true, false, false })
+        {
+            bool done = false;
+            LevelScene.Backdrops.ChangeLevel(intro, false, null, () => done = true);
+            Assert.True(LevelScene.Until(() => done, 600));
+            backdrops.Add(LevelScene.Backdrops.CurrentBackground.name);
+            if (backdrops.Last() == "Env2")
+            {
+                Assert.True(LevelScene.Until(() => jets(2), 120));
+            }
+        }
+        Assert.Equal(new[] { "Env1", "Intro", "Env2", "Env1" }, backdrops);
+        Assert.False(jets(1));
         Assert.Empty(Engine.Exceptions);
     }
 }
