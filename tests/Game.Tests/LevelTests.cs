@@ -26,6 +26,12 @@ public class LevelTests
         return PathEnemy(name, new Vector3(5f, 3f), 100f, 1f, Point(0f, 0f, 999f));
     }
 
+    /// <summary>Boss waves of a standing enemy each.</summary>
+    static Wave[] Bosses(params string[] names)
+    {
+        return names.Select(n => LevelScene.Wave(n, WaveType.Boss, Boss(n))).ToArray();
+    }
+
     static WaveScript CurrentWave()
     {
         return Object.FindObjectsOfType<WaveScript>().LastOrDefault(w => !w.IsEnded);
@@ -36,7 +42,7 @@ public class LevelTests
     {
         EnemyScript fighter = PathEnemy<EnemyScript>("Fighter", new Vector3(8f, 0f), 3f, 2f, Burst,
             Point(-2f, 0f), Point(0f, 0f, 3f, false, true), Point(30f, 0f, 0f, true));
-        LevelScene.Load(new[] { LevelScene.Wave("Fighters", WaveType.KillAll, fighter.gameObject) }, new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) });
+        LevelScene.Load(new[] { LevelScene.Wave("Fighters", WaveType.KillAll, fighter.gameObject) }, Bosses("Boss"));
 
         Assert.True(LevelScene.Until(() => Object.FindObjectOfType<EnemyScript>() != null));
         BehaviorScript path = Object.FindObjectOfType<BehaviorScript>();
@@ -85,9 +91,8 @@ public class LevelTests
         GameObject drifter = PathEnemy("Drifter", new Vector3(9f, 3f), 1f, 30f, Point(-40f, 0f));
         GameObject wind = PlayerScene.Prefab("Wind", "Untagged");
         wind.AddComponent<SolarWindScript>().duration = 999f;
-        GameObject boss = Boss("Boss1");
         LevelScene.Load(new[] { LevelScene.Wave("Drifters", WaveType.KillAll, drifter), LevelScene.Wave("Wind", WaveType.Cosmetic, wind) },
-            new[] { LevelScene.Wave("Boss1", WaveType.Boss, boss), LevelScene.Wave("Boss2", WaveType.Boss, Boss("Boss2")) },
+            Bosses("Boss1", "Boss2"),
             generator =>
             {
                 generator.wavesPerLevel = 3;
@@ -146,7 +151,7 @@ public class LevelTests
         Wave comets = LevelScene.Wave("Comets", WaveType.RandomEvent, CometRain());
         comets.eventMultiplier = 3f;
         comets.eventMultiplierNameKey = "Over_Label_Combo";
-        LevelScene.Load(new[] { comets }, new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) });
+        LevelScene.Load(new[] { comets }, Bosses("Boss"));
 
         Assert.True(LevelScene.Until(() => Object.FindObjectOfType<CometLauncherScript>() != null));
         Assert.Equal(3f, PlayerScene.Score.WaveBonus);
@@ -167,7 +172,7 @@ public class LevelTests
     public void WhenTheShipDiesTheWavesStopAndTheRunIsScoredSavedSentAndOver()
     {
         GameObject target = PathEnemy("Target", new Vector3(3f, 0f), 1f, 1f, Point(0f, 0f, 999f));
-        LevelScene.Load(new[] { LevelScene.Wave("Target", WaveType.KillAll, target) }, new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) },
+        LevelScene.Load(new[] { LevelScene.Wave("Target", WaveType.KillAll, target) }, Bosses("Boss"),
             generator => generator.wavesPerLevel = 2);
         // The first target's wave commits 50 points; the second falls at combo 3, and the ship dies before its wave ends.
         Engine.PressKey(KeyCode.X);
@@ -202,7 +207,7 @@ public class LevelTests
     {
         GameObject guard = PathEnemy("Guard", new Vector3(5f, -3f), 1f, 1f, Point(0f, 0f, 999f));
         guard.AddComponent<LoopScript>().suicideBulletsCount = 0;
-        LevelScene.Load(new[] { LevelScene.Wave("Guards", WaveType.KillAll, guard) }, new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) });
+        LevelScene.Load(new[] { LevelScene.Wave("Guards", WaveType.KillAll, guard) }, Bosses("Boss"));
         Assert.True(LevelScene.Until(() => Object.FindObjectOfType<LoopScript>() != null));
         Assert.Equal(1f, Object.FindObjectOfType<LoopScript>().GetComponent<HealthScript>().hp);
         Object.FindObjectOfType<LoopScript>().GetComponent<HealthScript>().Kill(null);
@@ -236,7 +241,7 @@ public class LevelTests
             controls.introScript = intro;
         });
         LevelScene.Register(new[] { LevelScene.Wave("Drifters", WaveType.KillAll, PathEnemy("Drifter", new Vector3(9f, 3f), 1f, 30f, Point(-40f, 0f))) },
-            new[] { LevelScene.Wave("Boss1", WaveType.Boss, Boss("Boss1")), LevelScene.Wave("Boss2", WaveType.Boss, Boss("Boss2")) });
+            Bosses("Boss1", "Boss2"));
 
         controls.StartGame();
         Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -303,7 +308,7 @@ public class LevelTests
         {
             Engine.Reset();
             Wave[] bank = new[] { "A", "B", "C" }.Select(n => LevelScene.Wave(n, WaveType.KillAll, PathEnemy(n, new Vector3(9f, 3f), 1f, 60f, Point(-40f, 0f)))).ToArray();
-            LevelScene.Load(bank, new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) }, g => g.wavesPerLevel = 6, () => LevelScene.PlainRun(seed));
+            LevelScene.Load(bank, Bosses("Boss"), g => g.wavesPerLevel = 6, () => LevelScene.PlainRun(seed));
             return WavesUntil(() => CurrentWave()?.wave.name == "Boss");
         };
         List<string> first = run(5);
@@ -320,7 +325,7 @@ public class LevelTests
     [InlineData(WaveType.RandomEvent, ScoreWaveType.KillAll)]
     public void EachKindOfWaveTellsTheScoreItsObjective(WaveType kind, ScoreWaveType objective)
     {
-        LevelScene.Load(new[] { LevelScene.Wave("Wave", kind, Boss("Enemy")) }, new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) });
+        LevelScene.Load(new[] { LevelScene.Wave("Wave", kind, Boss("Enemy")) }, Bosses("Boss"));
         var objectives = new List<ScoreWaveType>();
         PlayerScene.Score.OnWaveTypeChanged += objectives.Add;
         PlayerScene.Frames(3);
@@ -366,7 +371,7 @@ public class LevelTests
     public void CargosComeAsTheRunAllowsPlusOneForEachCargoBonus(bool allowed, bool doubleOnly, bool bonus, string[] cargos)
     {
         List<UpgradeType> upgrades = bonus ? new List<UpgradeType> { UpgradeType.CargoBonus } : null;
-        LevelScene.Load(new Wave[0], new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) }, g => g.cargosPerLevel = 1,
+        LevelScene.Load(new Wave[0], Bosses("Boss"), g => g.cargosPerLevel = 1,
             () => LevelGeneratorParameters.SetGameParameters(1, 1, true, false, WeaponEnum.SMG, WeaponEnum.None, allowed, doubleOnly, upgrades));
         List<string> played = WavesUntil(() => CurrentWave()?.wave.name == "Boss");
         Assert.Equal(cargos.Append("Boss"), played);
@@ -378,7 +383,7 @@ public class LevelTests
     [InlineData(false)]
     public void ADailyRunSendsItsScoreToTheDailyBoardAndASuperplayToNone(bool daily)
     {
-        LevelScene.Load(new Wave[0], new[] { LevelScene.Wave("Boss", WaveType.Boss, Boss("Boss")) }, null, () =>
+        LevelScene.Load(new Wave[0], Bosses("Boss"), null, () =>
         {
             if (daily)
             {
