@@ -11,8 +11,8 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The Game scene with its run (PlayerScene's objects plus the level's): the wave bank, the cargo in the enemies bank,
 /// the backdrops (bank "Env1", "Env2"; special "Intro", "Boss", "Loop") and their loader, the hyperspace effects, the
-/// GameUI's warning bands, victory and HUD, the upgrade list, the game over panel and the LevelGenerator with the
-/// boss waves (none without them). Env2 has plasma jets; Boss doubles the score. Each load boots on a fresh save.
+/// GameUI's warning bands, victory and HUD, the game over panel and the LevelGenerator with the boss waves (none
+/// without them) offering three upgrades. Env2 has plasma jets; Boss doubles the score. Each load boots on a fresh save.
 /// </summary>
 public static class LevelScene
 {
@@ -143,6 +143,7 @@ public static class LevelScene
         Generator.wavesPerLevel = 1;
         Generator.cargosPerLevel = 0;
         Generator.gameOverPanel = GameOver;
+        Generator.upgradePrefab = PlayerScene.UpgradePrefab();
         setup?.Invoke(Generator);
     }
 

@@ -32,6 +32,18 @@ public class LevelTests
         return names.Select(n => LevelScene.Wave(n, WaveType.Boss, Boss(n))).ToArray();
     }
 
+    /// <summary>The ship flies onto the middle one of the three upgrades offered and picks it; returns them all.</summary>
+    static UpgradePickableScript[] PickOffered()
+    {
+        Assert.True(LevelScene.Until(() => Object.FindObjectsOfType<UpgradePickableScript>().Length == 3, 10));
+        UpgradePickableScript[] offered = Object.FindObjectsOfType<UpgradePickableScript>();
+        Engine.PressKey(KeyCode.RightArrow);
+        Assert.True(LevelScene.Until(() => PlayerScene.Player.Pickable == offered[1], 120));
+        Engine.ReleaseKey(KeyCode.RightArrow);
+        PlayerScene.Hold(KeyCode.Space, 1);
+        return offered;
+    }
+
     static WaveScript CurrentWave()
     {
         return Object.FindObjectsOfType<WaveScript>().LastOrDefault(w => !w.IsEnded);
@@ -114,9 +126,17 @@ public class LevelTests
         Assert.Null(Object.FindObjectOfType<SolarWindScript>());
         Assert.Equal(1, LevelScene.Generator.Level);
 
-        // The boss goes down: the level ends, Level 2 is saved and the ship jumps to the boss backdrop.
+        // The boss goes down: three upgrades the run can take are offered; once one is picked the others go.
         Object.FindObjectsOfType<EnemyScript>().Single(e => e.name.StartsWith("Boss1")).Health.Kill(null);
-        Assert.True(LevelScene.Until(() => LevelScene.Generator.Level == 2, 10));
+        UpgradePickableScript[] offered = PickOffered();
+        Assert.Equal(3, offered.Select(u => u.upgrade.type).Distinct().Count());
+        Assert.Equal(1, LevelScene.Generator.Level);
+        PlayerScene.Frames(150);
+        Assert.Equal(new[] { offered[1] }, Object.FindObjectsOfType<UpgradePickableScript>());
+        Assert.Equal(offered[1].upgrade, UpgradesListScript.instance.upgrades.Single());
+
+        // After its animation, Level 2 is saved and the ship jumps to the boss backdrop.
+        Assert.True(LevelScene.Until(() => LevelScene.Generator.Level == 2, 600));
         Assert.Equal(2, GameSaveHandler.Save.game.bestLevel);
         Assert.True(LevelScene.Until(() => LevelScene.Backdrops.CurrentBackground == LevelScene.Backdrops.bossBackground, 600));
         Assert.Equal(2f, PlayerScene.Score.BackgroundBonus);
@@ -214,7 +234,8 @@ public class LevelTests
         Assert.True(LevelScene.Until(() => CurrentWave()?.wave.name == "Boss"));
 
         Object.FindObjectOfType<EnemyScript>().Health.Kill(null);
-        Assert.True(LevelScene.Until(() => LevelScene.Generator.Run == 2, 10));
+        PickOffered();
+        Assert.True(LevelScene.Until(() => LevelScene.Generator.Run == 2, 600));
         Assert.Equal(1, LevelScene.Generator.Level);
         Assert.True(GameUI.instance.victoryWidget.gameObject.activeSelf);
         Assert.Equal(2, GameSaveHandler.Save.game.bestRun);
@@ -254,6 +275,7 @@ public class LevelTests
         Assert.True(GameUI.instance.hudView.gameObject.activeSelf);
         Assert.True(intro != null);
         Object.FindObjectOfType<EnemyScript>().Health.Kill(null);
+        PickOffered();
         Assert.True(LevelScene.Until(() => intro == null, 600));
         Assert.True(LevelScene.Until(() => intro.background == null, 600));
         Assert.Equal(2, LevelScene.Generator.Level);
@@ -426,5 +448,25 @@ public class LevelTests
         Assert.Equal(new[] { "Env1", "Intro", "Env2", "Env1" }, backdrops);
         Assert.False(jets(1));
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Theory]
+    [InlineData(false, 1)]
+    [InlineData(true, 2)]
+    public void AHitOnTheShipCostsTheComboHalfWithTheUpgradeAndItsWavesNoDamageBonus(bool halfLoss, int comboAfterHit)
+    {
+        GameObject target = PathEnemy("Target", new Vector3(3f, 0f), 1f, 1f, Point(0f, 0f, 999f));
+        List<UpgradeType> upgrades = halfLoss ? new List<UpgradeType> { UpgradeType.ScoreComboLossBonus } : null;
+        LevelScene.Load(new[] { LevelScene.Wave("Target", WaveType.KillAll, target) }, Bosses("Boss"), g => g.wavesPerLevel = 3,
+            () => LevelGeneratorParameters.SetGameParameters(1, 1, true, false, WeaponEnum.SMG, WeaponEnum.None, true, false, upgrades));
+        Engine.PressKey(KeyCode.X);
+        Assert.True(LevelScene.Until(() => PlayerScene.Score.Combo == 5));
+        PlayerScene.EnemyShot(PlayerScene.Player.transform.position, 1f);
+        Assert.True(LevelScene.Until(() => PlayerScene.Score.Combo < 5, 5));
+        Assert.Equal(comboAfterHit, PlayerScene.Score.Combo);
+
+        // The third target's wave still earns its kill-all bonus, not the no-damage one.
+        Assert.True(LevelScene.Until(() => CurrentWave()?.wave.name == "Boss", 120));
+        Assert.Equal(comboAfterHit + 1, PlayerScene.Score.Combo);
     }
 }

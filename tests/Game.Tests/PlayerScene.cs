@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Fenrirex;
 using Fenrirex.Steredenn;
 using InControl;
@@ -251,6 +252,30 @@ public static class PlayerScene
         SimpleAnimator animator = go.AddComponent<SimpleAnimator>();
         animator.clips = System.Array.ConvertAll(clips, name => new SimpleAnimation { name = name, frames = new Sprite[3], frameRate = 30f });
         return animator;
+    }
+
+    /// <summary>The upgrade pickup's prefab, with its widget prefab.</summary>
+    public static UpgradePickableScript UpgradePrefab()
+    {
+        GameObject widget = Prefab("UpgradeWidget", "Untagged");
+        widget.AddComponent<UIWidget>();
+        UpgradeWidget view = widget.AddComponent<UpgradeWidget>();
+        view.upgradeLabel = Prefab("Label", "Untagged", widget).AddComponent<UILabel>();
+        GameObject holo = Prefab("Holo", "Untagged", widget);
+        view.holoSprite = holo.AddComponent<UI2DSprite>();
+        view.holoScale = holo.AddComponent<TweenScale>();
+        view.leftGradient = Prefab("Left", "Untagged", widget).AddComponent<UI2DSprite>();
+        view.rightGradient = Prefab("Right", "Untagged", widget).AddComponent<UI2DSprite>();
+
+        GameObject prefab = Prefab("Upgrade", "Untagged");
+        prefab.AddComponent<SpriteRenderer>();
+        prefab.AddComponent<CircleCollider2D>().isTrigger = true;
+        Animator(prefab, "load", "loaded", "pickstart", "pickend", "end");
+        string[] tints = { "offense", "defense", "tech", "score", "bots", "bullets", "contact", "energy", "heavy", "shield", "weapon" };
+        prefab.AddComponent<TintScript>().tints = tints.Select(id => new Tint { id = id, material = new Material() }).ToArray();
+        UpgradePickableScript pickable = prefab.AddComponent<UpgradePickableScript>();
+        pickable.panelPrefab = view;
+        return pickable;
     }
 
     static void BuildGameUI(GameObject uiRoot)

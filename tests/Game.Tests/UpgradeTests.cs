@@ -31,24 +31,7 @@ public class UpgradeTests
     /// <summary>An upgrade pickup as the level generator offers it (Pickable, opened), with its widget prefab.</summary>
     static UpgradePickableScript Pickable(UpgradeType type, Vector3 position)
     {
-        GameObject widget = PlayerScene.Prefab("UpgradeWidget", "Untagged");
-        widget.AddComponent<UIWidget>();
-        UpgradeWidget view = widget.AddComponent<UpgradeWidget>();
-        view.upgradeLabel = PlayerScene.Prefab("Label", "Untagged", widget).AddComponent<UILabel>();
-        GameObject holo = PlayerScene.Prefab("Holo", "Untagged", widget);
-        view.holoSprite = holo.AddComponent<UI2DSprite>();
-        view.holoScale = holo.AddComponent<TweenScale>();
-        view.leftGradient = PlayerScene.Prefab("Left", "Untagged", widget).AddComponent<UI2DSprite>();
-        view.rightGradient = PlayerScene.Prefab("Right", "Untagged", widget).AddComponent<UI2DSprite>();
-
-        GameObject prefab = PlayerScene.Prefab("Upgrade", "Untagged");
-        prefab.AddComponent<SpriteRenderer>();
-        prefab.AddComponent<CircleCollider2D>().isTrigger = true;
-        PlayerScene.Animator(prefab, "load", "loaded", "pickstart", "pickend", "end");
-        prefab.AddComponent<TintScript>().tints = new[] { "defense", "tech" }.Select(id => new Tint { id = id, material = new Material() }).ToArray();
-        prefab.AddComponent<UpgradePickableScript>().panelPrefab = view;
-
-        UpgradePickableScript pickable = PlayerScene.Spawn(prefab, position).GetComponent<UpgradePickableScript>();
+        UpgradePickableScript pickable = PlayerScene.Spawn(PlayerScene.UpgradePrefab().gameObject, position).GetComponent<UpgradePickableScript>();
         pickable.upgrade = new Upgrade(type, Upgrade.GetDefaultValue(type));
         pickable.Pickable = true;
         pickable.Open();
