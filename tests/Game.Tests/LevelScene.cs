@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 /// The Game scene with its run (PlayerScene's objects plus the level's): the wave bank, the cargo in the enemies bank,
 /// the backdrops (bank "Env1", "Env2"; special "Intro", "Boss", "Loop") and their loader, the hyperspace effects, the
 /// GameUI's warning bands, victory and HUD, the game over panel and the LevelGenerator with the boss waves (none
-/// without them) offering three upgrades. Env2 has plasma jets; Boss doubles the score. Each load boots on a fresh save.
+/// without them) offering three upgrades. Env2 has plasma jets; Boss doubles the score. Load boots on an empty save.
 /// </summary>
 public static class LevelScene
 {
@@ -22,7 +22,7 @@ public static class LevelScene
 
     public static GameOverPanel GameOver { get; private set; }
 
-    public static string DataPath { get; private set; }
+    static readonly string dataPath = Path.Combine(Path.GetTempPath(), "steredenn-level-" + Environment.ProcessId);
 
     /// <summary>The run's menu parameters: the seed (1 by default), run 1, scores saved, cargos allowed.</summary>
     public static void PlainRun(int seed = 1)
@@ -33,18 +33,16 @@ public static class LevelScene
     /// <summary>Boots, sets the parameters (PlainRun by default), loads the Game scene; the ship has started.</summary>
     public static PlayerScript Load(Wave[] bank, Wave[] bosses, Action<LevelGenerator> setup = null, Action parameters = null)
     {
-        Boot();
+        if (Directory.Exists(dataPath))
+        {
+            Directory.Delete(dataPath, true);
+        }
+        MenuScene.Boot(Directory.CreateDirectory(dataPath).FullName);
         (parameters ?? (() => PlainRun()))();
         Engine.Frame(PlayerScene.Step);
         Register(bank, bosses, setup);
         SceneManager.LoadScene("Game");
         return PlayerScene.Drive();
-    }
-
-    public static void Boot()
-    {
-        DataPath = Directory.CreateTempSubdirectory("steredenn-level").FullName;
-        MenuScene.Boot(DataPath);
     }
 
     public static void Register(Wave[] bank, Wave[] bosses, Action<LevelGenerator> setup = null)
@@ -69,7 +67,7 @@ public static class LevelScene
         return wave;
     }
 
-    public static BackgroundScript Backdrop(string name, bool special = false)
+    static BackgroundScript Backdrop(string name, bool special = false)
     {
         GameObject prefab = PlayerScene.Prefab(name, "Untagged");
         prefab.AddComponent<SpriteRenderer>();
@@ -128,10 +126,6 @@ public static class LevelScene
         }
 
         BuildGameUI();
-        if (Object.FindObjectOfType<UpgradesListScript>() == null)
-        {
-            new GameObject("Upgrades").AddComponent<UpgradesListScript>();
-        }
 
         if (bosses == null)
         {
