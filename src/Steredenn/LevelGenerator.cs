@@ -184,6 +184,7 @@ namespace Fenrirex.Steredenn
                 }
                 Logger.Log("LEVEL - Next: run " + Run + ", level " + Level, "default");
 
+                // The level reached is saved with the time the level took.
                 if (GameSaveHandler.IsReady)
                 {
                     GameSaveHandler.Save.SetGameResult(Run, Level, time);

@@ -26,7 +26,7 @@ namespace Fenrirex.Steredenn
         public Wave wave;
 
         private readonly List<Entry> enemies = new List<Entry>();
-        private List<EventScript> events;
+        private readonly List<EventScript> events = new List<EventScript>();
 
         /// <summary>
         /// True once the wave is over (see Update).
@@ -64,14 +64,11 @@ namespace Fenrirex.Steredenn
                     instance.transform.localPosition = element.position;
                 }
             }
+            // Taken now: an event may end in its own Start.
+            script.events.AddRange(go.GetComponentsInChildren<EventScript>());
 
             Logger.Log("WAVE - " + wave.name + " (" + wave.waveType + ")", "default");
             return script;
-        }
-
-        void Start()
-        {
-            events = new List<EventScript>(GetComponentsInChildren<EventScript>());
         }
 
         void Update()
@@ -139,11 +136,11 @@ namespace Fenrirex.Steredenn
         }
 
         /// <summary>
-        /// An event of this wave is over; returns whether it was one of them.
+        /// An event of this wave is over.
         /// </summary>
-        public bool EventIsEnded(EventScript eventScript)
+        public void EventIsEnded(EventScript eventScript)
         {
-            return events != null && events.Remove(eventScript);
+            events.Remove(eventScript);
         }
     }
 }
