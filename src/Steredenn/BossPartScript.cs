@@ -115,6 +115,14 @@ namespace Fenrirex.Steredenn
         }
 
         /// <summary>
+        /// The collider is the boss's to set (BossStarted, then each phase's reaction), so a part
+        /// coming on screen after its boss keeps it.
+        /// </summary>
+        protected override void OnScreen()
+        {
+        }
+
+        /// <summary>
         /// Parts never destroy themselves; the boss owns their life cycle.
         /// </summary>
         protected override bool ShouldBeDestroyed()
@@ -227,7 +235,7 @@ namespace Fenrirex.Steredenn
         public virtual bool PhasePlayed(CombatPhase phase)
         {
             // If dead...
-            if (this.health != null && this.health.hp < 0)
+            if (this.health != null && this.health.hp <= 0)
             {
                 return false;
             }

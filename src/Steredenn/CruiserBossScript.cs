@@ -38,9 +38,16 @@ namespace Fenrirex.Steredenn
                 var copy = new List<BossPartScript>(this.parts);
                 foreach (var part in copy)
                 {
-                    // Parts that handle "naked" themselves are left alone; the others explode at
-                    // random times between 0 and 2 seconds.
-                    if (!part.ReactTo(phaseName))
+                    // Parts that handle "naked" themselves stay (a last part shows); the others
+                    // explode at random times between 0 and 2 seconds.
+                    if (part.ReactTo(phaseName))
+                    {
+                        if (part is CruiserLastPartScript)
+                        {
+                            ((CruiserLastPartScript)part).SetPartStatus(true);
+                        }
+                    }
+                    else
                     {
                         part.enabled = false;
                         var localRefToPart = part; // ugly , but required for closure

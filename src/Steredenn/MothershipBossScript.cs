@@ -205,9 +205,9 @@ namespace Fenrirex.Steredenn
                 if (player != null)
                 {
                     float distance = Vector2.Distance(player.transform.position, this.transform.position);
-                    // Strength falls with distance, 1 at contact and 0 at 6 units, e.g. 3 units
-                    // gives 0.5; Abs makes it rise again past 6.
-                    rumblePercent = Mathf.Abs(1.0f - distance / 6.0f);
+                    // Strength falls with distance, 1 at contact and 0 from 6 units on, e.g. 3
+                    // units gives 0.5.
+                    rumblePercent = Mathf.Max(0f, 1.0f - distance / 6.0f);
                 }
 
                 Vibrate(rumblePercent);
