@@ -105,4 +105,53 @@ public static class EnemyBuilder
         type.shipType = ship;
         return type;
     }
+
+    /// <summary>
+    /// A boss prefab: a PathEnemy (its name the ship's) coming in along the path at speed 3, with its EnemyType, its
+    /// phases and its own "gun" source. Parts are added with Part.
+    /// </summary>
+    public static T Boss<T>(ShipEnum ship, Vector3 position, float hp, CombatPhase[] phases, params PatternPoint[] path) where T : BossScript
+    {
+        T boss = PathEnemy<T>(ship.ToString(), position, hp, 3f, null, path);
+        boss.gameObject.AddComponent<EnemyType>().shipType = ship;
+        PlayerScene.Prefab("gun", "Enemy", boss.gameObject).AddComponent<BulletSourceScript>();
+        boss.phases = phases;
+        return boss;
+    }
+
+    /// <summary>
+    /// A part of the boss prefab at the local position, as its prefab holds it: tag "Enemy", sprite, animator (with an
+    /// "open" clip), box collider, health, a "gun" source and the P script with its reactions.
+    /// </summary>
+    public static P Part<P>(BossScript boss, string name, Vector2 local, float hp, params BossPartTriggerReaction[] reactions) where P : BossPartScript
+    {
+        GameObject part = PlayerScene.Prefab(name, "Enemy", boss.gameObject);
+        part.transform.localPosition = local;
+        part.AddComponent<SpriteRenderer>();
+        part.AddComponent<SimpleAnimator>().clips = new[] { new SimpleAnimation { name = "open", frames = new Sprite[30], frameRate = 10f } };
+        part.AddComponent<BoxCollider2D>();
+        HealthScript health = part.AddComponent<HealthScript>();
+        health.hp = hp;
+        health.effects = new HealthDamageEffects[0];
+        PlayerScene.Prefab("gun", "Enemy", part).AddComponent<BulletSourceScript>();
+        P script = part.AddComponent<P>();
+        script.reactions = reactions;
+        script.displayWarningIfEffectIsMissing = false;
+        return script;
+    }
+
+    public static BossPartTriggerReaction React(string phase, bool collider = true, string animation = null, TextAsset pattern = null)
+    {
+        return new BossPartTriggerReaction { phase = phase, colliderEnabled = collider, animation = animation, bulletML = pattern };
+    }
+
+    public static CombatPhase Phase(string name, params CombatPhaseChange[] changes)
+    {
+        return new CombatPhase { phaseName = name, changes = changes };
+    }
+
+    public static CombatPhaseChange Change(CombatPhaseChangeMode mode, string next, float duration = 0f, float probability = 1f)
+    {
+        return new CombatPhaseChange { changeMode = mode, nextPhaseName = next, duration = duration, changeProbability = probability };
+    }
 }

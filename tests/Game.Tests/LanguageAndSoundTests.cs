@@ -41,7 +41,7 @@ public class LanguageAndSoundTests : IDisposable
     }
 
     /// <summary>The stand-in's instance keeps what the game sets on it; nothing in the game reads it back.</summary>
-    static T Kept<T>(FMOD.Studio.EventInstance evt, string field)
+    internal static T Kept<T>(FMOD.Studio.EventInstance evt, string field)
     {
         return (T)typeof(FMOD.Studio.EventInstance).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(evt);
     }

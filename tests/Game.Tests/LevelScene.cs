@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The Game scene with its run (PlayerScene's objects plus the level's): the wave bank, the cargo in the enemies bank,
 /// the backdrops (bank "Env1", "Env2"; special "Intro", "Boss", "Loop") and their loader, the hyperspace effects, the
-/// GameUI's warning bands, victory and HUD, the game over panel and the LevelGenerator with the boss waves (none
+/// GameUI's warning (bands, titles), victory and HUD, the game over panel and the LevelGenerator with the boss waves (none
 /// without them) offering three upgrades. Env2 has plasma jets; Boss doubles the score. Load boots on an empty save.
 /// </summary>
 public static class LevelScene
@@ -148,9 +148,11 @@ public static class LevelScene
         ui.warningPanel.topBand = Child<UISprite>(ui.warningPanel.gameObject, "Top");
         ui.warningPanel.bottomBand = Child<UISprite>(ui.warningPanel.gameObject, "Bottom");
         ui.warningPanel.titleBand = Child<UISprite>(ui.warningPanel.gameObject, "Title");
-        ui.warningPanel.h1 = Child<UILabel>(ui.warningPanel.gameObject, "H1");
-        ui.warningPanel.h2 = Child<UILabel>(ui.warningPanel.gameObject, "H2");
-        ui.warningPanel.h3 = Child<UILabel>(ui.warningPanel.gameObject, "H3");
+        ui.warningPanel.titleBand.gameObject.AddComponent<TweenScale>();
+        UITable titles = Child<UITable>(ui.warningPanel.gameObject, "Titles");
+        ui.warningPanel.h1 = Child<UILabel>(titles.gameObject, "H1");
+        ui.warningPanel.h2 = Child<UILabel>(titles.gameObject, "H2");
+        ui.warningPanel.h3 = Child<UILabel>(titles.gameObject, "H3");
         ui.victoryWidget = Child<VictoryWidget>(ui.gameObject, "Victory");
         ui.victoryWidget.textLabel = Child<UILabel>(ui.victoryWidget.gameObject, "Text");
         ui.victoryWidget.fadeScreenSprite = Child<UISprite>(ui.victoryWidget.gameObject, "Fade");
