@@ -61,6 +61,9 @@ namespace Fenrirex.Steredenn
 			}
 
             SetData(level, FindObjectOfType<ScoreScript>());
+
+            // Bound once: each binding adds a click handler (and the scores panel's OnBack one).
+            RebuildBindings();
 		}
 
 		private void AnimateSlider(UIProgressBar slider, float endValue)
@@ -113,8 +116,6 @@ namespace Fenrirex.Steredenn
 		/// </summary>
 		private void RebuildBindings()
 		{
-            // The widget list is rebuilt from scratch so bindings from an earlier show are not
-            // kept twice.
             widgets = new System.Collections.Generic.List<UIWidget>();
             BindAction(restartButton, StartMainButton);
             // Scores and menu are only bound outside a daily run; SetButtons hides them there as
@@ -167,9 +168,6 @@ namespace Fenrirex.Steredenn
 		protected override IEnumerator OnAnimateForwardStarted()
 		{
 			RequestOverlay();
-			// Bindings are rebuilt on every show so labels and buttons match the current language
-			// and run type.
-			RebuildBindings();
 			yield return null;
 		}
 

@@ -299,10 +299,10 @@ namespace Fenrirex.Steredenn
         {
             // Turning on
             
+            // The states are captured only on the first call with cinema on (later calls, e.g. from
+            // ShowGameUI after a pause, would save the hidden states), and dropped when it turns off.
+            bool capture = cinemaPreviousStates.Count == 0;
             if (GameSettings.CinemaMode) {
-                // Each time cinema mode turns on, the saved states are rebuilt from scratch, so
-                // turning it on twice in a row captures the already-hidden states.
-                cinemaPreviousStates.Clear();
                 Logger.Log("GAME - Cinema mode ON", "default");
             } else {
                 Logger.Log("GAME - Cinema mode OFF", "default");
@@ -315,7 +315,9 @@ namespace Fenrirex.Steredenn
                     if (GameSettings.CinemaMode) {
                         // Null entries are skipped, so they add no saved state. That shifts later
                         // saved states out of line with their list positions.
-                        cinemaPreviousStates.Add(o.activeInHierarchy);
+                        if (capture) {
+                            cinemaPreviousStates.Add(o.activeInHierarchy);
+                        }
                         o.SetActive(false);
                     } else {
                         // The saved state is looked up by list position. If the same object
@@ -328,6 +330,10 @@ namespace Fenrirex.Steredenn
                         }
                     }
                 }
+            }
+
+            if (!GameSettings.CinemaMode) {
+                cinemaPreviousStates.Clear();
             }
         }
 

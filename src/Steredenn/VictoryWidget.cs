@@ -18,6 +18,8 @@ namespace Fenrirex.Steredenn
         [Header("Sprites")]
         public UISprite fadeScreenSprite;
 
+		private string fullText;
+
 		public void Awake ()
 		{
 			if (fadeScreenSprite != null) {
@@ -106,7 +108,11 @@ namespace Fenrirex.Steredenn
 		private void AnimateText(UILabel label, float interval) {
 			label.gameObject.SetActive (true);
 
-			string text = label.text;
+			// The full text is kept from the first show: Hide erases the label word by word.
+			if (fullText == null) {
+				fullText = label.text;
+			}
+			string text = fullText;
 			// The label text is cleared before animating, so the full text never flashes on
 			// screen.
 			label.text = string.Empty;

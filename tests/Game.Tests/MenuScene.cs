@@ -144,7 +144,7 @@ public class MenuScene : IDisposable
     /// <summary>The first button of a pad (Action1 on PadA, Action2 on PadA + 1, ...).</summary>
     public const KeyCode PadA = (KeyCode)330;
 
-    /// <summary>Attaches a pad of that name; its face buttons are read from the keys PadA to PadA + 3.</summary>
+    /// <summary>Attaches a pad of that name; its face buttons are read from the keys PadA to PadA + 3, its bumpers and triggers (left, right) from PadA + 4 to PadA + 7.</summary>
     public static InputDevice AttachPad(string name)
     {
         var pad = new UnityInputDevice(new PadProfile(name));
@@ -162,7 +162,11 @@ public class MenuScene : IDisposable
                 new InputControlMapping { Target = InputControlType.Action1, Source = KeyCodeButton(PadA) },
                 new InputControlMapping { Target = InputControlType.Action2, Source = KeyCodeButton(PadA + 1) },
                 new InputControlMapping { Target = InputControlType.Action3, Source = KeyCodeButton(PadA + 2) },
-                new InputControlMapping { Target = InputControlType.Action4, Source = KeyCodeButton(PadA + 3) }
+                new InputControlMapping { Target = InputControlType.Action4, Source = KeyCodeButton(PadA + 3) },
+                new InputControlMapping { Target = InputControlType.LeftBumper, Source = KeyCodeButton(PadA + 4) },
+                new InputControlMapping { Target = InputControlType.RightBumper, Source = KeyCodeButton(PadA + 5) },
+                new InputControlMapping { Target = InputControlType.LeftTrigger, Source = KeyCodeButton(PadA + 6) },
+                new InputControlMapping { Target = InputControlType.RightTrigger, Source = KeyCodeButton(PadA + 7) }
             };
         }
     }

@@ -14,9 +14,9 @@ using Object = UnityEngine.Object;
 /// save, sounds, language), the run's weapons set by the menu (LevelGeneratorParameters), then the scene's objects and
 /// the player prefab (tag "Player", HealthScript, DamageOnCollisionWithUpgradeScript, EffectsOnDeath, PlayerScript,
 /// the mini shield and laser shield children), the banks (WeaponBank: SMG, Shotgun, Laser, MachineGun;
-/// SpecialEffectsBank: Explosion, Impact (pooled), ExplosionMedium-01, ContactShockwave, bonus), the camera, the
-/// scrolling layer, the score, the upgrades list, the supply (BonusDropScript), the targeter, the rumbler and the
-/// GameUI weapon view. The keyboard device built from
+/// SpecialEffectsBank: Explosion, Impact (pooled), ExplosionMedium-01, ContactShockwave, bonus), the camera with its
+/// analog-TV and radial blur effects (off), the scrolling layer, the score, the upgrades list, the supply
+/// (BonusDropScript), the targeter, the rumbler, the scene changer and the GameUI (BuildGameUI). The keyboard device built from
 /// PlayerKeyboardProfile drives the ship (arrows move, X shoots, C swaps, Space picks, P pauses).
 /// </summary>
 public static class PlayerScene
@@ -33,14 +33,16 @@ public static class PlayerScene
 
     public static WeaponWidget WeaponView { get; private set; }
 
-    /// <summary>Boots, sets the run's weapons (SMG and weapon2) and loads the Game scene; the ship has started.</summary>
-    public static PlayerScript Load(WeaponEnum weapon2 = WeaponEnum.None)
+    public static PausePanel Pause { get; private set; }
+
+    /// <summary>Boots, sets the run's weapons (SMG and weapon2) and loads the Game scene (plus what rest adds); the ship has started.</summary>
+    public static PlayerScript Load(WeaponEnum weapon2 = WeaponEnum.None, Action rest = null)
     {
         MenuScene.Boot(dataPath);
         LevelGeneratorParameters.SetGameParameters(0, 1, false, false, WeaponEnum.SMG, weapon2, true, false, null);
         Engine.Frame(Step);
 
-        Register();
+        Register(rest);
         SceneManager.LoadScene("Game");
         return Drive();
     }
@@ -140,12 +142,15 @@ public static class PlayerScene
         camera.AddComponent<Camera>();
         camera.AddComponent<CameraAspectRatio>();
         camera.AddComponent<PixelPerfectCamera>();
+        camera.AddComponent<CC_AnalogTV>().enabled = false;
+        camera.AddComponent<CC_RadialBlur>().enabled = false;
 
         var uiRoot = new GameObject("UI Root");
         var uiCamera = new GameObject("Camera");
         uiCamera.transform.parent = uiRoot.transform;
         uiCamera.AddComponent<Camera>();
         uiCamera.AddComponent<UICamera>();
+        uiCamera.AddComponent<InControlNGUI>();
 
         new GameObject("Scrolling").AddComponent<LogicalScrollingScript>().speed = 0f;
         new GameObject("Score").AddComponent<ScoreScript>();
@@ -154,6 +159,7 @@ public static class PlayerScene
         new GameObject("Rumbler").AddComponent<Rumbler>();
         new GameObject("Upgrades").AddComponent<UpgradesListScript>();
         new GameObject("Supply").AddComponent<BonusDropScript>();
+        new GameObject("SceneChanger").AddComponent<MenuChangeSceneScript>();
 
         BuildBanks();
         BuildGameUI(uiRoot);
@@ -278,34 +284,160 @@ public static class PlayerScene
         return pickable;
     }
 
+    /// <summary>
+    /// The GameUI as the scene holds it: the HUD's blocks (health cells, weapon slots, score and wave score with their
+    /// banners), the timers, the bonus parent, the warning bands, the level starter, the victory, the pause panel
+    /// (hidden) and the cinema list (score and weapons).
+    /// </summary>
     static void BuildGameUI(GameObject uiRoot)
     {
-        var ui = new GameObject("GameUI");
-        ui.transform.parent = uiRoot.transform;
+        GameObject ui = Child<UIWidget>(uiRoot, "GameUI").gameObject;
         GameUI gameUI = ui.AddComponent<GameUI>();
+        GameUIHUDWidget hud = gameUI.hudView = Child<GameUIHUDWidget>(ui, "HUD");
 
-        var view = new GameObject("Weapons");
-        view.transform.parent = ui.transform;
-        WeaponView = view.AddComponent<WeaponWidget>();
-        WeaponView.primarySlot = Slot("Primary", view);
-        WeaponView.secondarySlot = Slot("Secondary", view);
+        hud.healthBlock = Block(hud.gameObject, "Health");
+        HealthWidget health = Child<HealthWidget>(hud.healthBlock.gameObject, "Cells");
+        health.gameObject.AddComponent<TweenScale>().from = new Vector3(1.2f, 1.2f, 1f);
+        health.grid = Child<UIWidget>(health.gameObject, "Grid");
+        for (int i = 0; i < 10; i++)
+        {
+            Child<UISprite>(health.grid.gameObject, "Cell" + i);
+        }
+
+        hud.cooldownBlock = Block(hud.gameObject, "Cooldown");
+        hud.firstWeaponBlock = Block(hud.gameObject, "Weapon1");
+        hud.secondWeaponBlock = Block(hud.gameObject, "Weapon2");
+        WeaponView = Child<WeaponWidget>(hud.gameObject, "Weapons");
+        WeaponView.primarySlot = Slot(hud.firstWeaponBlock.gameObject);
+        WeaponView.secondarySlot = Slot(hud.secondWeaponBlock.gameObject);
         gameUI.hudWeaponView = WeaponView;
 
-        var bonuses = new GameObject("Bonuses");
-        bonuses.transform.parent = ui.transform;
-        gameUI.bonusWidgetParent = bonuses.transform;
+        hud.globalScoreBlock = Block(hud.gameObject, "Score");
+        hud.waveScoreBlock = Block(hud.gameObject, "WaveScore");
+        GameUIScoreWidget score = gameUI.scoreView = Child<GameUIScoreWidget>(hud.gameObject, "ScoreView");
+        score.scoreView = hud.globalScoreBlock.GetComponent<UIWidget>();
+        score.scoreLabel = Child<UILabel>(score.scoreView.gameObject, "Label");
+        score.waveView = hud.waveScoreBlock.GetComponent<UIWidget>();
+        score.waveScoreLabel = Child<UILabel>(score.waveView.gameObject, "Label");
+        score.waveScoreScale = score.waveScoreLabel.gameObject.AddComponent<TweenScale>();
+        score.waveMultiplierLabel = Child<UILabel>(score.waveView.gameObject, "Multiplier");
+        score.firstTagSprite = Child<UISprite>(score.waveView.gameObject, "Tag1");
+        score.firstTagScale = score.firstTagSprite.gameObject.AddComponent<TweenScale>();
+        score.secondTagSprite = Child<UISprite>(score.waveView.gameObject, "Tag2");
+        score.secondTagScale = score.secondTagSprite.gameObject.AddComponent<TweenScale>();
+        score.eventWidget = Child<GameUIEventWidget>(score.gameObject, "Event");
+        score.eventWidget.view = Child<UIWidget>(score.eventWidget.gameObject, "View");
+        score.eventWidget.block = Block(score.eventWidget.view.gameObject, "Block");
+        score.eventWidget.typeLabel = Child<UILabel>(score.eventWidget.view.gameObject, "Type");
+        score.eventWidget.bonusLabel = Child<UILabel>(score.eventWidget.view.gameObject, "Bonus");
+        score.typeWidget = Child<GameUITypeWidget>(score.gameObject, "Type");
+        score.typeWidget.block = Block(score.typeWidget.gameObject, "Block");
+        score.typeWidget.typeLabel = Child<UILabel>(score.typeWidget.gameObject, "Label");
+        gameUI.hideInCinema = new List<GameObject> { score.gameObject, WeaponView.gameObject };
+
+        gameUI.timersView = Child<UIWidget>(ui, "Timers").gameObject;
+        gameUI.timerLabel = Child<UILabel>(gameUI.timersView, "Label");
+        gameUI.bonusWidgetParent = Child<UIWidget>(ui, "Bonuses").transform;
+
+        WarningWidget warning = gameUI.warningPanel = Child<WarningWidget>(ui, "Warning");
+        warning.topBand = Child<UISprite>(warning.gameObject, "Top");
+        warning.bottomBand = Child<UISprite>(warning.gameObject, "Bottom");
+        warning.titleBand = Child<UISprite>(warning.gameObject, "Title");
+        warning.titleBand.gameObject.AddComponent<TweenScale>().from = new Vector3(1f, 0f, 1f);
+        GameObject titles = Child<UITable>(warning.gameObject, "Titles").gameObject;
+        warning.h1 = Child<UILabel>(titles, "H1");
+        warning.h2 = Child<UILabel>(titles, "H2");
+        warning.h3 = Child<UILabel>(titles, "H3");
+
+        GameUIStarterWidget starter = gameUI.starterView = Child<GameUIStarterWidget>(ui, "Starter");
+        starter.labelTitle = Child<UILabel>(starter.gameObject, "Title");
+        starter.labelSubtitle = Child<UILabel>(starter.gameObject, "Subtitle");
+        foreach (UILabel label in new[] { starter.labelTitle, starter.labelSubtitle })
+        {
+            label.gameObject.AddComponent<TweenAlpha>().enabled = false;
+        }
+        starter.gameObject.SetActive(false);
+
+        VictoryWidget victory = gameUI.victoryWidget = Child<VictoryWidget>(ui, "Victory");
+        victory.textLabel = Child<UILabel>(victory.gameObject, "Text");
+        victory.textLabel.text = "Mission complete!";
+        victory.fadeScreenSprite = Child<UISprite>(victory.gameObject, "Fade");
+
+        Pause = BuildPause(ui);
+        gameUI.pausePanel = Pause.gameObject;
     }
 
-    static WeaponSlotWidget Slot(string name, GameObject parent)
+    /// <summary>The pause panel: the overlay, the label, the four buttons sliding in (Resume selected), the upgrades by class.</summary>
+    static PausePanel BuildPause(GameObject ui)
+    {
+        PausePanel pause = MenuScene.Panel<PausePanel>("Pause", ui.transform);
+        pause.root = pause.gameObject;
+        pause.pauseLabel.gameObject.AddComponent<TweenAlpha>().from = 0f;
+        NavigationWidget above = null;
+        foreach (UIWidget button in new[] { pause.resumeButton, pause.restartButton, pause.settingsButton, pause.menuButton })
+        {
+            button.gameObject.AddComponent<UIButton>();
+            var nav = button.gameObject.AddComponent<NavigationWidget>();
+            nav.startSelected = above == null;
+            nav.topButton = above;
+            if (above != null)
+            {
+                above.bottomButton = nav;
+            }
+            above = nav;
+            TweenDeltaPosition.Create(button, false, null, 0.2f, 0f, -100f, 0f);
+        }
+
+        OverlayPanel overlay = pause.overlayPanel = Child<OverlayPanel>(ui, "Overlay");
+        UITweener Layer(string name)
+        {
+            var tween = Child<UIWidget>(overlay.gameObject, name).gameObject.AddComponent<TweenAlpha>();
+            tween.from = 0f;
+            tween.duration = 0.2f;
+            return tween;
+        }
+        overlay.blackOverlayTween = Layer("Black");
+        overlay.goldenOverlayTween = Layer("Golden");
+        overlay.gridOverlayTween = Layer("Grid");
+        overlay.blackOverlay = overlay.blackOverlayTween.gameObject;
+        overlay.goldenOverlay = overlay.goldenOverlayTween.gameObject;
+        overlay.gridOverlay = overlay.gridOverlayTween.gameObject;
+        overlay.gameObject.SetActive(false);
+
+        pause.settingsPanel = MenuScene.Panel<SettingsPanel>("Settings", ui.transform);
+        pause.settingsPanel.gameObject.SetActive(false);
+
+        UpgradesHUDWidget upgrades = pause.upgrades = MenuScene.Panel<UpgradesHUDWidget>("Upgrades", pause.transform);
+        upgrades.upgradesContainer = upgrades.gameObject;
+        upgrades.gameObject.AddComponent<UIWidget>();
+        upgrades.upgradesAlpha = upgrades.gameObject.AddComponent<TweenAlpha>();
+        upgrades.upgradesAlpha.from = 0f;
+        return pause;
+    }
+
+    /// <summary>A HUD block: its widget and the bar sprite that unrolls.</summary>
+    static GameUIBlockWidget Block(GameObject parent, string name)
+    {
+        UIWidget view = Child<UIWidget>(parent, name);
+        Child<UI2DSprite>(view.gameObject, "Bar");
+        return view.gameObject.AddComponent<GameUIBlockWidget>();
+    }
+
+    static WeaponSlotWidget Slot(GameObject block)
+    {
+        WeaponSlotWidget slot = Child<WeaponSlotWidget>(block, "Slot");
+        slot.weaponName = Child<UILabel>(slot.gameObject, "Name");
+        slot.categoryName = Child<UILabel>(slot.gameObject, "Category");
+        slot.cooldownContainer = Child<UISprite>(slot.gameObject, "Cooldown");
+        slot.cooldown = Child<UISprite>(slot.cooldownContainer.gameObject, "Bar");
+        return slot;
+    }
+
+    public static T Child<T>(GameObject parent, string name) where T : Component
     {
         var go = new GameObject(name);
         go.transform.parent = parent.transform;
-        WeaponSlotWidget slot = go.AddComponent<WeaponSlotWidget>();
-        slot.weaponName = go.AddComponent<UILabel>();
-        var category = new GameObject("Category");
-        category.transform.parent = go.transform;
-        slot.categoryName = category.AddComponent<UILabel>();
-        return slot;
+        return go.AddComponent<T>();
     }
 
     static void BuildPlayer()
