@@ -63,24 +63,6 @@ public class MenuPanelsTests : MenuScene
         return panel;
     }
 
-    OverlayPanel Overlay()
-    {
-        var overlay = Panel<OverlayPanel>("Overlay");
-        UITweener Layer(string name)
-        {
-            var tween = Child<UIWidget>(name, overlay).gameObject.AddComponent<TweenAlpha>();
-            tween.duration = 0.3f;
-            return tween;
-        }
-        overlay.blackOverlayTween = Layer("Black");
-        overlay.goldenOverlayTween = Layer("Golden");
-        overlay.gridOverlayTween = Layer("Grid");
-        overlay.blackOverlay = overlay.blackOverlayTween.gameObject;
-        overlay.goldenOverlay = overlay.goldenOverlayTween.gameObject;
-        overlay.gridOverlay = overlay.gridOverlayTween.gameObject;
-        return overlay;
-    }
-
     T Page<T>(string name, int rows, bool active) where T : SettingsPage
     {
         T page = Panel<T>(name);
@@ -124,7 +106,7 @@ public class MenuPanelsTests : MenuScene
         {
             music = new GameObject("Music").AddComponent<MusicPlayer>();
             music.menuMusicAsset = new FMODAsset { name = "menu", path = "event:/Music/Menu" };
-            OverlayPanel overlay = Overlay();
+            OverlayPanel overlay = Overlay(UIRoot.transform);
             menu = Popover<StartPanel>("Start", overlay, true);
             NavigationWidget above = null;
             foreach (UIWidget button in new[] { menu.playButton, menu.superplayButton, menu.arenaButton, menu.settingsButton,

@@ -125,6 +125,28 @@ public class MenuScene : IDisposable
         return panel;
     }
 
+    /// <summary>The overlay panels share: three layers fading in and out in 0.3 s.</summary>
+    public static OverlayPanel Overlay(Transform parent)
+    {
+        var overlay = Panel<OverlayPanel>("Overlay", parent);
+        UITweener Layer(string name)
+        {
+            var layer = new GameObject(name);
+            layer.transform.parent = overlay.transform;
+            layer.AddComponent<UIWidget>();
+            var tween = layer.AddComponent<TweenAlpha>();
+            tween.duration = 0.3f;
+            return tween;
+        }
+        overlay.blackOverlayTween = Layer("Black");
+        overlay.goldenOverlayTween = Layer("Golden");
+        overlay.gridOverlayTween = Layer("Grid");
+        overlay.blackOverlay = overlay.blackOverlayTween.gameObject;
+        overlay.goldenOverlay = overlay.goldenOverlayTween.gameObject;
+        overlay.gridOverlay = overlay.gridOverlayTween.gameObject;
+        return overlay;
+    }
+
     static readonly MethodInfo AddComponent = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
 
     /// <summary>A DynamicButton prompt for the action: a key background sprite with the icon and label models.</summary>

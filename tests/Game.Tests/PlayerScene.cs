@@ -388,21 +388,7 @@ public static class PlayerScene
             TweenDeltaPosition.Create(button, false, null, 0.2f, 0f, -100f, 0f);
         }
 
-        OverlayPanel overlay = pause.overlayPanel = Child<OverlayPanel>(ui, "Overlay");
-        UITweener Layer(string name)
-        {
-            var tween = Child<UIWidget>(overlay.gameObject, name).gameObject.AddComponent<TweenAlpha>();
-            tween.from = 0f;
-            tween.duration = 0.2f;
-            return tween;
-        }
-        overlay.blackOverlayTween = Layer("Black");
-        overlay.goldenOverlayTween = Layer("Golden");
-        overlay.gridOverlayTween = Layer("Grid");
-        overlay.blackOverlay = overlay.blackOverlayTween.gameObject;
-        overlay.goldenOverlay = overlay.goldenOverlayTween.gameObject;
-        overlay.gridOverlay = overlay.gridOverlayTween.gameObject;
-        overlay.gameObject.SetActive(false);
+        pause.overlayPanel = MenuScene.Overlay(ui.transform);
 
         pause.settingsPanel = MenuScene.Panel<SettingsPanel>("Settings", ui.transform);
         pause.settingsPanel.gameObject.SetActive(false);
