@@ -98,6 +98,31 @@ public class GameScreensTests : IDisposable
     }
 
     [Fact]
+    public void TouchedPickupsShowTheirNamesInTheirColoursUnderTheBonusParent()
+    {
+        PlayerScript player = PlayerScene.Load();
+        BonusScript bonus = SpecialEffectsBank.Create("bonus", player.transform.position).GetComponent<BonusScript>();
+        bonus.SetWeapon(WeaponEnum.Laser);
+        PlayerScene.Frames(2);
+        BonusWidget weapon = Object.FindObjectOfType<BonusWidget>();
+        Assert.Same(UI.bonusWidgetParent, weapon.transform.parent);
+        Assert.Equal("LASER", weapon.label.text);
+        Assert.Equal(WeaponClass.Energy.GetColor(), weapon.holo.color);
+        Object.Destroy(bonus.gameObject);
+
+        // A weapon upgrade: its class name in the class colour before its name, the holo in that colour too.
+        UpgradePickableScript pickable = UpgradeTests.Pickable(UpgradeType.WeaponEnergyBonus, new Vector3(3f, 2f));
+        Run(1f);
+        UpgradeWidget upgrade = Object.FindObjectOfType<UpgradeWidget>();
+        Assert.Same(UI.bonusWidgetParent, upgrade.transform.parent);
+        Assert.Equal("[01A1ED]ENERGY[-] " + pickable.upgrade.displayName.ToUpper(), upgrade.upgradeLabel.text);
+        Assert.Equal(WeaponClass.Energy.GetColor(), upgrade.holoSprite.color);
+        Assert.Equal(1f, upgrade.leftGradient.transform.localScale.x);
+        Assert.Equal(1f, upgrade.upgradeLabel.alpha);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void HealthCellsShowHalvesAndBlinkAtOneHp()
     {
         PlayerScript player = PlayerScene.Load();

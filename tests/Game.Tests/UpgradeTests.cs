@@ -29,7 +29,7 @@ public class UpgradeTests
     }
 
     /// <summary>An upgrade pickup as the level generator offers it (Pickable, opened), with its widget prefab.</summary>
-    static UpgradePickableScript Pickable(UpgradeType type, Vector3 position)
+    public static UpgradePickableScript Pickable(UpgradeType type, Vector3 position)
     {
         UpgradePickableScript pickable = PlayerScene.Spawn(PlayerScene.UpgradePrefab().gameObject, position).GetComponent<UpgradePickableScript>();
         pickable.upgrade = new Upgrade(type, Upgrade.GetDefaultValue(type));
