@@ -11,7 +11,7 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The Game scene with its run (PlayerScene's objects plus the level's): the wave bank, the cargo in the enemies bank,
 /// the backdrops (bank "Env1", "Env2"; special "Intro", "Boss", "Loop") and their loader, the hyperspace effects, the
-/// GameUI's warning (bands, titles), victory and HUD, the game over panel and the LevelGenerator with the boss waves (none
+/// game over panel under PlayerScene's GameUI and the LevelGenerator with the boss waves (none
 /// without them) offering three upgrades. Env2 has plasma jets; Boss doubles the score. Load boots on an empty save.
 /// </summary>
 public static class LevelScene
@@ -125,7 +125,7 @@ public static class LevelScene
             effects.Add(effect);
         }
 
-        BuildGameUI();
+        GameOver = BuildGameOver(Object.FindObjectOfType<GameUI>().transform);
 
         if (bosses == null)
         {
@@ -141,41 +141,18 @@ public static class LevelScene
         setup?.Invoke(Generator);
     }
 
-    static void BuildGameUI()
-    {
-        GameUI ui = Object.FindObjectOfType<GameUI>();
-        ui.warningPanel = Child<WarningWidget>(ui.gameObject, "Warning");
-        ui.warningPanel.topBand = Child<UISprite>(ui.warningPanel.gameObject, "Top");
-        ui.warningPanel.bottomBand = Child<UISprite>(ui.warningPanel.gameObject, "Bottom");
-        ui.warningPanel.titleBand = Child<UISprite>(ui.warningPanel.gameObject, "Title");
-        ui.warningPanel.titleBand.gameObject.AddComponent<TweenScale>();
-        UITable titles = Child<UITable>(ui.warningPanel.gameObject, "Titles");
-        ui.warningPanel.h1 = Child<UILabel>(titles.gameObject, "H1");
-        ui.warningPanel.h2 = Child<UILabel>(titles.gameObject, "H2");
-        ui.warningPanel.h3 = Child<UILabel>(titles.gameObject, "H3");
-        ui.victoryWidget = Child<VictoryWidget>(ui.gameObject, "Victory");
-        ui.victoryWidget.textLabel = Child<UILabel>(ui.victoryWidget.gameObject, "Text");
-        ui.victoryWidget.fadeScreenSprite = Child<UISprite>(ui.victoryWidget.gameObject, "Fade");
-        ui.hudView = Child<GameUIHUDWidget>(ui.gameObject, "HUD");
-        UIWidget health = Child<UIWidget>(ui.hudView.gameObject, "Health");
-        Child<UI2DSprite>(health.gameObject, "Bar");
-        ui.hudView.healthBlock = health.gameObject.AddComponent<GameUIBlockWidget>();
-
-        GameOver = BuildGameOver(ui.transform);
-    }
-
-    /// <summary>The game over panel as its prefab holds it, inactive: buttons sliding in, views fading in, the sliders.</summary>
+    /// <summary>
+    /// The game over panel as its prefab holds it, inactive: buttons sliding in, linked top to bottom (Restart selected),
+    /// views fading in, the sliders, the score panel.
+    /// </summary>
     static GameOverPanel BuildGameOver(Transform parent)
     {
         GameOverPanel panel = MenuScene.Panel<GameOverPanel>("GameOver", parent);
         panel.gameObject.SetActive(false);
-        ScorePanel scores = MenuScene.Panel<ScorePanel>("Scores", parent);
-        scores.gameObject.SetActive(false);
-        panel.scoresPanel = scores;
+        panel.scoresPanel = MenuScene.ScorePanel(parent);
+        PlayerScene.Buttons(panel.restartButton, panel.scoresButton, panel.menuButton);
         foreach (UIWidget button in new[] { panel.restartButton, panel.scoresButton, panel.menuButton })
         {
-            button.gameObject.AddComponent<UIButton>();
-            button.gameObject.AddComponent<TweenDeltaPosition>();
             Child<UILabel>(button.gameObject, "Label");
         }
         panel.scoreView.gameObject.AddComponent<TweenAlpha>();

@@ -147,6 +147,32 @@ public class MenuScene : IDisposable
         return overlay;
     }
 
+    /// <summary>A score line as the prefabs hold it.</summary>
+    public static ScoreLineWidget Line(GameObject parent, string name)
+    {
+        var line = PlayerScene.Child<ScoreLineWidget>(parent, name);
+        line.rank = PlayerScene.Child<UILabel>(line.gameObject, "Rank");
+        line.player = PlayerScene.Child<UILabel>(line.gameObject, "Player");
+        line.points = PlayerScene.Child<UILabel>(line.gameObject, "Points");
+        line.avatar = PlayerScene.Child<UI2DSprite>(line.gameObject, "Avatar");
+        line.selector = PlayerScene.Child<UISprite>(line.gameObject, "Selector");
+        return line;
+    }
+
+    /// <summary>The score panel's prefab, inactive: its pads and labels, a ScoreWidget over a ScoreTableWidget and its line model.</summary>
+    public static ScorePanel ScorePanel(Transform parent)
+    {
+        var panel = Panel<ScorePanel>("Scores", parent);
+        panel.tableView.gameObject.AddComponent<TweenPosition>();
+        var table = PlayerScene.Child<ScoreTableWidget>(panel.tableView.gameObject, "Table");
+        table.spaceBetweenLines = 40;
+        table.lineModel = Line(table.gameObject, "Line").gameObject;
+        panel.scoreWidget = table.gameObject.AddComponent<ScoreWidget>();
+        panel.scoreWidget.lines = table;
+        panel.gameObject.SetActive(false);
+        return panel;
+    }
+
     static readonly MethodInfo AddComponent = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
 
     /// <summary>A DynamicButton prompt for the action: a key background sprite with the icon and label models.</summary>

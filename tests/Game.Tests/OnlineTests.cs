@@ -54,29 +54,9 @@ public class OnlineTests : MenuScene
         return go.AddComponent<T>();
     }
 
-    /// <summary>A score line as the prefabs hold it.</summary>
-    static ScoreLineWidget Line(GameObject parent, string name)
-    {
-        var line = Child<ScoreLineWidget>(parent, name);
-        line.rank = Child<UILabel>(line.gameObject, "Rank");
-        line.player = Child<UILabel>(line.gameObject, "Player");
-        line.points = Child<UILabel>(line.gameObject, "Points");
-        line.avatar = Child<UI2DSprite>(line.gameObject, "Avatar");
-        line.selector = Child<UISprite>(line.gameObject, "Selector");
-        return line;
-    }
-
-    /// <summary>The score panel's prefab: its pads and labels, a ScoreWidget over a ScoreTableWidget and its line model.</summary>
     ScorePanel ScorePanel()
     {
-        var panel = Panel<ScorePanel>("Scores");
-        panel.tableView.gameObject.AddComponent<TweenPosition>();
-        var table = Child<ScoreTableWidget>(panel.tableView.gameObject, "Table");
-        table.spaceBetweenLines = 40;
-        table.lineModel = Line(table.gameObject, "Line").gameObject;
-        panel.scoreWidget = table.gameObject.AddComponent<ScoreWidget>();
-        panel.scoreWidget.lines = table;
-        return Popover(panel);
+        return Popover(ScorePanel(UIRoot.transform));
     }
 
     /// <summary>A popover of the start panel, closed on Back.</summary>

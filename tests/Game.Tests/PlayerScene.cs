@@ -373,20 +373,7 @@ public static class PlayerScene
         PausePanel pause = MenuScene.Panel<PausePanel>("Pause", ui.transform);
         pause.root = pause.gameObject;
         pause.pauseLabel.gameObject.AddComponent<TweenAlpha>().from = 0f;
-        NavigationWidget above = null;
-        foreach (UIWidget button in new[] { pause.resumeButton, pause.restartButton, pause.settingsButton, pause.menuButton })
-        {
-            button.gameObject.AddComponent<UIButton>();
-            var nav = button.gameObject.AddComponent<NavigationWidget>();
-            nav.startSelected = above == null;
-            nav.topButton = above;
-            if (above != null)
-            {
-                above.bottomButton = nav;
-            }
-            above = nav;
-            TweenDeltaPosition.Create(button, false, null, 0.2f, 0f, -100f, 0f);
-        }
+        Buttons(pause.resumeButton, pause.restartButton, pause.settingsButton, pause.menuButton);
 
         pause.overlayPanel = MenuScene.Overlay(ui.transform);
 
@@ -399,6 +386,25 @@ public static class PlayerScene
         upgrades.upgradesAlpha = upgrades.gameObject.AddComponent<TweenAlpha>();
         upgrades.upgradesAlpha.from = 0f;
         return pause;
+    }
+
+    /// <summary>A panel's buttons as its prefab holds them: sliding in, linked top to bottom, the first one selected.</summary>
+    public static void Buttons(params UIWidget[] buttons)
+    {
+        NavigationWidget above = null;
+        foreach (UIWidget button in buttons)
+        {
+            button.gameObject.AddComponent<UIButton>();
+            button.gameObject.AddComponent<TweenDeltaPosition>();
+            var nav = button.gameObject.AddComponent<NavigationWidget>();
+            nav.startSelected = above == null;
+            nav.topButton = above;
+            if (above != null)
+            {
+                above.bottomButton = nav;
+            }
+            above = nav;
+        }
     }
 
     /// <summary>A HUD block: its widget and the bar sprite that unrolls.</summary>
