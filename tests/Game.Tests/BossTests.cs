@@ -26,7 +26,7 @@ public class BossTests
     /// The run's second level, whose wave is the boss alone (the first one's is a scout, shot down at once, so the
     /// ship jumps as in a run; no upgrade choice); frames until the boss has arrived on screen.
     /// </summary>
-    static T Fight<T>(T prefab, int run = 1, System.Action build = null) where T : BossScript
+    public static T Fight<T>(T prefab, int run = 1, System.Action build = null) where T : BossScript
     {
         GameObject scout = PathEnemy("Scout", new Vector3(5f, 3f), 1f, 1f, Point(0f, 0f, 999f));
         LevelScene.Load(new Wave[0], new[] { LevelScene.Wave("Scout", WaveType.Boss, scout), LevelScene.Wave("Boss", WaveType.Boss, prefab.gameObject) }, generator =>

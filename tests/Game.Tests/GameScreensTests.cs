@@ -8,8 +8,9 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The in-game screens of the Game scene (PlayerScene's GameUI): the HUD, the level starter, the warning bands, the
-/// victory, the pause panel and cinema mode, driven by engine frames and keys.
+/// The in-game screens of the Game scene (PlayerScene's GameUI): the HUD, the pickup pop-ups, the level starter, the
+/// warning bands, the victory, the pause panel and cinema mode; in a run (LevelScene) the game over panel and the saved
+/// results; the seeded run's panel in the menu. Driven by engine frames and keys.
 /// </summary>
 public class GameScreensTests : IDisposable
 {
@@ -300,6 +301,93 @@ public class GameScreensTests : IDisposable
         Assert.Empty(Engine.Exceptions);
     }
 
+    /// <summary>
+    /// A run (LevelScene) to the second level's boss, a Frigate met on screen; the ship picks a Laser bonus there and
+    /// dies. Returns once the game over panel has shown.
+    /// </summary>
+    static GameOverPanel DieAtTheBoss()
+    {
+        BossTests.Fight(EnemyBuilder.Boss<BossScript>(ShipEnum.Frigate, new Vector3(10f, 0f), 50f, new[] { EnemyBuilder.Phase("p1") },
+            EnemyBuilder.Point(-5f, 0f, 999f)));
+        PlayerScript player = PlayerScene.Player;
+        BonusScript bonus = SpecialEffectsBank.Create("bonus", player.transform.position).GetComponent<BonusScript>();
+        bonus.SetWeapon(WeaponEnum.Laser);
+        PlayerScene.Frames(2);
+        PlayerScene.Hold(KeyCode.Space, 1);
+        Assert.Equal(WeaponEnum.Laser, player.CurrentWeapon.weapon);
+        player.Health.Kill(null);
+        Run(2.5f);
+        return LevelScene.GameOver;
+    }
+
+    [Fact]
+    public void ThePlayersDeathShowsTheGameOverPanelWithItsDataAndRestartLoadsGame()
+    {
+        GameOverPanel panel = DieAtTheBoss();
+        Assert.True(panel.gameObject.activeInHierarchy);
+        Assert.Equal("COMBO x" + PlayerScene.Score.Combo + "   0 LOOPS", panel.dataLabel.text);
+        Assert.Equal(0.112f, panel.sliderProgress.value);
+        Assert.Equal(0.132f, panel.sliderThumb.value);
+        Assert.True(panel.emptySprite.gameObject.activeSelf);
+        Assert.False(panel.loopSprite.gameObject.activeSelf);
+        Assert.Equal("RESTART", panel.restartButton.GetComponentInChildren<UILabel>().text);
+        Assert.Same(panel.restartButton.gameObject, UICamera.selectedObject);
+
+        LevelGenerator generator = LevelScene.Generator;
+        MenuScene.Press(KeyCode.Return);
+        Run(1.5f);
+        Assert.True(panel == null);
+        Assert.Equal("Game", SceneManager.GetActiveScene().name);
+        Assert.NotSame(generator, LevelScene.Generator);
+        Assert.Equal(1, LevelScene.Generator.Run);
+        Assert.NotNull(PlayerScene.Drive());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AfterARunTheReloadedSaveHoldsTheLevelTheBossMetAndTheWeaponPicked()
+    {
+        DieAtTheBoss();
+        GameSaveHandler.LoadSave();
+        Assert.True(LevelScene.Until(() => GameSaveHandler.IsReady, 60));
+        GameSave save = GameSaveHandler.Save;
+        Assert.Equal(2, save.game.bestLevel);
+        Assert.Equal(1, save.game.bestRun);
+        Assert.True(save.unlocks.IsBossEncountered(ShipEnum.Frigate, 1));
+        Assert.False(save.unlocks.IsBossDefeated(ShipEnum.Frigate));
+        Assert.True(save.unlocks.IsWeaponUnlocked(WeaponEnum.Laser));
+        Assert.False(save.unlocks.IsWeaponUnlocked(WeaponEnum.Shotgun));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void GameOverScoresAndBackTwiceShowEachPanelOnce()
+    {
+        LevelScene.Load(new Wave[0], new[] { LevelScene.Wave("Boss", WaveType.Boss, EnemyBuilder.PathEnemy("Boss", new Vector3(5f, 3f), 99f, 1f)) });
+        PlayerScene.Player.Health.Kill(null);
+        Run(2.5f);
+        GameOverPanel panel = LevelScene.GameOver;
+        var clicks = FMOD_StudioSystem.instance.OneShots;
+        MenuScene.Press(KeyCode.DownArrow);
+        for (int time = 0; time < 2; time++)
+        {
+            Assert.Same(panel.scoresButton.gameObject, UICamera.selectedObject);
+            clicks.Clear();
+            MenuScene.Press(KeyCode.Return);
+            Run(1.5f);
+            Assert.Single(clicks, c => c.Key == "event:/" + SoundsList.UIButtonClick);
+            Assert.True(panel.scoresPanel.gameObject.activeSelf);
+            Assert.Same(panel.scoresPanel.gameObject, UICamera.selectedObject);
+
+            clicks.Clear();
+            MenuScene.Press(KeyCode.Escape);
+            Run(2f);
+            Assert.False(panel.scoresPanel.gameObject.activeSelf);
+            Assert.Equal(3, clicks.Count(c => c.Key == "event:/" + SoundsList.UIButtonAnimation));
+        }
+        Assert.Empty(Engine.Exceptions);
+    }
+
     [Fact]
     public void SeededRunTakesTheSeedFromTheKeysAndPadAndStartsTheGameWithIt()
     {
@@ -310,7 +398,7 @@ public class GameScreensTests : IDisposable
             panel = menu.Panel<SuperplayPanel>("Superplay");
             panel.tableView.gameObject.AddComponent<TweenPosition>().enabled = false;
         });
-        PlayerScene.Register();
+        LevelScene.Register(new Wave[0], new[] { LevelScene.Wave("Boss", WaveType.Boss, EnemyBuilder.PathEnemy("Boss", new Vector3(5f, 3f), 99f, 1f)) });
         UICamera.selectedObject = panel.gameObject;
         panel.Show();
         Assert.Equal("+0", panel.seedLabel.text);
@@ -345,6 +433,11 @@ public class GameScreensTests : IDisposable
         Assert.Equal(1, parameters.run);
         Assert.False(parameters.saveScore);
         Assert.Equal(WeaponEnum.SMG, parameters.weapon1);
+
+        // The run's score keeps the seed its LevelGenerator started from.
+        PlayerScene.Drive().Health.Kill(null);
+        PlayerScene.Frames(2);
+        Assert.Equal(1, LevelScene.Generator.LastScore.seed);
         Assert.Empty(Engine.Exceptions);
     }
 }
