@@ -16,6 +16,11 @@ public class PlayerScript : MonoBehaviour
     public WeaponEnum startWeapon1 = WeaponEnum.None;
 
     /// <summary>
+    /// Second start weapon, None for an empty slot.
+    /// </summary>
+    public WeaponEnum startWeapon2 = WeaponEnum.None;
+
+    /// <summary>
     /// Ship speed at full stick, in units per second.
     /// </summary>
     public float speed = 6f;
@@ -123,6 +128,7 @@ public class PlayerScript : MonoBehaviour
         if (parameters != null)
         {
             startWeapon1 = parameters.weapon1;
+            startWeapon2 = parameters.weapon2;
         }
 
         Health.OnDamage += OnHit;
@@ -136,9 +142,8 @@ public class PlayerScript : MonoBehaviour
         rumbler = FindObjectOfType<Rumbler>();
 
         // Weapons are built once every bank is awake.
-        LevelGeneratorParameters parameters = FindObjectOfType<LevelGeneratorParameters>();
         Weapon1 = CreateWeapon(startWeapon1);
-        Weapon2 = CreateWeapon(parameters != null ? parameters.weapon2 : WeaponEnum.None);
+        Weapon2 = CreateWeapon(startWeapon2);
 
         if (Weapon2 != null)
         {

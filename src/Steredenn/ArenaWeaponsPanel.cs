@@ -373,13 +373,14 @@ namespace Fenrirex.Steredenn
 		private void ChangeSlot(UIVerticalDirection direction)
 		{
 			currentSlot += (direction == UIVerticalDirection.Bottom) ? 1 : -1;
-			// Clamps to the slot range but not to the visible slots, so on a short last page the
-			// selection can reach a hidden slot.
+			// Clamps to the slot range; on a short last page a hidden slot falls back to the last
+			// visible one, as UpdatePage does.
 			if (currentSlot <= 0)
 			{ currentSlot = 0; }
 			if (currentSlot >= weaponSlotWidgets.Count)
 			{ currentSlot = weaponSlotWidgets.Count - 1; }
 
+			SelectLastActiveWeaponSlot();
 			SelectWeaponSlot();
 		}
 

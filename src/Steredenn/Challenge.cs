@@ -132,8 +132,8 @@ namespace Fenrirex.Steredenn
 
             // Create a kind of temporary data store to keep the information between scenes
             GameObject go = new GameObject("Challenge To Load");
-            // The component carries the challenge into the loaded scene; nothing here keeps the
-            // object alive across the load.
+            // The component carries the challenge into the loaded scene and keeps its object alive
+            // across the load.
             ChallengeParameter cp = go.AddComponent<ChallengeParameter>();
             cp.challenge = c;
             cp.challengeScene = sceneName;

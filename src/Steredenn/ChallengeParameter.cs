@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Fenrirex.Steredenn
 {
@@ -13,5 +14,22 @@ namespace Fenrirex.Steredenn
         /// Name of the scene the challenge is played in.
         /// </summary>
         public string challengeScene;
+
+        void Awake()
+        {
+            // Kept across the load, and across reloads of the challenge scene (retry)
+            DontDestroyOnLoad(gameObject);
+        }
+
+        /// <summary>
+        /// Any other scene (back to the menu) discards the challenge.
+        /// </summary>
+        void OnLevelWasLoaded(int i)
+        {
+            if (SceneManager.GetActiveScene().name != challengeScene)
+            {
+                Destroy(gameObject);
+            }
+        }
     }
 }

@@ -198,8 +198,8 @@ namespace Fenrirex.Steredenn
 
             bool result_bool = false;
 
-            // The first call for a given weapon count always overwrites, even when the run failed.
-            // After that, only a faster completed run does.
+            // The first call for a given weapon count always overwrites the completion, even when
+            // the run failed. After that, only a faster completed run does.
             if ((weaponCount == 1 && !result.completedOneWeapon) || (weaponCount == 2 && !result.completedTwoWeapons))
             {
                 result_bool = true;
@@ -221,13 +221,14 @@ namespace Fenrirex.Steredenn
                 if(weaponCount == 1 )result.completedOneWeapon = completed;
                 else result.completedTwoWeapons = completed;
                 }
-                // With no stored time the new time is taken as is; otherwise the faster of the two
-                // is kept. For example, 42.0 stored and 38.5 new keeps 38.5.
-                if (result.time <= 0.0f)
+                // Only a completed run sets or lowers the time: with no stored time the new time is
+                // taken as is; otherwise the faster of the two is kept. For example, 42.0 stored and
+                // 38.5 new keeps 38.5.
+                if (completed && result.time <= 0.0f)
                 {
                     result.time = time;
                 }
-                else
+                else if (completed)
                 {
                     result.time = Mathf.Min(result.time, time);
                 }

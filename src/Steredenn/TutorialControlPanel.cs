@@ -65,10 +65,9 @@ namespace Fenrirex.Steredenn
 			
 			RemoveControls();
 			
-			// After the 0.5s reverse tweens, the container is set active again instead of
-			// inactive.
+			// The container is turned off after the 0.5s reverse tweens.
 			StartCoroutine (Timer.Start (0.5F, delegate {
-				container.gameObject.SetActive (true);
+				container.gameObject.SetActive (false);
 			}));
 		}
 		

@@ -98,9 +98,10 @@ namespace Fenrirex.Steredenn
 		/// </summary>
 		public void Display (string title, string subtitle, string description, float delay, Action onComplete)
 		{
-			PrepareTitles ( title, subtitle, description );
-
+			// Activated first: a widget that GameUI hid before it woke finds its title table in Awake.
 			gameObject.SetActive ( true );
+
+			PrepareTitles ( title, subtitle, description );
 
 			ShowTitlesBackground ();
 			ShowTitles ( title, subtitle, description );

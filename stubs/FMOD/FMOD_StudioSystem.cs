@@ -21,6 +21,12 @@ public class FMOD_StudioSystem
         }
     }
 
+    /// <summary>A fresh system at the next use (Engine.Reset).</summary>
+    internal static void Reset()
+    {
+        shared = null;
+    }
+
     /// <summary>Every one-shot played, by event path and position, oldest first (what the host can hear).</summary>
     public List<KeyValuePair<string, Vector3>> OneShots { get; } = new List<KeyValuePair<string, Vector3>>();
 

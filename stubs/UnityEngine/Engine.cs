@@ -113,7 +113,7 @@ namespace UnityEngine
             return go;
         }
 
-        /// <summary>Drops every object (without messages), coroutines, PlayerPrefs, scenes, keys, Time, settings and what the Steam stand-in keeps.</summary>
+        /// <summary>Drops every object (without messages), coroutines, PlayerPrefs, scenes, keys, Time, settings and what the Steam and FMOD stand-ins keep.</summary>
         public static void Reset()
         {
             foreach (GameObject go in objects)
@@ -143,6 +143,7 @@ namespace UnityEngine
             LayerMask.Reset();
             Application.Reset();
             Steamworks.SteamAPI.Reset();
+            FMOD_StudioSystem.Reset();
         }
 
         internal static void Report(Exception e)
