@@ -47,10 +47,10 @@ public static class PlayerScene
         return Drive();
     }
 
-    /// <summary>Registers the Game scene: these objects, then what rest adds.</summary>
-    public static void Register(Action rest = null)
+    /// <summary>Registers the Game scene (or another scene with the same objects): these objects, then what rest adds.</summary>
+    public static void Register(Action rest = null, string scene = "Game")
     {
-        Engine.RegisterScene("Game", () =>
+        Engine.RegisterScene(scene, () =>
         {
             Build();
             rest?.Invoke();
