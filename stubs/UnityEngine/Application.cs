@@ -17,7 +17,7 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
 
-        /// <summary>The environment variable PERSISTENT_DATA_PATH, else ~/.steredenn (created on first use).</summary>
+        /// <summary>The environment variable PERSISTENT_DATA_PATH, else ~/.persistent-data (created on first use).</summary>
         public static string persistentDataPath
         {
             get
@@ -25,7 +25,7 @@ namespace UnityEngine
                 string path = Environment.GetEnvironmentVariable("PERSISTENT_DATA_PATH");
                 if (string.IsNullOrEmpty(path))
                 {
-                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".steredenn");
+                    path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".persistent-data");
                 }
                 Directory.CreateDirectory(path);
                 return path;

@@ -13,7 +13,7 @@ using Xunit;
 /// </summary>
 public class BootTests : IDisposable
 {
-    readonly string dataPath = Directory.CreateTempSubdirectory("steredenn").FullName;
+    readonly string dataPath = Directory.CreateTempSubdirectory("game-data").FullName;
     bool loaded;
 
     public BootTests()

@@ -22,7 +22,7 @@ public static class LevelScene
 
     public static GameOverPanel GameOver { get; private set; }
 
-    static readonly string dataPath = Path.Combine(Path.GetTempPath(), "steredenn-level-" + Environment.ProcessId);
+    static readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-level-" + Environment.ProcessId);
 
     /// <summary>The run's menu parameters: the seed (1 by default), run 1, scores saved, cargos allowed.</summary>
     public static void PlainRun(int seed = 1)

@@ -16,7 +16,7 @@ using Xunit;
 /// </summary>
 public class MenuScene : IDisposable
 {
-    public readonly string DataPath = Directory.CreateTempSubdirectory("steredenn").FullName;
+    public readonly string DataPath = Directory.CreateTempSubdirectory("game-data").FullName;
 
     public InputManagerScript InputScript { get; private set; }
 

@@ -23,7 +23,7 @@ public static class PlayerScene
 {
     public const float Step = 1f / 60f;
 
-    static readonly string dataPath = Directory.CreateTempSubdirectory("steredenn-game").FullName;
+    static readonly string dataPath = Directory.CreateTempSubdirectory("game-scene").FullName;
 
     public static PlayerScript Player { get; private set; }
 
