@@ -83,7 +83,7 @@ namespace Fenrirex.Steredenn
                 return;
             }
 
-            bool labyrinth = wave != null && wave.waveType == WaveType.Labyrinth;
+            bool labyrinth = wave.waveType == WaveType.Labyrinth;
             bool left = false;
             foreach (Entry entry in enemies)
             {
@@ -104,7 +104,7 @@ namespace Fenrirex.Steredenn
                 }
             }
 
-            WaveType type = wave != null ? wave.waveType : WaveType.KillAll;
+            WaveType type = wave.waveType;
             if (type == WaveType.Cosmetic)
             {
                 IsEnded = true;
