@@ -153,20 +153,13 @@ public static class LevelScene
         PlayerScene.Buttons(panel.restartButton, panel.scoresButton, panel.menuButton);
         foreach (UIWidget button in new[] { panel.restartButton, panel.scoresButton, panel.menuButton })
         {
-            Child<UILabel>(button.gameObject, "Label");
+            PlayerScene.Child<UILabel>(button.gameObject, "Label");
         }
         panel.scoreView.gameObject.AddComponent<TweenAlpha>();
         panel.sliderView.gameObject.AddComponent<TweenAlpha>();
         panel.recapView.gameObject.AddComponent<TweenScale>();
-        panel.sliderProgress = Child<UISlider>(panel.sliderView.gameObject, "Progress");
-        panel.sliderThumb = Child<UISlider>(panel.sliderView.gameObject, "Thumb");
+        panel.sliderProgress = PlayerScene.Child<UISlider>(panel.sliderView.gameObject, "Progress");
+        panel.sliderThumb = PlayerScene.Child<UISlider>(panel.sliderView.gameObject, "Thumb");
         return panel;
-    }
-
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go.AddComponent<T>();
     }
 }

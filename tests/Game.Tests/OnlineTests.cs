@@ -47,13 +47,6 @@ public class OnlineTests : MenuScene
         Environment.SetEnvironmentVariable("STEAM_PERSONA", null);
     }
 
-    static T Child<T>(GameObject parent, string name) where T : Component
-    {
-        var go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go.AddComponent<T>();
-    }
-
     ScorePanel ScorePanel()
     {
         return Popover(ScorePanel(UIRoot.transform));
@@ -101,9 +94,9 @@ public class OnlineTests : MenuScene
         UILabel best = null, last = null;
         Load("Menu", () =>
         {
-            best = Child<UILabel>(UIRoot, "Best");
+            best = PlayerScene.Child<UILabel>(UIRoot, "Best");
             best.gameObject.AddComponent<BestScoreWidget>();
-            last = Child<UILabel>(UIRoot, "Last");
+            last = PlayerScene.Child<UILabel>(UIRoot, "Last");
             last.gameObject.AddComponent<LastScoreWidget>();
             panel = ScorePanel();
         });
@@ -280,7 +273,7 @@ public class OnlineTests : MenuScene
         UILabel best = null;
         Load("Menu", () =>
         {
-            best = Child<UILabel>(UIRoot, "Best");
+            best = PlayerScene.Child<UILabel>(UIRoot, "Best");
             best.text = "?";
             best.gameObject.AddComponent<BestScoreWidget>();
         });
