@@ -3,13 +3,12 @@ using System.IO;
 using Fenrirex;
 using Fenrirex.Steredenn;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The boot scene of examples/Host, run from SteredennInitializerScript by engine frames, on an empty data folder.
+/// The boot scene of examples/Host (MenuScene.Boot), run from SteredennInitializerScript by engine frames, on an empty data folder.
 /// </summary>
 public class BootTests : IDisposable
 {
@@ -19,7 +18,6 @@ public class BootTests : IDisposable
     public BootTests()
     {
         Engine.Reset();
-        Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", dataPath);
         GameSaveHandler.OnLoadComplete += OnLoadComplete;
     }
 
@@ -39,22 +37,10 @@ public class BootTests : IDisposable
         get { return Path.Combine(dataPath, "steredennou.sav"); }
     }
 
-    void Boot()
-    {
-        loaded = false;
-        Engine.RegisterScene("Boot", Program.BuildBootScene);
-        SceneManager.LoadScene("Boot");
-        for (int frame = 0; frame < 60 && !loaded; frame++)
-        {
-            Engine.Frame(1f / 60f);
-        }
-        Assert.True(loaded);
-    }
-
     [Fact]
     public void BootCreatesTheSaveAndSetsTheLanguage()
     {
-        Boot();
+        MenuScene.Boot(dataPath);
 
         Assert.True(File.Exists(SavePath));
         Assert.True(GameSaveHandler.IsReady);
@@ -65,7 +51,7 @@ public class BootTests : IDisposable
     [Fact]
     public void SaveIsReadBackAfterANewLoadAndGarbageIsReplaced()
     {
-        Boot();
+        MenuScene.Boot(dataPath);
         GameSaveHandler.Settings.musicVolume = 0.25f;
         GameSaveHandler.SaveGame();
 
