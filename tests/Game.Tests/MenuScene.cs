@@ -173,6 +173,19 @@ public class MenuScene : IDisposable
         return panel;
     }
 
+    /// <summary>The daily panel's prefab, inactive: its pads and labels, the line model and the line under the top ten.</summary>
+    public static DailyRunPanel DailyPanel(Transform parent)
+    {
+        var panel = Panel<DailyRunPanel>("Daily", parent);
+        panel.tableView.gameObject.AddComponent<TweenPosition>();
+        panel.linesContainer = new GameObject("Lines");
+        panel.linesContainer.transform.parent = panel.tableView.transform;
+        panel.lineModel = Line(panel.linesContainer, "Line").gameObject;
+        panel.currentPlayer = Line(panel.tableView.gameObject, "Current player");
+        panel.gameObject.SetActive(false);
+        return panel;
+    }
+
     static readonly MethodInfo AddComponent = typeof(GameObject).GetMethod("AddComponent", Type.EmptyTypes);
 
     /// <summary>A DynamicButton prompt for the action: a key background sprite with the icon and label models.</summary>

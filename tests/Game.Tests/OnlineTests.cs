@@ -138,16 +138,9 @@ public class OnlineTests : MenuScene
         Assert.Empty(Engine.Exceptions);
     }
 
-    /// <summary>The daily panel as its prefab holds it: pads, labels, the line model and the line under the top ten.</summary>
     DailyRunPanel DailyPanel()
     {
-        var panel = Panel<DailyRunPanel>("Daily");
-        panel.tableView.gameObject.AddComponent<TweenPosition>();
-        panel.linesContainer = new GameObject("Lines");
-        panel.linesContainer.transform.parent = panel.tableView.transform;
-        panel.lineModel = Line(panel.linesContainer, "Line").gameObject;
-        panel.currentPlayer = Line(panel.tableView.gameObject, "Current player");
-        return Popover(panel);
+        return Popover(DailyPanel(UIRoot.transform));
     }
 
     [Fact]

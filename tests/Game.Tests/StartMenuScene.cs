@@ -33,7 +33,12 @@ public abstract class StartMenuScene : MenuScene
     /// <summary>A prefab's panel: its widgets carry the tweens the panel plays; popovers share the overlay and start hidden.</summary>
     protected T Popover<T>(string name, OverlayPanel overlay, bool active = false) where T : MonoBehaviour
     {
-        T panel = Panel<T>(name);
+        return Popover(Panel<T>(name), overlay, active);
+    }
+
+    /// <summary>A prefab's panel already built (MenuScene.ScorePanel, DailyPanel) made a popover as above.</summary>
+    protected static T Popover<T>(T panel, OverlayPanel overlay, bool active = false) where T : MonoBehaviour
+    {
         foreach (FieldInfo field in typeof(T).GetFields())
         {
             if (field.GetValue(panel) is UIWidget widget && widget.GetComponent<UITweener>() == null)
@@ -182,13 +187,9 @@ public abstract class StartMenuScene : MenuScene
             menu.superplayPanel = Popover<SuperplayPanel>("Superplay", overlay);
             menu.arenaPanel = ArenaPanel(overlay);
             menu.coopPanel = Popover<CoopPanel>("Coop", overlay);
-            var daily = Popover<DailyRunPanel>("Daily", overlay);
-            daily.linesContainer = Child<UIWidget>("Lines", daily).gameObject;
-            daily.lineModel = Child<ScoreLineWidget>("Line", daily).gameObject;
-            daily.currentPlayer = Child<ScoreLineWidget>("Player", daily);
-            menu.dailyRunPanel = daily;
+            menu.dailyRunPanel = Popover(DailyPanel(UIRoot.transform), overlay);
             menu.challengesPanel = ChallengesPanel(overlay);
-            menu.scorePanel = Popover<ScorePanel>("Scores", overlay);
+            menu.scorePanel = Popover(ScorePanel(UIRoot.transform), overlay);
             menu.settingsPanel = Settings(overlay);
             menu.creditsPanel = Popover<CreditsPanel>("Credits", overlay);
 
