@@ -112,7 +112,7 @@ public class GameScreensTests : IDisposable
         Object.Destroy(bonus.gameObject);
 
         // A weapon upgrade: its class name in the class colour before its name, the holo in that colour too.
-        UpgradePickableScript pickable = UpgradeTests.Pickable(UpgradeType.WeaponEnergyBonus, new Vector3(3f, 2f));
+        UpgradePickableScript pickable = PlayerScene.Pickable(UpgradeType.WeaponEnergyBonus, new Vector3(3f, 2f));
         Run(1f);
         UpgradeWidget upgrade = Object.FindObjectOfType<UpgradeWidget>();
         Assert.Same(UI.bonusWidgetParent, upgrade.transform.parent);

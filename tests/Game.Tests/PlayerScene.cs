@@ -284,6 +284,16 @@ public static class PlayerScene
         return pickable;
     }
 
+    /// <summary>An upgrade pickup as the level generator offers it (Pickable, opened), with its widget prefab.</summary>
+    public static UpgradePickableScript Pickable(UpgradeType type, Vector3 position)
+    {
+        UpgradePickableScript pickable = Spawn(UpgradePrefab().gameObject, position).GetComponent<UpgradePickableScript>();
+        pickable.upgrade = new Upgrade(type, Upgrade.GetDefaultValue(type));
+        pickable.Pickable = true;
+        pickable.Open();
+        return pickable;
+    }
+
     /// <summary>
     /// The GameUI as the scene holds it: the HUD's blocks (health cells, weapon slots, score and wave score with their
     /// banners), the timers, the bonus parent, the warning bands, the level starter, the victory, the pause panel

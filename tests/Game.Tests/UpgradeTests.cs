@@ -28,20 +28,10 @@ public class UpgradeTests
         return upgrade;
     }
 
-    /// <summary>An upgrade pickup as the level generator offers it (Pickable, opened), with its widget prefab.</summary>
-    public static UpgradePickableScript Pickable(UpgradeType type, Vector3 position)
-    {
-        UpgradePickableScript pickable = PlayerScene.Spawn(PlayerScene.UpgradePrefab().gameObject, position).GetComponent<UpgradePickableScript>();
-        pickable.upgrade = new Upgrade(type, Upgrade.GetDefaultValue(type));
-        pickable.Pickable = true;
-        pickable.Open();
-        return pickable;
-    }
-
     /// <summary>The ship flies onto an upgrade (its widget shows the name) and picks it; returns once its controls are back.</summary>
     static UpgradePickableScript PickUpgrade(PlayerScript player, UpgradeType type, List<bool> locks)
     {
-        UpgradePickableScript pickable = Pickable(type, player.transform.position + new Vector3(1.5f, 0f));
+        UpgradePickableScript pickable = PlayerScene.Pickable(type, player.transform.position + new Vector3(1.5f, 0f));
         player.OnControlLock += locks.Add;
         PlayerScene.Hold(KeyCode.RightArrow, 15);
         Assert.Same(pickable, player.Pickable);
