@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Fenrirex;
 using Fenrirex.Steredenn;
 using UnityEngine;
@@ -121,22 +120,11 @@ public class UpgradeTests
         Assert.Equal(5f, player.Health.StartHP);
         Assert.Equal(before + 1, unlocks.Single(u => u.upgrade == UpgradeType.HealthBonus).count);
 
-        // The pause panel's upgrades widget lists it under its class.
-        GameObject hud = new GameObject("Upgrades HUD");
-        hud.SetActive(false);
-        UpgradesHUDWidget widget = hud.AddComponent<UpgradesHUDWidget>();
-        widget.upgradesAlpha = hud.AddComponent<TweenAlpha>();
-        foreach (FieldInfo field in typeof(UpgradesHUDWidget).GetFields().Where(f => f.FieldType == typeof(UILabel)))
-        {
-            var label = new GameObject(field.Name);
-            label.transform.parent = hud.transform;
-            field.SetValue(widget, label.AddComponent<UILabel>());
-        }
-        hud.SetActive(true);
-        PlayerScene.Frames(1);
-        widget.Show();
-        Assert.Equal("+2 HP", widget.defenseLabel.text);
-        Assert.Equal("NONE", widget.offenseLabel.text);
+        // The pause lists it under its class.
+        PlayerScene.Hold(KeyCode.P, 1);
+        PlayerScene.Frames(90);
+        Assert.Equal("+2 HP", PlayerScene.Pause.upgrades.defenseLabel.text);
+        Assert.Equal("NONE", PlayerScene.Pause.upgrades.offenseLabel.text);
         Assert.Empty(Engine.Exceptions);
     }
 
