@@ -22,27 +22,6 @@ public class BossTests
         Engine.Reset();
     }
 
-    /// <summary>
-    /// The run's second level, whose wave is the boss alone (the first one's is a scout, shot down at once, so the
-    /// ship jumps as in a run; no upgrade choice); frames until the boss has arrived on screen.
-    /// </summary>
-    public static T Fight<T>(T prefab, int run = 1, System.Action build = null) where T : BossScript
-    {
-        GameObject scout = PathEnemy("Scout", new Vector3(5f, 3f), 1f, 1f, Point(0f, 0f, 999f));
-        LevelScene.Load(new Wave[0], new[] { LevelScene.Wave("Scout", WaveType.Boss, scout), LevelScene.Wave("Boss", WaveType.Boss, prefab.gameObject) }, generator =>
-        {
-            generator.wavesPerLevel = 0;
-            generator.upgradePrefab = null;
-            build?.Invoke();
-            new GameObject("Music").AddComponent<MusicPlayer>().gameMusicAsset = new FMODAsset { name = "game", path = "event:/Music/Game" };
-        }, () => LevelGeneratorParameters.SetGameParameters(1, run, true, false, WeaponEnum.SMG, WeaponEnum.None, true, false, null));
-        Assert.True(LevelScene.Until(() => Object.FindObjectOfType<EnemyScript>() != null));
-        Object.FindObjectOfType<EnemyScript>().Health.Kill(null);
-        T boss = null;
-        Assert.True(LevelScene.Until(() => (boss = Object.FindObjectOfType<T>()) != null && boss.WasOnScreen));
-        return boss;
-    }
-
     static float Music(string parameter)
     {
         var evt = MusicPlayer.instance.GetComponent<FMODOneShotEventEmitter>().evt;
@@ -68,7 +47,7 @@ public class BossTests
         Part<BossPartScript>(prefab, "Nose", new Vector2(0.5f, 0f), 3f, React("p1", false), React("p2", true, null, Pattern));
         Part<BossPartScript>(prefab, "Wing", new Vector2(0f, 2f), 3f, React("p1", true, "open"), React("p3"));
 
-        BossScript boss = Fight(prefab);
+        BossScript boss = LevelScene.Fight(prefab);
         BossPartScript nose = Find<BossPartScript>("Nose"), wing = Find<BossPartScript>("Wing");
         WarningWidget warning = GameUI.instance.warningPanel;
         PlayerScene.Frames(60);
@@ -134,7 +113,7 @@ public class BossTests
     {
         var prefab = Boss<BattleshipBossScript>(ShipEnum.Battleship, new Vector3(10f, 0f), 50f, new[] { Phase("p1") }, Point(-5f, 0f, 999f));
         Part<BossPartScript>(prefab, "Turret", new Vector2(-1f, 1f), 3f, React("p1"));
-        BossScript boss = Fight(prefab);
+        BossScript boss = LevelScene.Fight(prefab);
         PlayerScene.Frames(2);
         Assert.Equal(5f, Music("boss"));
 
@@ -176,7 +155,7 @@ public class BossTests
         EnemyType pirate = PathEnemy<PirateDestroyerScript>("Pirate", Vector3.zero, 5f, 2f, null, Point(0f, 0f)).gameObject.AddComponent<EnemyType>();
         pirate.shipType = ShipEnum.Destroyer;
 
-        BossScript boss = Fight(prefab, 1, () => Object.FindObjectOfType<EnemiesPrefabsBank>().sources.AddRange(new[] { fighter.GetComponent<EnemyType>(), pirate }));
+        BossScript boss = LevelScene.Fight(prefab, 1, () => Object.FindObjectOfType<EnemiesPrefabsBank>().sources.AddRange(new[] { fighter.GetComponent<EnemyType>(), pirate }));
         CarrierLauncherScript bay = Find<CarrierLauncherScript>("CarrierFighter");
 
         // The destroyer comes out on its cue and flies its launcher's path; the shockwave fires on the next.
@@ -207,7 +186,7 @@ public class BossTests
             new[] { Phase("p1", Change(Mode.Time, "naked", 0.5f)), Phase("naked", Change(Mode.Time, "p3", 2.5f)), Phase("p3") }, Point(-5f, 0f, 999f));
         Part<CruiserPartScript>(prefab, "Plate", new Vector2(-1f, 1f), 5f, React("p1"), React("p3"));
         Part<CruiserLastPartScript>(prefab, "Core", new Vector2(-1f, -1f), 5f, React("naked"), React("p3", false));
-        Fight(prefab);
+        LevelScene.Fight(prefab);
         BossPartScript plate = Find<BossPartScript>("Plate"), core = Find<BossPartScript>("Core");
         Assert.False(core.SpriteRenderer.enabled);
 
@@ -234,7 +213,7 @@ public class BossTests
         prefab.unloadedWeaponPosition = Spot(prefab, "Unloaded", new Vector2(1f, 0f));
         prefab.loadedCollider = prefab.loadedWeaponPosition.gameObject.AddComponent<BoxCollider2D>();
         prefab.unloadedCollider = prefab.unloadedWeaponPosition.gameObject.AddComponent<BoxCollider2D>();
-        var boss = (DestroyerMK2BossScript)Fight(prefab);
+        var boss = (DestroyerMK2BossScript)LevelScene.Fight(prefab);
         PlayerScene.Frames(30);
         Assert.Equal("MK-II", GameUI.instance.warningPanel.h2.text);
         Assert.Equal(2f, Music("boss"));
@@ -269,7 +248,7 @@ public class BossTests
         prefab.finalBossPrefab = final.gameObject;
 
         // Run 2: each phase raises the blockers nearest the ship, two bullets each flying back.
-        var mother = (MothershipBossScript)Fight(prefab, 2);
+        var mother = (MothershipBossScript)LevelScene.Fight(prefab, 2);
         PlayerScene.Frames(6);
         Assert.Equal(6, Object.FindObjectsOfType<BulletScript>().Count(b => b.transform.position.x < mother.transform.position.x - 1f));
         Assert.True(PlayerScene.Player.ControlsLocked);
@@ -325,7 +304,7 @@ public class BossTests
         prefab.phases[0].randomChangeIfMultipleMatch = false;
         Part<BossPartScript>(prefab, "Soon", new Vector2(-1f, 1f), 5f, React("soon"));
         Part<BossPartScript>(prefab, "Late", new Vector2(-1f, -1f), 5f, React("late"));
-        Fight(prefab);
+        LevelScene.Fight(prefab);
         Assert.False(Find<BossPartScript>(shown).IsActive);
         PlayerScene.Frames(40);
         Assert.True(Find<BossPartScript>(shown).IsActive);
@@ -343,7 +322,7 @@ public class BossTests
         prefab.phases[1].behavior = new EntityBehavior { points = new List<PatternPoint> { Point(0f, 0f, 999f, false, true) } };
         Part<BossPartScript>(prefab, "Both", new Vector2(-1f, 1f), 5f, React("p1", true, null, Pattern), React("p2", true, null, Pattern));
         Part<BossPartScript>(prefab, "First", new Vector2(-1f, -1f), 5f, React("p1"));
-        BossScript boss = Fight(prefab);
+        BossScript boss = LevelScene.Fight(prefab);
         BossPartScript both = Find<BossPartScript>("Both"), first = Find<BossPartScript>("First");
 
         Assert.True(LevelScene.Until(() => !first.IsActive, 60));

@@ -307,7 +307,7 @@ public class GameScreensTests : IDisposable
     /// </summary>
     static GameOverPanel DieAtTheBoss()
     {
-        BossTests.Fight(EnemyBuilder.Boss<BossScript>(ShipEnum.Frigate, new Vector3(10f, 0f), 50f, new[] { EnemyBuilder.Phase("p1") },
+        LevelScene.Fight(EnemyBuilder.Boss<BossScript>(ShipEnum.Frigate, new Vector3(10f, 0f), 50f, new[] { EnemyBuilder.Phase("p1") },
             EnemyBuilder.Point(-5f, 0f, 999f)));
         PlayerScript player = PlayerScene.Player;
         BonusScript bonus = SpecialEffectsBank.Create("bonus", player.transform.position).GetComponent<BonusScript>();

@@ -6,13 +6,15 @@ using Fenrirex;
 using Fenrirex.Steredenn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
 /// The Game scene with its run (PlayerScene's objects plus the level's): the wave bank, the cargo in the enemies bank,
 /// the backdrops (bank "Env1", "Env2"; special "Intro", "Boss", "Loop") and their loader, the hyperspace effects, the
 /// game over panel under PlayerScene's GameUI and the LevelGenerator with the boss waves (none
-/// without them) offering three upgrades. Env2 has plasma jets; Boss doubles the score. Load boots on an empty save.
+/// without them) offering three upgrades. Env2 has plasma jets; Boss doubles the score. Load boots on an empty save;
+/// Fight brings a boss prefab on screen in the run's second level.
 /// </summary>
 public static class LevelScene
 {
@@ -65,6 +67,27 @@ public static class LevelScene
         var wave = new Wave { name = name, waveType = type };
         wave.elements = enemies.Select(e => new WaveElement { prefab = e, position = e.transform.position }).ToArray();
         return wave;
+    }
+
+    /// <summary>
+    /// The run's second level, whose wave is the boss alone (the first one's is a scout, shot down at once, so the
+    /// ship jumps as in a run; no upgrade choice); frames until the boss has arrived on screen.
+    /// </summary>
+    public static T Fight<T>(T prefab, int run = 1, System.Action build = null) where T : BossScript
+    {
+        GameObject scout = EnemyBuilder.PathEnemy("Scout", new Vector3(5f, 3f), 1f, 1f, EnemyBuilder.Point(0f, 0f, 999f));
+        Load(new Wave[0], new[] { Wave("Scout", WaveType.Boss, scout), Wave("Boss", WaveType.Boss, prefab.gameObject) }, generator =>
+        {
+            generator.wavesPerLevel = 0;
+            generator.upgradePrefab = null;
+            build?.Invoke();
+            new GameObject("Music").AddComponent<MusicPlayer>().gameMusicAsset = new FMODAsset { name = "game", path = "event:/Music/Game" };
+        }, () => LevelGeneratorParameters.SetGameParameters(1, run, true, false, WeaponEnum.SMG, WeaponEnum.None, true, false, null));
+        Assert.True(Until(() => Object.FindObjectOfType<EnemyScript>() != null));
+        Object.FindObjectOfType<EnemyScript>().Health.Kill(null);
+        T boss = null;
+        Assert.True(Until(() => (boss = Object.FindObjectOfType<T>()) != null && boss.WasOnScreen));
+        return boss;
     }
 
     static BackgroundScript Backdrop(string name, bool special = false)
