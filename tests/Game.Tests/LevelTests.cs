@@ -12,13 +12,18 @@ using Object = UnityEngine.Object;
 /// <summary>
 /// The run in the Game scene (LevelScene): enemies on their paths, waves, levels, hyperspace, loops, game over.
 /// </summary>
-public class LevelTests
+public class LevelTests : IDisposable
 {
     const string Burst = @"<bulletml><action label=""top""><repeat><times>99</times><action><fire><bullet/></fire><wait>10</wait></action></repeat></action></bulletml>";
 
     public LevelTests()
     {
         Engine.Reset();
+    }
+
+    public void Dispose()
+    {
+        DailyrunService.UtcNow = () => DateTime.UtcNow;
     }
 
     static GameObject Boss(string name)
@@ -405,6 +410,8 @@ public class LevelTests
     [InlineData(false)]
     public void ADailyRunSendsItsScoreToTheDailyBoardAndASuperplayToNone(bool daily)
     {
+        // A plain day, well after its 02:00 UTC start: the clock does not choose the run.
+        DailyrunService.UtcNow = () => new DateTime(2026, 3, 16, 12, 0, 0, DateTimeKind.Utc);
         LevelScene.Load(new Wave[0], Bosses("Boss"), null, () =>
         {
             if (daily)
