@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Fenrirex;
@@ -135,7 +136,7 @@ public class MenuPanelsTests : StartMenuScene
 
     /// <summary>
     /// Return starts the recording without being recorded; a key already bound is refused with the error; back on
-    /// the base page (its second visit), a toggle fires its change once.
+    /// the base page (its second visit), a toggle fires its change once: one sound when it is checked.
     /// </summary>
     [Fact]
     public void MappingsRefuseADuplicateKeyAndTheBasePageTogglesOnceAfterTwoVisits()
@@ -165,7 +166,11 @@ public class MenuPanelsTests : StartMenuScene
         MenuScene.Press(KeyCode.Escape);
         var page = (GameSettingsPage)settings.settingsPage;
         Assert.True(page.gameObject.activeSelf);
-        Assert.Single(page.toggleFlashes.onChange);
+        List<KeyValuePair<string, Vector3>> sounds = FMOD_StudioSystem.instance.OneShots;
+        sounds.Clear();
+        page.toggleFlashes.value = !page.toggleFlashes.value;
+        page.toggleFlashes.value = !page.toggleFlashes.value;
+        Assert.Single(sounds, sound => sound.Key == "event:/" + SoundsList.UIToggleChecked);
         Assert.Empty(Engine.Exceptions);
     }
 
