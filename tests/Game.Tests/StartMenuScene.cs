@@ -25,9 +25,7 @@ public abstract class StartMenuScene : MenuScene
 
     protected static T Child<T>(string name, Component parent) where T : Component
     {
-        var go = new GameObject(name);
-        go.transform.parent = parent.transform;
-        return go.AddComponent<T>();
+        return PlayerScene.Child<T>(parent.gameObject, name);
     }
 
     /// <summary>A prefab's panel: its widgets carry the tweens the panel plays; popovers share the overlay and start hidden.</summary>
