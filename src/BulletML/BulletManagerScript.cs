@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Fenrirex.Steredenn;
 using UnityEngine;
 
 namespace Fenrirex.BulletML
@@ -22,26 +23,20 @@ namespace Fenrirex.BulletML
         /// </summary>
         public float difficulty = 0.5f;
 
-        Transform player;
-
         /// <summary>
         /// Raised by a pattern's trigger element with the source object and the trigger name.
         /// </summary>
         public event Action<GameObject, string> OnTrigger;
 
         /// <summary>
-        /// The object tagged Player, which aimed shots aim at.
+        /// Player 1's ship, which aimed shots aim at.
         /// </summary>
         internal Transform Player
         {
             get
             {
-                if (player == null)
-                {
-                    GameObject[] found = GameObject.FindGameObjectsWithTag("Player");
-                    player = found.Length > 0 ? found[0].transform : null;
-                }
-                return player;
+                PlayerScript player = PlayerManagerScript.Player1;
+                return player != null ? player.transform : null;
             }
         }
 

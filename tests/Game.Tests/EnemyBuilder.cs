@@ -38,6 +38,9 @@ public static class EnemyBuilder
     {
         var player = new GameObject("Player") { tag = "Player" };
         player.transform.position = position;
+        player.AddComponent<HealthScript>();
+        player.AddComponent<PlayerScript>();
+        new GameObject("Players").AddComponent<PlayerManagerScript>();
         return player;
     }
 
