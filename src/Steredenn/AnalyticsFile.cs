@@ -15,12 +15,9 @@ namespace Fenrirex.Steredenn
 	    {
 	    }
 
-        /// <summary>
-        /// Does not open the file, so stats stays null and Write drops every event unless OpenFile
-        /// is called.
-        /// </summary>
         public override void Initialize()
         {
+            OpenFile();
         }
 
         private void OpenFile()

@@ -100,7 +100,7 @@ namespace Fenrirex.Steredenn
 			// The short delay lets this frame's effects and triggers finish before the object
 			// goes.
 			Destroy(gameObject, 0.05f);
-
+			ReportKill(source);
 		}
 
 		protected virtual void Damaged(float dmg, GameObject source) {

@@ -259,6 +259,19 @@ namespace Fenrirex.Steredenn
             EnableMe();
 		}
 
+        /// <summary>
+        /// Reports the kill of a reporting enemy; only kills by a ShotScript are reported, other
+        /// sources send no analytics event.
+        /// </summary>
+        protected void ReportKill(GameObject source)
+        {
+            var script = source != null ? source.GetComponent<ShotScript>() : null;
+            if (ReportEnabled && script != null)
+            {
+                GameServices.AnalyticsService.EnemyKilled(GameServices.SessionId, GameServices.GameId, 0, this.ShipType, this.Mark, script.weapon);
+            }
+        }
+
 		protected virtual void DisableMe()
         {
             // The collider stays off until the sprite first becomes visible, so enemies cannot be

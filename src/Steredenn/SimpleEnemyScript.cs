@@ -75,7 +75,7 @@ namespace Fenrirex.Steredenn
 			destroyed = true;
 			DisableMe();
 			Destroy(gameObject, 0.05f);
-
+			ReportKill(source);
 		}
 	}
 }

@@ -65,22 +65,5 @@ namespace Fenrirex.Steredenn
                 SoundsBank.PlayOneShot(SoundsList.SpyInvisibleOff, transform);
             }
         }
-
-        protected override void Destroyed(HealthScript health, GameObject source)
-        {
-            base.Destroyed(health, source);
-
-            // Only kills by a ShotScript are reported; other sources send no analytics event.
-            var weapon = WeaponEnum.None;
-            if (source != null)
-            {
-                var script = source.GetComponent<ShotScript>();
-                if (script != null)
-                {
-                    weapon = script.weapon;
-                    GameServices.AnalyticsService.EnemyKilled(GameServices.SessionId, GameServices.GameId, 0, this.ShipType, this.Mark, weapon);
-                }
-            }
-        }
     }
 }

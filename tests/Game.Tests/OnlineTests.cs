@@ -1,14 +1,17 @@
 using System;
+using System.IO;
 using System.Linq;
 using Fenrirex.Steredenn;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Object = UnityEngine.Object;
 
 /// <summary>
 /// Leaderboards, the daily run, achievements and the offline services on the Steam stand-in, after the boot scene
-/// has started the services: the score and daily panels driven by keys, the achievements by the game script's refresh.
+/// has started the services: the score and daily panels driven by keys, the stats and achievements by kills in the Game
+/// scene and the game script's refresh; the analytics file.
 /// </summary>
 public class OnlineTests : MenuScene
 {
@@ -202,39 +205,111 @@ public class OnlineTests : MenuScene
         Assert.Empty(Engine.Exceptions);
     }
 
-    [Fact]
-    public void AchievementReachedIsSetAndItsStatsStored()
+    /// <summary>A standing EnemyScript ship of the type (1 hp), its EnemyType on it as its prefab holds it.</summary>
+    static T Standing<T>(ShipEnum ship, Vector3 position) where T : EnemyScript
     {
-        Load("Menu", () =>
-        {
-            PlayerScene.BuildBanks();
-            new GameObject("Game").AddComponent<SteredennGameScript>();
-        });
-        // The arenas' list comes from ChallengeBanks; this player already holds the arenas' achievement.
-        SteamUserStats.SetAchievement("A_ARENAS");
-        Time.timeScale = 0f;
-        Frames(1.2f);
+        T enemy = EnemyBuilder.PathEnemy<T>(ship.ToString(), position, 1f, 0f, null, EnemyBuilder.Point(0f, 0f, 999f));
+        enemy.gameObject.AddComponent<EnemyType>().shipType = ship;
+        return PlayerScene.Spawn(enemy.gameObject, position).GetComponent<T>();
+    }
 
-        for (int i = 0; i < 50; i++)
-        {
-            GameServices.AnalyticsService.EnemyKilled(GameServices.SessionId, GameServices.GameId, 0, ShipEnum.Bomber, 0, WeaponEnum.SMG);
-        }
-        GameSaveHandler.Save.game.bestRun = 2;
-        Frames(1.2f);
+    /// <summary>A fighter without a behavior, as its prefab holds it: a SimpleEnemyScript on a standing MoveScript, 1 hp.</summary>
+    static void SimpleFighter(Vector3 position)
+    {
+        GameObject prefab = PlayerScene.Prefab("Fighter", "Enemy");
+        prefab.AddComponent<SpriteRenderer>();
+        prefab.AddComponent<SimpleAnimator>();
+        prefab.AddComponent<BoxCollider2D>();
+        HealthScript health = prefab.AddComponent<HealthScript>();
+        health.hp = 1f;
+        health.effects = new HealthDamageEffects[0];
+        prefab.AddComponent<MoveScript>().speed = 0f;
+        prefab.AddComponent<SimpleEnemyScript>();
+        prefab.AddComponent<EnemyType>().shipType = ShipEnum.Fighter;
+        PlayerScene.Spawn(prefab, position);
+    }
 
+    static int Stat(string name)
+    {
+        int value;
+        SteamUserStats.GetStat(name, out value);
+        return value;
+    }
+
+    static bool Achieved(string name)
+    {
         bool achieved;
-        SteamUserStats.GetAchievement("A_KILL_50_ENEMIES", out achieved);
-        Assert.True(achieved);
-        SteamUserStats.GetAchievement("A_RUN_1", out achieved);
-        Assert.True(achieved);
-        SteamUserStats.GetAchievement("A_RUN_2", out achieved);
-        Assert.False(achieved);
-        SteamUserStats.GetAchievement("A_KILL_250_ENEMIES", out achieved);
-        Assert.False(achieved);
-        int kills;
-        SteamUserStats.GetStat("AS_ENEMIES_KILLED", out kills);
-        Assert.Equal(50, kills);
+        SteamUserStats.GetAchievement(name, out achieved);
+        return achieved;
+    }
+
+    [Fact]
+    public void EnemiesShotDownRaiseTheStatsAndReachTheirAchievements()
+    {
+        // This player has shot down 49 enemies and holds the arenas' achievement (its list comes from ChallengeBanks).
+        SteamUserStats.SetStat("AS_ENEMIES_KILLED", 49);
+        SteamUserStats.SetAchievement("A_ARENAS");
+        PlayerScript player = PlayerScene.Load(rest: () => new GameObject("Game").AddComponent<SteredennGameScript>());
+        PlayerScene.Frames(70);
+
+        SimpleFighter(player.transform.position + new Vector3(3f, 0f));
+        CargoScript cargo = Standing<CargoScript>(ShipEnum.Cargo, player.transform.position + new Vector3(6f, 0f));
+        cargo.dropSources = new CargoDrop[0];
+        PlayerScene.Hold(KeyCode.X, 40);
+        Assert.Null(Object.FindObjectOfType<GenericEnemyScript>());
+        GameSaveHandler.Save.game.bestRun = 2;
+        PlayerScene.Frames(70);
+
+        Assert.Equal(50, Stat("AS_ENEMIES_KILLED"));
+        Assert.Equal(1, Stat("AS_FIGHTERS_KILLED"));
+        Assert.Equal(1, Stat("AS_CARGO"));
+        Assert.True(Achieved("A_KILL_50_ENEMIES"));
+        Assert.False(Achieved("A_KILL_250_ENEMIES"));
+        Assert.True(Achieved("A_RUN_1"));
+        Assert.False(Achieved("A_RUN_2"));
+
+        // A spy burned down by a flamethrower's shot counts once, as an enemy and as a burned spy.
+        SpyScript spy = Standing<SpyScript>(ShipEnum.Spy, player.transform.position + new Vector3(3f, 3f));
+        PlayerScene.Frames(1);
+        GameObject flame = PlayerScene.Prefab("Flame", "Player");
+        flame.AddComponent<CircleCollider2D>().isTrigger = true;
+        flame.AddComponent<SpriteRenderer>();
+        FlamethrowerShot shot = flame.AddComponent<FlamethrowerShot>();
+        shot.weapon = WeaponEnum.Flamethrower;
+        PlayerScene.Spawn(flame, spy.transform.position);
+        PlayerScene.Frames(70);
+        Assert.True(spy == null);
+        Assert.Equal(51, Stat("AS_ENEMIES_KILLED"));
+        Assert.Equal(1, Stat("AS_SPIES_BURNED"));
+        Assert.True(Achieved("A_BURN_SPY"));
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AnalyticsFileWritesItsHeaderAndALinePerEvent()
+    {
+        // The file goes to the working directory, as the game's.
+        string workingDirectory = Directory.GetCurrentDirectory();
+        Directory.SetCurrentDirectory(DataPath);
+        try
+        {
+            var analytics = new AnalyticsFile();
+            analytics.Initialize();
+            analytics.GameLaunched(GameServices.SessionId, GameServices.GameId);
+            analytics.EnemyKilled(GameServices.SessionId, GameServices.GameId, 0, ShipEnum.Fighter, 0, WeaponEnum.SMG);
+            analytics.Shutdown();
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(workingDirectory);
+        }
+
+        Assert.Equal(new[]
+        {
+            "Session Id;Event;Game Id;Game Mode;Param 0;Param 1;Param 2;Param 3;Param 4;Param 5;",
+            GameServices.SessionId + ";GameLaunched;" + GameServices.GameId + ";0;;;;;;;",
+            GameServices.SessionId + ";EnemyKilled;" + GameServices.GameId + ";0;Fighter;0;SMG;;;;",
+        }, File.ReadAllLines(Directory.GetFiles(DataPath, "*.csv").Single()));
     }
 
     [Fact]
