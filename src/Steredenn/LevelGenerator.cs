@@ -196,7 +196,8 @@ namespace Fenrirex.Steredenn
                 {
                     if (loopEnded)
                     {
-                        GameUI.instance.HideVictory();
+                        // Hidden WAIT_DURATION (real time) after the change, so the victory text is typed in full first.
+                        StartCoroutine(Timer.StartRealtime(VictoryWidget.WAIT_DURATION, GameUI.instance.HideVictory));
                     }
                     changing = false;
                 });

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Fenrirex;
 using Fenrirex.Steredenn;
@@ -213,24 +214,38 @@ public class GameScreensTests : IDisposable
     }
 
     [Fact]
-    public void VictoryFadesToBlackTypesItsTextAndTypesItAgainNextTime()
+    public void TheLoopsLastBossDownItsVictoryTypesTheWholeTextThenErasesItAndHidesEachLoop()
     {
-        PlayerScene.Load();
-        VictoryWidget victory = UI.victoryWidget;
-        for (int time = 0; time < 2; time++)
+        GameObject boss = EnemyBuilder.PathEnemy("Boss", new Vector3(5f, 3f), 100f, 1f, EnemyBuilder.Point(0f, 0f, 999f));
+        LevelScene.Load(new Wave[0], new[] { LevelScene.Wave("Boss", WaveType.Boss, boss) }, generator =>
         {
-            UI.ShowVictory();
-            Run(3.1f);
-            Assert.False(victory.textLabel.gameObject.activeSelf);
-            Run(0.5f);
-            Assert.Equal(1f, victory.fadeScreenSprite.alpha);
-            Run(4.5f);
-            Assert.Equal("Mission complete!", victory.textLabel.text);
+            generator.wavesPerLevel = 0;
+            generator.upgradePrefab = null;
+        });
+        VictoryWidget victory = UI.victoryWidget;
+        for (int loop = 1; loop <= 2; loop++)
+        {
+            Assert.True(LevelScene.Until(() => Object.FindObjectOfType<EnemyScript>() != null));
+            Object.FindObjectOfType<EnemyScript>().Health.Kill(null);
+            Assert.True(LevelScene.Until(() => victory.gameObject.activeSelf, 600));
 
-            UI.HideVictory();
-            Run(2.5f);
-            Assert.False(victory.gameObject.activeSelf);
+            // The label's texts while the victory is up, in order, each once; the screen's darkest fade.
+            var texts = new List<string>();
+            float darkest = 0f;
+            Assert.True(LevelScene.Until(() =>
+            {
+                string text = victory.textLabel.gameObject.activeSelf ? victory.textLabel.text : null;
+                if (text != null && text != texts.LastOrDefault())
+                {
+                    texts.Add(text);
+                }
+                darkest = Math.Max(darkest, victory.fadeScreenSprite.alpha);
+                return !victory.gameObject.activeSelf;
+            }, 1200));
+            Assert.Equal(new[] { "Mission complete!", "Mission", "" }, texts.Skip(texts.Count - 3));
+            Assert.Equal(1f, darkest);
             Assert.Equal(0f, victory.fadeScreenSprite.alpha);
+            Assert.Equal(loop + 1, LevelScene.Generator.Run);
         }
         Assert.Empty(Engine.Exceptions);
     }
