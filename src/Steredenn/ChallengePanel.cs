@@ -54,7 +54,6 @@ namespace Fenrirex.Steredenn
 			table.OnItemChanged += OnItemChanged;
 			table.RaiseAll();
 
-			SetPageLabel();
 			SetCompletedLabel();
 		}
 
@@ -116,6 +115,7 @@ namespace Fenrirex.Steredenn
 				challengeLineWidgets[i].gameObject.SetActive(true);
 				challengeLineWidgets[i].Display(c.Data, c.Result);
 			});
+			SetPageLabel();
 		}
 
 		private void OnItemChanged(int item)
@@ -164,8 +164,7 @@ namespace Fenrirex.Steredenn
 
 		public void SetPageLabel()
 		{
-			// The page label is set only at start and is not refreshed by OnPageChanged.
-			pageLabel.text = table.CurrentPage + "/" + table.GetNumberOfPages();
+			pageLabel.text = (table.CurrentPage + 1) + "/" + table.GetNumberOfPages();
 		}
 
 		private void SetCompletedLabel()

@@ -153,6 +153,11 @@ public class ChallengeTests : StartMenuScene
         Assert.True(list.gameObject.activeSelf);
         Assert.Equal("COMPLETED 0/6", list.completedLabel.text);
         Assert.Equal("SMG - SHOTGUN - 3HP\n[[F2A400]TIME <= 60[-]]", list.challengeLineWidgets[1].contentLabel.text);
+        Assert.Equal("1/2", list.pageLabel.text);
+        Press(KeyCode.RightArrow);
+        Assert.Equal("2/2", list.pageLabel.text);
+        Press(KeyCode.LeftArrow);
+        Assert.Equal("1/2", list.pageLabel.text);
 
         Press(KeyCode.DownArrow);
         Press(KeyCode.Return);
