@@ -216,8 +216,7 @@ public class GameScreensTests : IDisposable
     [Fact]
     public void TheLoopsLastBossDownItsVictoryTypesTheWholeTextThenErasesItAndHidesEachLoop()
     {
-        GameObject boss = EnemyBuilder.PathEnemy("Boss", new Vector3(5f, 3f), 100f, 1f, EnemyBuilder.Point(0f, 0f, 999f));
-        LevelScene.Load(new Wave[0], new[] { LevelScene.Wave("Boss", WaveType.Boss, boss) }, generator =>
+        LevelScene.Load(new Wave[0], LevelScene.Bosses("Boss"), generator =>
         {
             generator.wavesPerLevel = 0;
             generator.upgradePrefab = null;

@@ -69,6 +69,18 @@ public static class LevelScene
         return wave;
     }
 
+    /// <summary>A standing enemy (100 hp) at (5, 3).</summary>
+    public static GameObject Boss(string name)
+    {
+        return EnemyBuilder.PathEnemy(name, new Vector3(5f, 3f), 100f, 1f, EnemyBuilder.Point(0f, 0f, 999f));
+    }
+
+    /// <summary>Boss waves of a standing enemy each.</summary>
+    public static Wave[] Bosses(params string[] names)
+    {
+        return names.Select(n => Wave(n, WaveType.Boss, Boss(n))).ToArray();
+    }
+
     /// <summary>
     /// The run's second level, whose wave is the boss alone (the first one's is a scout, shot down at once, so the
     /// ship jumps as in a run; no upgrade choice); frames until the boss has arrived on screen.

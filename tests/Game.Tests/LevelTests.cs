@@ -26,17 +26,6 @@ public class LevelTests : IDisposable
         DailyrunService.UtcNow = () => DateTime.UtcNow;
     }
 
-    static GameObject Boss(string name)
-    {
-        return PathEnemy(name, new Vector3(5f, 3f), 100f, 1f, Point(0f, 0f, 999f));
-    }
-
-    /// <summary>Boss waves of a standing enemy each.</summary>
-    static Wave[] Bosses(params string[] names)
-    {
-        return names.Select(n => LevelScene.Wave(n, WaveType.Boss, Boss(n))).ToArray();
-    }
-
     /// <summary>The ship flies onto the middle one of the three upgrades offered and picks it; returns them all.</summary>
     static UpgradePickableScript[] PickOffered()
     {
@@ -59,7 +48,7 @@ public class LevelTests : IDisposable
     {
         EnemyScript fighter = PathEnemy<EnemyScript>("Fighter", new Vector3(8f, 0f), 3f, 2f, Burst,
             Point(-2f, 0f), Point(0f, 0f, 3f, false, true), Point(30f, 0f, 0f, true));
-        LevelScene.Load(new[] { LevelScene.Wave("Fighters", WaveType.KillAll, fighter.gameObject) }, Bosses("Boss"));
+        LevelScene.Load(new[] { LevelScene.Wave("Fighters", WaveType.KillAll, fighter.gameObject) }, LevelScene.Bosses("Boss"));
 
         Assert.True(LevelScene.Until(() => Object.FindObjectOfType<EnemyScript>() != null));
         BehaviorScript path = Object.FindObjectOfType<BehaviorScript>();
@@ -109,7 +98,7 @@ public class LevelTests : IDisposable
         GameObject wind = PlayerScene.Prefab("Wind", "Untagged");
         wind.AddComponent<SolarWindScript>().duration = 999f;
         LevelScene.Load(new[] { LevelScene.Wave("Drifters", WaveType.KillAll, drifter), LevelScene.Wave("Wind", WaveType.Cosmetic, wind) },
-            Bosses("Boss1", "Boss2"),
+            LevelScene.Bosses("Boss1", "Boss2"),
             generator =>
             {
                 generator.wavesPerLevel = 3;
@@ -176,7 +165,7 @@ public class LevelTests : IDisposable
         Wave comets = LevelScene.Wave("Comets", WaveType.RandomEvent, CometRain());
         comets.eventMultiplier = 3f;
         comets.eventMultiplierNameKey = "Over_Label_Combo";
-        LevelScene.Load(new[] { comets }, Bosses("Boss"));
+        LevelScene.Load(new[] { comets }, LevelScene.Bosses("Boss"));
 
         Assert.True(LevelScene.Until(() => Object.FindObjectOfType<CometLauncherScript>() != null));
         Assert.Equal(3f, PlayerScene.Score.WaveBonus);
@@ -197,7 +186,7 @@ public class LevelTests : IDisposable
     public void WhenTheShipDiesTheWavesStopAndTheRunIsScoredSavedSentAndOver()
     {
         GameObject target = PathEnemy("Target", new Vector3(3f, 0f), 1f, 1f, Point(0f, 0f, 999f));
-        LevelScene.Load(new[] { LevelScene.Wave("Target", WaveType.KillAll, target) }, Bosses("Boss"),
+        LevelScene.Load(new[] { LevelScene.Wave("Target", WaveType.KillAll, target) }, LevelScene.Bosses("Boss"),
             generator => generator.wavesPerLevel = 2);
         // The first target's wave commits 50 points; the second falls at combo 3, and the ship dies before its wave ends.
         Engine.PressKey(KeyCode.X);
@@ -232,7 +221,7 @@ public class LevelTests : IDisposable
     {
         GameObject guard = PathEnemy("Guard", new Vector3(5f, -3f), 1f, 1f, Point(0f, 0f, 999f));
         guard.AddComponent<LoopScript>().suicideBulletsCount = 0;
-        LevelScene.Load(new[] { LevelScene.Wave("Guards", WaveType.KillAll, guard) }, Bosses("Boss"));
+        LevelScene.Load(new[] { LevelScene.Wave("Guards", WaveType.KillAll, guard) }, LevelScene.Bosses("Boss"));
         Assert.True(LevelScene.Until(() => Object.FindObjectOfType<LoopScript>() != null));
         Assert.Equal(1f, Object.FindObjectOfType<LoopScript>().GetComponent<HealthScript>().hp);
         Object.FindObjectOfType<LoopScript>().GetComponent<HealthScript>().Kill(null);
@@ -267,7 +256,7 @@ public class LevelTests : IDisposable
             controls.introScript = intro;
         });
         LevelScene.Register(new[] { LevelScene.Wave("Drifters", WaveType.KillAll, PathEnemy("Drifter", new Vector3(9f, 3f), 1f, 30f, Point(-40f, 0f))) },
-            Bosses("Boss1", "Boss2"));
+            LevelScene.Bosses("Boss1", "Boss2"));
 
         controls.StartGame();
         Assert.Equal("Game", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
@@ -335,7 +324,7 @@ public class LevelTests : IDisposable
         {
             Engine.Reset();
             Wave[] bank = new[] { "A", "B", "C" }.Select(n => LevelScene.Wave(n, WaveType.KillAll, PathEnemy(n, new Vector3(9f, 3f), 1f, 60f, Point(-40f, 0f)))).ToArray();
-            LevelScene.Load(bank, Bosses("Boss"), g => g.wavesPerLevel = 6, () => LevelScene.PlainRun(seed));
+            LevelScene.Load(bank, LevelScene.Bosses("Boss"), g => g.wavesPerLevel = 6, () => LevelScene.PlainRun(seed));
             return WavesUntil(() => CurrentWave()?.wave.name == "Boss");
         };
         List<string> first = run(5);
@@ -352,7 +341,7 @@ public class LevelTests : IDisposable
     [InlineData(WaveType.RandomEvent, ScoreWaveType.KillAll)]
     public void EachKindOfWaveTellsTheScoreItsObjective(WaveType kind, ScoreWaveType objective)
     {
-        LevelScene.Load(new[] { LevelScene.Wave("Wave", kind, Boss("Enemy")) }, Bosses("Boss"));
+        LevelScene.Load(new[] { LevelScene.Wave("Wave", kind, LevelScene.Boss("Enemy")) }, LevelScene.Bosses("Boss"));
         var objectives = new List<ScoreWaveType>();
         PlayerScene.Score.OnWaveTypeChanged += objectives.Add;
         PlayerScene.Frames(3);
@@ -366,7 +355,7 @@ public class LevelTests : IDisposable
         GameObject wall = PathEnemy("Wall", new Vector3(9f, 2f), 1f, 30f, Point(-40f, 0f));
         wall.GetComponent<EnemyScript>().countForWaveEnd = false;
         wall.GetComponent<EnemyScript>().countForPerfect = false;
-        GameObject post = Boss("Post");
+        GameObject post = LevelScene.Boss("Post");
         post.GetComponent<EnemyScript>().countForWaveEndInLabyrinths = false;
 
         // A labyrinth waits for its walls, not for what only counts elsewhere.
@@ -398,7 +387,7 @@ public class LevelTests : IDisposable
     public void CargosComeAsTheRunAllowsPlusOneForEachCargoBonus(bool allowed, bool doubleOnly, bool bonus, string[] cargos)
     {
         List<UpgradeType> upgrades = bonus ? new List<UpgradeType> { UpgradeType.CargoBonus } : null;
-        LevelScene.Load(new Wave[0], Bosses("Boss"), g => g.cargosPerLevel = 1,
+        LevelScene.Load(new Wave[0], LevelScene.Bosses("Boss"), g => g.cargosPerLevel = 1,
             () => LevelGeneratorParameters.SetGameParameters(1, 1, true, false, WeaponEnum.SMG, WeaponEnum.None, allowed, doubleOnly, upgrades));
         List<string> played = WavesUntil(() => CurrentWave()?.wave.name == "Boss");
         Assert.Equal(cargos.Append("Boss"), played);
@@ -412,7 +401,7 @@ public class LevelTests : IDisposable
     {
         // A plain day, well after its 02:00 UTC start: the clock does not choose the run.
         DailyrunService.UtcNow = () => new DateTime(2026, 3, 16, 12, 0, 0, DateTimeKind.Utc);
-        LevelScene.Load(new Wave[0], Bosses("Boss"), null, () =>
+        LevelScene.Load(new Wave[0], LevelScene.Bosses("Boss"), null, () =>
         {
             if (daily)
             {
@@ -464,7 +453,7 @@ public class LevelTests : IDisposable
     {
         GameObject target = PathEnemy("Target", new Vector3(3f, 0f), 1f, 1f, Point(0f, 0f, 999f));
         List<UpgradeType> upgrades = halfLoss ? new List<UpgradeType> { UpgradeType.ScoreComboLossBonus } : null;
-        LevelScene.Load(new[] { LevelScene.Wave("Target", WaveType.KillAll, target) }, Bosses("Boss"), g => g.wavesPerLevel = 3,
+        LevelScene.Load(new[] { LevelScene.Wave("Target", WaveType.KillAll, target) }, LevelScene.Bosses("Boss"), g => g.wavesPerLevel = 3,
             () => LevelGeneratorParameters.SetGameParameters(1, 1, true, false, WeaponEnum.SMG, WeaponEnum.None, true, false, upgrades));
         Engine.PressKey(KeyCode.X);
         Assert.True(LevelScene.Until(() => PlayerScene.Score.Combo == 5));

@@ -271,12 +271,7 @@ public class OnlineTests : MenuScene
         // A spy burned down by a flamethrower's shot counts once, as an enemy and as a burned spy.
         SpyScript spy = Standing<SpyScript>(ShipEnum.Spy, player.transform.position + new Vector3(3f, 3f));
         PlayerScene.Frames(1);
-        GameObject flame = PlayerScene.Prefab("Flame", "Player");
-        flame.AddComponent<CircleCollider2D>().isTrigger = true;
-        flame.AddComponent<SpriteRenderer>();
-        FlamethrowerShot shot = flame.AddComponent<FlamethrowerShot>();
-        shot.weapon = WeaponEnum.Flamethrower;
-        PlayerScene.Spawn(flame, spy.transform.position);
+        PlayerScene.Spawn(PlayerScene.FlameShot().gameObject, spy.transform.position);
         PlayerScene.Frames(70);
         Assert.True(spy == null);
         Assert.Equal(51, Stat("AS_ENEMIES_KILLED"));

@@ -218,6 +218,17 @@ public static class PlayerScene
         return weapon;
     }
 
+    /// <summary>A flamethrower's shot prefab (a trigger circle), carrying its weapon as the launcher sets it.</summary>
+    public static FlamethrowerShot FlameShot()
+    {
+        GameObject flame = Prefab("Flame", "Player");
+        flame.AddComponent<CircleCollider2D>().isTrigger = true;
+        flame.AddComponent<SpriteRenderer>();
+        FlamethrowerShot shot = flame.AddComponent<FlamethrowerShot>();
+        shot.weapon = WeaponEnum.Flamethrower;
+        return shot;
+    }
+
     /// <summary>An effect that plays three frames and ends.</summary>
     public static SpecialEffectScript Effect(string name, bool pooled)
     {

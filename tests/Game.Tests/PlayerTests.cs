@@ -267,13 +267,10 @@ public class PlayerTests
         Assert.Same(far, targeter.AquireTarget(player.gameObject));
 
         // A flamethrower hit sets the target on fire: it keeps losing health for the burn's duration.
-        GameObject flame = PlayerScene.Prefab("Flame", "Player");
-        flame.AddComponent<CircleCollider2D>().isTrigger = true;
-        flame.AddComponent<SpriteRenderer>();
-        FlamethrowerShot shot = flame.AddComponent<FlamethrowerShot>();
+        FlamethrowerShot shot = PlayerScene.FlameShot();
         shot.damage = 1f;
         shot.burnRate = 1f;
-        PlayerScene.Spawn(flame, far.transform.position);
+        PlayerScene.Spawn(shot.gameObject, far.transform.position);
         PlayerScene.Frames(1);
         Assert.Equal(9f, far.hp);
         PlayerScene.Frames(70);
