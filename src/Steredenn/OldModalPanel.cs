@@ -111,6 +111,9 @@ namespace Fenrirex.Steredenn {
 		}
 
         public void ShowPanel() {
+            // Stops any hide in progress, so it cannot turn the panel off and unblock input after
+            // it is shown again.
+            StopAllCoroutines();
             // Input stays blocked until the hide animation has finished in OnAnimateEnd.
             InControlNGUI.BlockAllInputs = true;
             StartCoroutine(OnAnimateStart());

@@ -224,7 +224,7 @@ public class MenuPanelsTests : StartMenuScene
         Assert.False(notice.rootPanel.activeSelf);
     }
 
-    /// <summary>The modal blocks the menu; its submit runs once and a solved condition runs its callback once.</summary>
+    /// <summary>The modal blocks the menu; its submit runs once, a solved condition runs its callback once, and a modal shown during a hide stays.</summary>
     [Fact]
     public void ModalShowsTheMessageBlocksTheMenuAndRunsItsCallbacksOnce()
     {
@@ -266,6 +266,12 @@ public class MenuPanelsTests : StartMenuScene
         Run(0.5f);
         Assert.Equal(1, solved);
         Assert.False(OldModalPanel.IsUsed);
+
+        // Shown again while that hide still runs: the old hide no longer closes it.
+        OldModalPanel.Show(ModalMessages.InvalidProfile, () => false, null, () => oks++);
+        Run(1.5f);
+        Assert.True(modal.rootPanel.activeSelf);
+        Assert.True(InControlNGUI.BlockAllInputs);
         Assert.Empty(Engine.Exceptions);
     }
 
