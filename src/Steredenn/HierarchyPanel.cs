@@ -18,8 +18,8 @@ namespace Fenrirex.Steredenn
         */
         protected List<UIWidget> widgets = new List<UIWidget>();
         /// <summary>
-        /// isInSubView blocks Execute while a popover is open; isTransitioning blocks a second
-        /// click while the slide-out runs. IsAvailable is true only when both are false.
+        /// isInSubView blocks Execute while a popover is open; isTransitioning blocks a click
+        /// while the slide-in or the slide-out runs. IsAvailable is true only when both are false.
         /// </summary>
         protected bool isInSubView, isTransitioning;
         /// <summary>
@@ -134,8 +134,8 @@ namespace Fenrirex.Steredenn
         /// </summary>
         protected virtual IEnumerator AnimateForward(Action onComplete) 
         {
-            // Set some flags to avoid updates
-            this.isTransitioning = false;
+            // Set some flags to avoid updates: no click runs Execute until the slide-in has ended
+            this.isTransitioning = true;
 
             yield return this.StartCoroutine(OnAnimateForwardStarted());
 
@@ -160,6 +160,7 @@ namespace Fenrirex.Steredenn
             yield return this.StartCoroutine(OnAnimateForwardEnded());
 
             this.ActivateNavigation();
+            this.isTransitioning = false;
 
             // Trigger callback
             if (onComplete != null)

@@ -82,6 +82,25 @@ public class MenuPanelsTests : StartMenuScene
         Assert.Empty(Engine.Exceptions);
     }
 
+    /// <summary>Return on Play while the menu still slides in is dropped; once the buttons are in, it opens the panel.</summary>
+    [Fact]
+    public void ClickDuringTheMenuSlideInIsDropped()
+    {
+        LoadMenu(true);
+        Run(1f);
+        MenuScene.Press(KeyCode.Space);
+        Run(1.2f);
+        MenuScene.Press(KeyCode.Return);
+        Run(3f);
+        Assert.False(menu.controlsPanel.gameObject.activeSelf);
+        Assert.True(menu.IsAvailable());
+
+        MenuScene.Press(KeyCode.Return);
+        Run(3f);
+        Assert.True(menu.controlsPanel.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
     [Fact]
     public void StartMenuKeepsLockedModesClosedOpensSettingsAndBackReturns()
     {
