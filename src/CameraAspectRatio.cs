@@ -86,7 +86,7 @@ public class CameraAspectRatio : MonoBehaviour {
 		if (!backgroundCam) {
 			backgroundCam = new GameObject("Background Camera", new[]{typeof(Camera)}).GetComponent<Camera>();
 			backgroundCam.depth = int.MinValue;
-			backgroundCam.clearFlags = CameraClearFlags.Skybox;
+			backgroundCam.clearFlags = CameraClearFlags.SolidColor;
 			backgroundCam.backgroundColor = Color.black;
 			backgroundCam.cullingMask = 0;
 			backgroundCam.transform.parent = Camera.main.transform.parent;

@@ -311,17 +311,19 @@ namespace Fenrirex.Steredenn
             // Parsing objects
             foreach (GameObject o in hideInCinema) {
 
+                // Every entry, null ones included, saves a state, so the saved states stay in line
+                // with their list positions.
+                if (capture && GameSettings.CinemaMode) {
+                    cinemaPreviousStates.Add(o != null && o.activeInHierarchy);
+                }
+
                 if (o != null) {
                     if (GameSettings.CinemaMode) {
-                        // Null entries are skipped, so they add no saved state. That shifts later
-                        // saved states out of line with their list positions.
-                        if (capture) {
-                            cinemaPreviousStates.Add(o.activeInHierarchy);
-                        }
                         o.SetActive(false);
                     } else {
                         // The saved state is looked up by list position. If the same object
-                        // appears twice, IndexOf returns its first position both times.
+                        // appears twice, IndexOf returns its first position both times, the state
+                        // it had before it was hidden.
                         int index = hideInCinema.IndexOf(o);
                         // Guards against turning cinema mode off without a matching turn-on, for
                         // example on the first ShowGameUI with the mode already off.

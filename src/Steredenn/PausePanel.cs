@@ -186,8 +186,9 @@ namespace Fenrirex.Steredenn
         */
         private void ShowBlur() {
             CC_RadialBlur blur = Camera.main.gameObject.GetComponent<CC_RadialBlur>();
-            // An already active blur is not restarted, so pausing twice does not make it jump.
-            if (blur.enabled)
+            // A blur already at full amount is not restarted, so pausing twice does not make it
+            // jump; one left part-way by a stopped fade ramps up again.
+            if (blur.enabled && blur.amount >= PAUSE_MAX_BLUR)
             {
                 return;
             }

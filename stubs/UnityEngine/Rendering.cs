@@ -5,7 +5,8 @@ namespace UnityEngine
 {
     public enum CameraClearFlags
     {
-        Skybox = 1
+        Skybox = 1,
+        SolidColor = 2
     }
 
     /// <summary>An orthographic camera looking along its forward axis; Camera.main is the enabled one tagged "MainCamera".</summary>
