@@ -133,6 +133,7 @@ namespace Fenrirex
             if (instance == null)
             {
                 ReportMissing();
+                return string.Empty;
             }
             return GetString(key, instance.activeLanguage);
         }
@@ -142,6 +143,7 @@ namespace Fenrirex
             if (instance == null)
             {
                 ReportMissing();
+                return false;
             }
             // Matches keys ignoring case, while GetString uses an exact lookup, so a key can be
             // found here yet missing there.
@@ -158,6 +160,7 @@ namespace Fenrirex
             if (instance == null)
             {
                 ReportMissing();
+                return string.Empty;
             }
             if (string.IsNullOrEmpty(key))
             {

@@ -97,6 +97,13 @@ public class LanguageAndSoundTests : IDisposable
         Assert.Equal(22, restart.fontSize);
     }
 
+    [Fact]
+    public void WithoutI18nInTheSceneStringsAreEmpty()
+    {
+        Assert.Equal(string.Empty, I18n.GetString("Over_Button_Restart"));
+        Assert.Equal(string.Empty, BossScript.GetCatchPhrase(ShipEnum.Mothership));
+    }
+
     [Theory]
     [InlineData("russian", "de-DE", "english", "russian")]
     [InlineData("", "ru-RU", null, "russian")]
