@@ -107,6 +107,11 @@ namespace Fenrirex.Steredenn
 			GameSaveHandler.SaveGame();
 		}
 
+		private void OnDestroy()
+		{
+			InControl.InputManager.OnActiveDeviceChanged -= ActiveDeviceChanged;
+		}
+
 		private void ActiveDeviceChanged(InControl.InputDevice device)
 		{
 			deviceLabel.text = InControl.InputManager.ActiveDevice.Name;

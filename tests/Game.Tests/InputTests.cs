@@ -128,6 +128,21 @@ public class InputTests : MenuScene
     }
 
     [Fact]
+    public void BindingsPanelShowsTheActiveDeviceUntilItsSceneGoes()
+    {
+        BindingsPanels panel = null;
+        Load("Menu", () => panel = Panel<BindingsPanels>("Bindings"));
+        UILabel device = panel.deviceLabel;
+        Press(KeyCode.DownArrow);
+        Assert.Equal("Keyboard", device.text);
+
+        Load("Game");
+        AttachPad("Sony PlayStation 4");
+        Press(PadA);
+        Assert.Equal("Keyboard", device.text);
+    }
+
+    [Fact]
     public void WaitingForPlayer1TakesOnlyAction1WhenAsked()
     {
         Load("Menu");
