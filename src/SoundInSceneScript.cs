@@ -50,10 +50,8 @@ namespace Fenrirex
             {
                 if (e != null)
                 {
+                    // Stops only this sound; its emitter then sees STOPPED and removes itself.
                     e.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
-                    // Also destroys every other tracked emitter registered under this name, not
-                    // just this one.
-                    SoundsBank.Stop(eventName);
                 }
             }
         }

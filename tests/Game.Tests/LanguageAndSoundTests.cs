@@ -121,17 +121,24 @@ public class LanguageAndSoundTests : IDisposable
         Assert.Equal(expected, I18n.GetCurrentLang().Key);
     }
 
-    [Fact]
-    public void SoundFollowsItsObjectAndItsEmitterGoesWhenItStops()
+    static GameObject Generator(string name)
     {
-        GameObject generator = null;
+        var generator = new GameObject(name);
+        generator.transform.position = new Vector3(3f, 2f, 0f);
+        var sound = generator.AddComponent<SoundInSceneScript>();
+        sound.eventName = SoundsList.GeneratorLoop;
+        sound.loop = true;
+        return generator;
+    }
+
+    [Fact]
+    public void SoundFollowsItsObjectAndOnlyItsEmitterGoesWhenItStops()
+    {
+        GameObject generator = null, other = null;
         BanksScene.Load(i18n =>
         {
-            generator = new GameObject("Generator");
-            generator.transform.position = new Vector3(3f, 2f, 0f);
-            var sound = generator.AddComponent<SoundInSceneScript>();
-            sound.eventName = SoundsList.GeneratorLoop;
-            sound.loop = true;
+            other = Generator("Other");
+            generator = Generator("Generator");
         });
         Frames(1);
         var emitter = generator.GetComponent<FMODOneShotEventEmitter>();
@@ -147,6 +154,8 @@ public class LanguageAndSoundTests : IDisposable
         Frames(1);
         Assert.True(generator.GetComponent<FMODOneShotEventEmitter>() == null);
         Assert.True(generator.GetComponent<SoundInSceneScript>() == null);
+        // The other generator with the same sound plays on.
+        Assert.Equal(PLAYBACK_STATE.PLAYING, State(other.GetComponent<FMODOneShotEventEmitter>().evt));
         Assert.Empty(Engine.Exceptions);
     }
 
