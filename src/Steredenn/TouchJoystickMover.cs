@@ -40,8 +40,8 @@ namespace Fenrirex.Steredenn
 			}
 
 			isModeOn = GameSaveHandler.Settings.touchMoveMode == moveMode && GameSettings.EnableTouch;
-			// True only when the player is not paused and ControlsLocked is true.
-			bool isControlUnlocked = player != null && !player.IsPaused && player.ControlsLocked;
+			// True only when the player is neither paused nor locked.
+			bool isControlUnlocked = player != null && !player.IsPaused && !player.ControlsLocked;
 			SetControlActive(isModeOn && isControlUnlocked);
 		}
 

@@ -66,9 +66,7 @@ namespace Fenrirex.Steredenn
 			if (!InputManagerScript.IsTouchAvailable(touch)) {
 				return;
 			}
-			// The finger is claimed here even when it lands outside the active area, and claimed
-			// again once inside it.
-			InputManagerScript.RegisterTouch( touch );
+			// The finger is claimed only when it lands inside the active area.
 			Vector3 touchPosition = TouchManager.ScreenToWorldPoint( touch.position );
 			bool bb = worldActiveArea.Contains( touchPosition );
 			if (bb)
