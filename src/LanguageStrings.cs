@@ -122,7 +122,7 @@ namespace Fenrirex
                 }
             }
             // A value starting with '$' names another key in the same file; chains are followed
-            // and an unknown name yields an empty string.
+            // and an unknown name, or a chain that loops back on itself, yields an empty string.
             if (replaceVariable)
             {
                 foreach (LangString pair in lang.strings)
@@ -133,7 +133,7 @@ namespace Fenrirex
             return lang;
         }
 
-        private static string ConvertVariableToValue(LanguageStrings lang, string pattern)
+        private static string ConvertVariableToValue(LanguageStrings lang, string pattern, int depth = 0)
         {
             if (IsVariable(pattern) == false)
             {
@@ -148,7 +148,8 @@ namespace Fenrirex
                 {
                     if (IsVariable(pair.value))
                     {
-                        return ConvertVariableToValue(lang, pair.value);
+                        // A chain longer than the file's strings has looped.
+                        return depth < lang.strings.Count ? ConvertVariableToValue(lang, pair.value, depth + 1) : string.Empty;
                     }
                     return pair.value;
                 }

@@ -32,6 +32,7 @@ namespace Fenrirex
 
         void OnDestroy()
         {
+            InputManager.OnActiveDeviceChanged -= ActiveDeviceChanged;
             if (lastDevice != null)
             {
                 SetVibration(lastDevice, 0, 0);

@@ -211,7 +211,11 @@ namespace Fenrirex
 
         public static void PlayOnShotAtPosition(string name, Vector3 position)
         {
-            // Unlike Play, this does not check instance for null first.
+            if (instance == null)
+            {
+                Logger.LogWarning("SOUNDS - Cannot find sound " + name + " - missing bank in the scene! ", "#ff5000ff");
+                return;
+            }
             var sound = instance.Get(name);
             if (sound != null)
             {

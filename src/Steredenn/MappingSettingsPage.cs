@@ -71,17 +71,23 @@ namespace Fenrirex.Steredenn
     /// </summary>
     private Action<KeyCode> OnKeyRecorded;
 
+    /// <summary>
+    /// Kept so OnDestroy can take it off the static device event.
+    /// </summary>
+    private Action<InControl.InputDevice> OnDeviceChanged;
+
     // ACTIONS
     // -------
 
     public override void Start()
     {
       // Init gamepad controls
-      InControl.InputManager.OnActiveDeviceChanged += d =>
+      OnDeviceChanged = d =>
       {
         // Gamepad sprites follow whichever device is now active.
         RefreshGamepad();
       };
+      InControl.InputManager.OnActiveDeviceChanged += OnDeviceChanged;
       RefreshGamepad();
 
       // Init bindings
@@ -98,6 +104,11 @@ namespace Fenrirex.Steredenn
       errorLabel.gameObject.SetActive(false);
 
       base.Start();
+    }
+
+    private void OnDestroy()
+    {
+      InControl.InputManager.OnActiveDeviceChanged -= OnDeviceChanged;
     }
 
     public void Update()

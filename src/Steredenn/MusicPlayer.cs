@@ -311,7 +311,7 @@ namespace Fenrirex.Steredenn
                     SoundsBank.Play("i_bossTransition", instance.transform);
                     Logger.Log("MUSIC - i_bossTransition ON", "magenta");
                 }
-                else if (whiteNoise)
+                else if (!on && whiteNoise)
                 {
                     whiteNoise = false;
                     SoundsBank.Stop("i_bossTransition");

@@ -5,12 +5,12 @@ namespace Fenrirex.Steredenn {
     public static class UIController {
 
         /// <summary>
-        /// Input.anyKey is true while any key or mouse button is held, not only on the press frame.
+        /// Input.anyKeyDown is true only on the frame a key or mouse button goes down.
         /// </summary>
         public static bool AnyWasPressed() {
             return Action1WasPressed() || Action2WasPressed() || Action3WasPressed()
                    || Action4WasPressed() || StartWasPressed()
-                   || Input.anyKey;
+                   || Input.anyKeyDown;
         }
 
         public static bool SubmitOrBackWasPressed() {
