@@ -95,6 +95,7 @@ namespace Fenrirex.Steredenn
 		void OnDestroy()
 		{
 			instance = null;
+			InputManager.OnActiveDeviceChanged -= OnActiveDeviceChanged;
 		}
 		
 		
