@@ -23,7 +23,7 @@ namespace BulletMLLib
 				if (framePerSecond == 0)
 					framePerSecond = 60f;
 			}
-			else
+			else if (Application.targetFrameRate > 0)
 			{
 				framePerSecond = Application.targetFrameRate;
 			}

@@ -231,4 +231,11 @@ public class BulletMLTests
         Assert.Equal(1f, down.transform.position.x, 4);
         Assert.Equal(0.8f, down.transform.position.y, 4);
     }
+
+    [Fact]
+    public void WithoutVSyncOrATargetFrameRateAFrameIsASixtiethOfASecond()
+    {
+        Assert.Equal(-1, Application.targetFrameRate);
+        Assert.Equal(1f, GameManager.FrameAdapter());
+    }
 }
