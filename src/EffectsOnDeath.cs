@@ -81,11 +81,7 @@ namespace Fenrirex {
 					playOnDestroy = true;
 			}
 
-			/// <summary>
-			/// This method is named Destroy, not OnDestroy, and Unity never calls it by itself. It
-			/// runs only if something invokes it by name.
-			/// </summary>
-			void Destroy() {
+			void OnDestroy() {
 				if (playOnDestroy)
 					PlayAllEffects(true);
 			}

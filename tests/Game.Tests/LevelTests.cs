@@ -465,4 +465,21 @@ public class LevelTests : IDisposable
         Assert.True(LevelScene.Until(() => CurrentWave()?.wave.name == "Boss", 120));
         Assert.Equal(comboAfterHit + 1, PlayerScene.Score.Combo);
     }
+
+    [Fact]
+    public void APlainObjectPlaysItsDeathEffectsWhenDestroyed()
+    {
+        PlayerScene.Load();
+        var debris = new GameObject("Debris");
+        debris.AddComponent<SpriteRenderer>();
+        EffectsOnDeath effects = debris.AddComponent<EffectsOnDeath>();
+        effects.effects = new[] { new EffectOnDeath { name = "Explosion", minInstances = 1, maxInstances = 1 } };
+        effects.sound = SoundsList.BossExplosion;
+        PlayerScene.Frames(1);
+
+        Object.Destroy(debris);
+        PlayerScene.Frames(1);
+        Assert.Contains(Object.FindObjectsOfType<SpecialEffectScript>(), e => e.name.StartsWith("Explosion"));
+        Assert.Contains(FMOD_StudioSystem.instance.OneShots, s => s.Key == "event:/" + SoundsList.BossExplosion);
+    }
 }
