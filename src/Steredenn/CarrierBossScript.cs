@@ -49,6 +49,12 @@ namespace Fenrirex.Steredenn
         /// </summary>
         private bool fightersActivated;
 
+        /// <summary>
+        /// Set by "stopspawn" and cleared by "spawnfighters": the half-second check keeps the
+        /// fighters off meanwhile.
+        /// </summary>
+        private bool fightersStopped;
+
         protected override void StartMe()
         {
             CarrierLauncherScript[] launchers = GetComponentsInChildren<CarrierLauncherScript>();
@@ -87,15 +93,15 @@ namespace Fenrirex.Steredenn
         }
 
         /// <summary>
-        /// Every half second, fighters are enabled only while under maxFighters, e.g. with 25 alive
-        /// and a cap of 25 they stay off until one dies.
+        /// Every half second, fighters are enabled only while under maxFighters and not stopped by
+        /// "stopspawn", e.g. with 25 alive and a cap of 25 they stay off until one dies.
         /// </summary>
         private IEnumerator UpdateFightersCount()
         {
             while (!destroyed)
             {
                 yield return new WaitForSeconds(0.5f);
-                SetFighters(fightersCount < maxFighters && !destroyed);
+                SetFighters(fightersCount < maxFighters && !destroyed && !fightersStopped);
             }
         }
 
@@ -130,6 +136,7 @@ namespace Fenrirex.Steredenn
         {
             if (eventName == "spawnfighters")
             {
+                fightersStopped = false;
             }
             else if (eventName == "spawndestroyer")
             {
@@ -145,6 +152,7 @@ namespace Fenrirex.Steredenn
                     loaded = false;
                 }
 
+                fightersStopped = true;
                 SetFighters(false);
                 SetDestroyers(false);
             }

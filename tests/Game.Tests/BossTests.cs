@@ -176,6 +176,18 @@ public class BossTests
             f.GetComponent<HealthScript>().Kill(null);
         }
         Assert.True(LevelScene.Until(() => Object.FindObjectsOfType<CarrierFighterScript>().Any(f => !fighters.Contains(f)), 120));
+
+        // Under the cap again, a stopspawn keeps the bay off until a spawnfighters.
+        PlayerScene.Frames(120);
+        foreach (CarrierFighterScript f in Object.FindObjectsOfType<CarrierFighterScript>())
+        {
+            f.GetComponent<HealthScript>().Kill(null);
+        }
+        boss.Trigger(null, "stopspawn");
+        PlayerScene.Frames(60);
+        Assert.False(bay.enabled);
+        boss.Trigger(null, "spawnfighters");
+        Assert.True(LevelScene.Until(() => bay.enabled, 60));
         Assert.Empty(Engine.Exceptions);
     }
 
