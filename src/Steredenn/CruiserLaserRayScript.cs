@@ -60,8 +60,6 @@ namespace Fenrirex.Steredenn
                     transform.rotation = Quaternion.Euler(Vector3.Lerp(this.savedRotation, this.startRotation, stepUp));
                 }, () => {
 
-                    savedRotation = transform.rotation.eulerAngles;
-
                     StartCoroutine(Interpolators.Linear(0.0f, 1.0f, 2.0f, (stepDown) => {
                         transform.rotation = Quaternion.Euler(Vector3.Lerp(this.startRotation, this.endRotation, stepDown));
                     }));

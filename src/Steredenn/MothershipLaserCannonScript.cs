@@ -25,12 +25,12 @@ namespace Fenrirex.Steredenn
 
         public override void Trigger(GameObject source, string eventName)
         {
-            // Stored for every event so the closing effect in ShutdownLaser spawns on the same
-            // source as the beam.
-            laserSource = source;
             switch (eventName)
             {
                 case "laserstart":
+                    // Stored with the beam so the closing effect in ShutdownLaser spawns on the
+                    // same source.
+                    laserSource = source;
                     laserEffect = this.PlayEffect(
                         source,
                         Vector3.zero,
@@ -52,6 +52,7 @@ namespace Fenrirex.Steredenn
                 case "laser":
                     // The loop effect overwrites laserEffect, so only the latest effect is removed
                     // on shutdown.
+                    laserSource = source;
                     laserEffect = this.PlayEffect(
                         source,
                         Vector3.zero,
