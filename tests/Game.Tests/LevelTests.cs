@@ -318,6 +318,45 @@ public class LevelTests : IDisposable
     }
 
     [Fact]
+    public void ASparseLayerScrollingDownBringsItsPartsBackFromAboveTheScreen()
+    {
+        EnemyBuilder.Camera();
+        var layer = new GameObject("Planets").AddComponent<BackgroundScrollingScript>();
+        layer.direction = new Vector2(0f, -1f);
+        layer.speed = 0.1f;
+        layer.isLooping = true;
+        var texture = new Texture2D(200, 200);
+        var parts = new List<SpriteRenderer>();
+        for (int i = 0; i < 2; i++)
+        {
+            var part = new GameObject("Planet" + i);
+            part.transform.parent = layer.transform;
+            part.transform.localPosition = new Vector3(0f, 3f * i);
+            SpriteRenderer sprite = part.AddComponent<SpriteRenderer>();
+            sprite.sprite = Sprite.Create(texture, new Rect(0f, 0f, 200f, 200f), new Vector2(0.5f, 0.5f));
+            parts.Add(sprite);
+        }
+
+        // Two planets 3 apart don't fill the screen: each one recycled waits above the top edge, out of sight.
+        float top = UnityEngine.Camera.main.GetRect().yMax;
+        int recycled = 0;
+        for (int frame = 0; frame < 300; frame++)
+        {
+            float[] before = parts.Select(p => p.transform.position.y).ToArray();
+            Engine.Frame(PlayerScene.Step);
+            for (int i = 0; i < parts.Count; i++)
+            {
+                if (parts[i].transform.position.y > before[i])
+                {
+                    recycled++;
+                    Assert.True(parts[i].bounds.min.y >= top, "in sight at frame " + frame);
+                }
+            }
+        }
+        Assert.True(recycled >= 2);
+    }
+
+    [Fact]
     public void TheSameSeedReplaysTheSameWaves()
     {
         Func<int, List<string>> run = seed =>
