@@ -242,6 +242,28 @@ public class LevelTests : IDisposable
     }
 
     [Fact]
+    public void OnTheSecondLoopADyingEnemyAimsItsFirstPartingBulletAtTheShip()
+    {
+        GameObject guard = PathEnemy("Guard", new Vector3(5f, -3f), 1f, 1f, Point(0f, 0f, 999f));
+        LoopScript parting = guard.AddComponent<LoopScript>();
+        parting.alwaysTargetPlayer = true;
+        parting.suicideBulletsForCircle = "bullet";
+        LevelScene.Load(new[] { LevelScene.Wave("Guards", WaveType.KillAll, guard) }, LevelScene.Bosses("Boss"), null,
+            () => LevelGeneratorParameters.SetGameParameters(1, 2, true, false, WeaponEnum.SMG, WeaponEnum.None, true, false, null));
+        Assert.True(LevelScene.Until(() => Object.FindObjectOfType<LoopScript>() != null));
+        Transform enemy = Object.FindObjectOfType<LoopScript>().transform;
+        Vector3 aim = PlayerScene.Player.transform.position - enemy.position;
+        Assert.True(aim.y > 1f);
+
+        enemy.GetComponent<HealthScript>().Kill(null);
+        Assert.True(LevelScene.Until(() => Object.FindObjectsOfType<BulletScript>().Length == 2, 5));
+        BulletScript[] bullets = Object.FindObjectsOfType<BulletScript>();
+        Vector3[] from = bullets.Select(b => b.transform.position).ToArray();
+        Engine.Frame(PlayerScene.Step);
+        Assert.Contains(Enumerable.Range(0, 2), i => Vector3.Angle(bullets[i].transform.position - from[i], aim) < 1f);
+    }
+
+    [Fact]
     public void TheIntroFromTheControlsPanelCarriesItsBackdropIntoTheFirstLevelUntilTheFirstJump()
     {
         using var menu = new MenuScene();
