@@ -528,6 +528,31 @@ public class LevelTests : IDisposable
     }
 
     [Fact]
+    public void AMissileSpeedsUpGraduallyOnceItsPropulsionStarts()
+    {
+        PlayerScene.Load();
+        GameObject prefab = PlayerScene.Prefab("Missile", "Player");
+        prefab.AddComponent<SpriteRenderer>();
+        MoveScript move = prefab.AddComponent<MoveScript>();
+        move.direction = new Vector2(1f, 0f);
+        move.speed = 0f;
+        MissileBoostShot missile = prefab.AddComponent<MissileBoostShot>();
+        missile.finalSpeed = 1f;
+        missile.startDelay = 0.1f;
+        Transform shot = PlayerScene.Spawn(prefab, Vector3.zero).transform;
+
+        var steps = new List<float>();
+        for (int frame = 0; frame < 30; frame++)
+        {
+            float x = shot.position.x;
+            Engine.Frame(PlayerScene.Step);
+            steps.Add(shot.position.x - x);
+        }
+        Assert.Equal(0f, steps[0]);
+        Assert.InRange(steps.Last(), 0.05f, 0.5f);
+    }
+
+    [Fact]
     public void APlainObjectPlaysItsDeathEffectsWhenDestroyed()
     {
         PlayerScene.Load();
