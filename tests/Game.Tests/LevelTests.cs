@@ -242,6 +242,28 @@ public class LevelTests : IDisposable
     }
 
     [Fact]
+    public void OnTheSecondLoopADyingEnemyAimsItsFirstPartingBulletAtTheShip()
+    {
+        GameObject guard = PathEnemy("Guard", new Vector3(5f, -3f), 1f, 1f, Point(0f, 0f, 999f));
+        LoopScript parting = guard.AddComponent<LoopScript>();
+        parting.alwaysTargetPlayer = true;
+        parting.suicideBulletsForCircle = "bullet";
+        LevelScene.Load(new[] { LevelScene.Wave("Guards", WaveType.KillAll, guard) }, LevelScene.Bosses("Boss"), null,
+            () => LevelGeneratorParameters.SetGameParameters(1, 2, true, false, WeaponEnum.SMG, WeaponEnum.None, true, false, null));
+        Assert.True(LevelScene.Until(() => Object.FindObjectOfType<LoopScript>() != null));
+        Transform enemy = Object.FindObjectOfType<LoopScript>().transform;
+        Vector3 aim = PlayerScene.Player.transform.position - enemy.position;
+        Assert.True(aim.y > 1f);
+
+        enemy.GetComponent<HealthScript>().Kill(null);
+        Assert.True(LevelScene.Until(() => Object.FindObjectsOfType<BulletScript>().Length == 2, 5));
+        BulletScript[] bullets = Object.FindObjectsOfType<BulletScript>();
+        Vector3[] from = bullets.Select(b => b.transform.position).ToArray();
+        Engine.Frame(PlayerScene.Step);
+        Assert.Contains(Enumerable.Range(0, 2), i => Vector3.Angle(bullets[i].transform.position - from[i], aim) < 1f);
+    }
+
+    [Fact]
     public void TheIntroFromTheControlsPanelCarriesItsBackdropIntoTheFirstLevelUntilTheFirstJump()
     {
         using var menu = new MenuScene();
@@ -315,6 +337,45 @@ public class LevelTests : IDisposable
             Assert.True(covered >= (dx != 0f ? view.xMax : view.yMax), "uncovered at frame " + frame);
         }
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ASparseLayerScrollingDownBringsItsPartsBackFromAboveTheScreen()
+    {
+        EnemyBuilder.Camera();
+        var layer = new GameObject("Planets").AddComponent<BackgroundScrollingScript>();
+        layer.direction = new Vector2(0f, -1f);
+        layer.speed = 0.1f;
+        layer.isLooping = true;
+        var texture = new Texture2D(200, 200);
+        var parts = new List<SpriteRenderer>();
+        for (int i = 0; i < 2; i++)
+        {
+            var part = new GameObject("Planet" + i);
+            part.transform.parent = layer.transform;
+            part.transform.localPosition = new Vector3(0f, 3f * i);
+            SpriteRenderer sprite = part.AddComponent<SpriteRenderer>();
+            sprite.sprite = Sprite.Create(texture, new Rect(0f, 0f, 200f, 200f), new Vector2(0.5f, 0.5f));
+            parts.Add(sprite);
+        }
+
+        // Two planets 3 apart don't fill the screen: each one recycled waits above the top edge, out of sight.
+        float top = UnityEngine.Camera.main.GetRect().yMax;
+        int recycled = 0;
+        for (int frame = 0; frame < 300; frame++)
+        {
+            float[] before = parts.Select(p => p.transform.position.y).ToArray();
+            Engine.Frame(PlayerScene.Step);
+            for (int i = 0; i < parts.Count; i++)
+            {
+                if (parts[i].transform.position.y > before[i])
+                {
+                    recycled++;
+                    Assert.True(parts[i].bounds.min.y >= top, "in sight at frame " + frame);
+                }
+            }
+        }
+        Assert.True(recycled >= 2);
     }
 
     [Fact]
@@ -464,5 +525,47 @@ public class LevelTests : IDisposable
         // The third target's wave still earns its kill-all bonus, not the no-damage one.
         Assert.True(LevelScene.Until(() => CurrentWave()?.wave.name == "Boss", 120));
         Assert.Equal(comboAfterHit + 1, PlayerScene.Score.Combo);
+    }
+
+    [Fact]
+    public void AMissileSpeedsUpGraduallyOnceItsPropulsionStarts()
+    {
+        PlayerScene.Load();
+        GameObject prefab = PlayerScene.Prefab("Missile", "Player");
+        prefab.AddComponent<SpriteRenderer>();
+        MoveScript move = prefab.AddComponent<MoveScript>();
+        move.direction = new Vector2(1f, 0f);
+        move.speed = 0f;
+        MissileBoostShot missile = prefab.AddComponent<MissileBoostShot>();
+        missile.finalSpeed = 1f;
+        missile.startDelay = 0.1f;
+        Transform shot = PlayerScene.Spawn(prefab, Vector3.zero).transform;
+
+        var steps = new List<float>();
+        for (int frame = 0; frame < 30; frame++)
+        {
+            float x = shot.position.x;
+            Engine.Frame(PlayerScene.Step);
+            steps.Add(shot.position.x - x);
+        }
+        Assert.Equal(0f, steps[0]);
+        Assert.InRange(steps.Last(), 0.05f, 0.5f);
+    }
+
+    [Fact]
+    public void APlainObjectPlaysItsDeathEffectsWhenDestroyed()
+    {
+        PlayerScene.Load();
+        var debris = new GameObject("Debris");
+        debris.AddComponent<SpriteRenderer>();
+        EffectsOnDeath effects = debris.AddComponent<EffectsOnDeath>();
+        effects.effects = new[] { new EffectOnDeath { name = "Explosion", minInstances = 1, maxInstances = 1 } };
+        effects.sound = SoundsList.BossExplosion;
+        PlayerScene.Frames(1);
+
+        Object.Destroy(debris);
+        PlayerScene.Frames(1);
+        Assert.Contains(Object.FindObjectsOfType<SpecialEffectScript>(), e => e.name.StartsWith("Explosion"));
+        Assert.Contains(FMOD_StudioSystem.instance.OneShots, s => s.Key == "event:/" + SoundsList.BossExplosion);
     }
 }
