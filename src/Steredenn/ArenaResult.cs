@@ -12,7 +12,7 @@ namespace Fenrirex.Steredenn
         /// <summary>
         /// Results for one arena, tracked separately for one-weapon and two-weapon completion.
         /// </summary>
-        public int arenaId;
+        public string arenaId;
         public bool completedOneWeapon;
         public bool completedTwoWeapons;
         public float time;
@@ -27,7 +27,7 @@ namespace Fenrirex.Steredenn
         // For deserialization
         protected ArenaResult(SerializationInfo info, StreamingContext context)
         {
-            this.arenaId = info.GetInt32("arenaId");
+            this.arenaId = info.GetString("arenaId");
             this.completedOneWeapon = info.GetBoolean("completedOneWeapon");
             this.completedTwoWeapons = info.GetBoolean("completedTwoWeapons");
             // Floats are written as the float type but read via GetDouble, which converts the

@@ -86,8 +86,8 @@ namespace Fenrirex.Steredenn
 			var unlockedChallenges = GetAllUnlockedChallenges();
 			foreach (var u in unlockedChallenges)
 			{
-				// A challenge's result is matched by instance ID; null means it was never played.
-				if (c.GetInstanceID() == u.challengeId)
+				// A challenge's result is matched by title; null means it was never played.
+				if (c.title == u.challengeId)
 				{ return u; }
 			}
 

@@ -9,7 +9,7 @@ namespace Fenrirex.Steredenn
     [Serializable]
     public class ChallengeResult : ISerializable
     {
-        public int challengeId;
+        public string challengeId;
         public bool completed;
         public float time;
         public int score;
@@ -26,7 +26,7 @@ namespace Fenrirex.Steredenn
         // For deserialization
         protected ChallengeResult(SerializationInfo info, StreamingContext context)
         {
-            this.challengeId = info.GetInt32("challengeId");
+            this.challengeId = info.GetString("challengeId");
             this.completed = info.GetBoolean("completed");
             // Time and hp are read through GetDouble and narrowed back to float.
             this.time = (float)info.GetDouble("time");

@@ -168,17 +168,16 @@ namespace Fenrirex.Steredenn
                 arenas = new List<ArenaResult>();
             }
 
-            // Arenas are matched by the Unity instance ID of the Challenge object. Persisted
-            // results are therefore only found again if that ID is the same in the next session.
-            ArenaResult result = arenas.Where(c => c.arenaId == arena.GetInstanceID()).FirstOrDefault();
+            // Arenas are matched by title, which ChallengeBanks gives them the same in every session.
+            ArenaResult result = arenas.Where(c => c.arenaId == arena.title).FirstOrDefault();
             if (result != null)
             {
                 return result;
             }
 
-            Logger.Log("SAVE - Arena not found: " + arena.GetInstanceID(), "#000080");
+            Logger.Log("SAVE - Arena not found: " + arena.title, "#000080");
             // A time of -1 marks an arena with no recorded time yet.
-            result = new ArenaResult() { arenaId = arena.GetInstanceID(), completedOneWeapon = false, completedTwoWeapons=false, time = -1.0f };
+            result = new ArenaResult() { arenaId = arena.title, completedOneWeapon = false, completedTwoWeapons=false, time = -1.0f };
 
             arenas.Add(result);
             return result;
@@ -250,15 +249,15 @@ namespace Fenrirex.Steredenn
                 challenges = new List<ChallengeResult>();
             }
 
-            // Challenges are matched by instance ID, like arenas.
-            ChallengeResult result = challenges.Where(c => c.challengeId == challenge.GetInstanceID()).FirstOrDefault();
+            // Challenges are matched by title, like arenas.
+            ChallengeResult result = challenges.Where(c => c.challengeId == challenge.title).FirstOrDefault();
             if (result != null)
             {
                 return result;
             }
 
-            Logger.Log("SAVE - Challenge not found: " + challenge.GetInstanceID(), "#000080");
-            result = new ChallengeResult() { challengeId = challenge.GetInstanceID(), completed = false };
+            Logger.Log("SAVE - Challenge not found: " + challenge.title, "#000080");
+            result = new ChallengeResult() { challengeId = challenge.title, completed = false };
 
             challenges.Add(result);
             return result;

@@ -143,6 +143,33 @@ public class ChallengeTests : StartMenuScene
     }
 
     [Fact]
+    public void ResultsOfAnEarlierSessionShowAgainAfterARestart()
+    {
+        GameSaveHandler.Save.unlocks.UnlockBossDefeat(ShipEnum.Bomber, 1);
+        LoadMenu(true, MenuBanks);
+        GameSaveHandler.Save.SetArenaResult(ChallengeBanks.GetArenas()[0], true, 42f, 1);
+        GameSaveHandler.Save.SetChallengeResult(ChallengeBanks.GetChallenges()[0], true, 30f, 100, 5f, 1);
+        GameSaveHandler.SaveGame();
+
+        // The banks build the arenas and challenges again in the new session.
+        Restart();
+        StartPanel.SubViewToRestore = StartPanel.RestorableSubView.Arena;
+        LoadMenu(true, MenuBanks);
+        Run(2f);
+        var arena = (ArenaBossPanel)menu.arenaPanel;
+        Assert.Equal("BEST: ONE WEAPON [YES] - TWO WEAPONS [NO] - " + UITextTransformer.TimeToText(42f), Plain(arena.bossStatsLabel.text));
+        Assert.Single(GameSaveHandler.Save.arenas);
+
+        StartPanel.SubViewToRestore = StartPanel.RestorableSubView.Challenge;
+        LoadMenu(true, MenuBanks);
+        Run(2f);
+        var list = (ChallengePanel)menu.challengesPanel;
+        Assert.Equal("COMPLETED 1/6", list.completedLabel.text);
+        Assert.True(list.challengeLineWidgets[0].statusOnSprite.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void AChallengeFromTheListFailedByDeathSavesItsResult()
     {
         StartPanel.SubViewToRestore = StartPanel.RestorableSubView.Challenge;
@@ -170,7 +197,7 @@ public class ChallengeTests : StartMenuScene
         Assert.Equal("\"AGAINST THE CLOCK\"", Over.challengeLabel.text);
         Assert.Equal("TIME 00:00   0/10 HP", Over.dataLabel.text);
         ChallengeResult result = GameSaveHandler.Save.challenges.Single();
-        Assert.Equal(ChallengeBanks.GetChallenges()[1].GetInstanceID(), result.challengeId);
+        Assert.Equal(ChallengeBanks.GetChallenges()[1].title, result.challengeId);
         Assert.False(result.completed);
         Assert.Equal(0f, result.hp);
         Assert.Empty(Engine.Exceptions);
@@ -353,7 +380,7 @@ public class ChallengeTests : StartMenuScene
         Engine.RegisterScene("Menu", () => { });
         ChallengeResult Play(bool shoot, params ChallengeEndCondition[] conditions)
         {
-            var challenge = new Challenge { title = "Rules", startWeapon1 = WeaponEnum.SMG, startHp = 3, winConditions = conditions.ToList() };
+            var challenge = new Challenge { title = string.Join(", ", conditions.Select(c => c.ToString())), startWeapon1 = WeaponEnum.SMG, startHp = 3, winConditions = conditions.ToList() };
             challenge.waves = new[] { new WaveFormat { waveFromUnity = new Wave { name = "Dummy", elements = new[] { new WaveElement { prefab = Dummy(), position = new Vector3(5f, 0f) } } } } };
             Challenge.LaunchChallenge(challenge);
             PlayerScene.Drive();

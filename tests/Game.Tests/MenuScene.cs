@@ -50,6 +50,14 @@ public class MenuScene : IDisposable
         Assert.True(loaded);
     }
 
+    /// <summary>The game started again on the same data folder: the engine reset, the save booted anew, a new input object.</summary>
+    public void Restart()
+    {
+        Engine.Reset();
+        InputScript = null;
+        Boot(DataPath);
+    }
+
     public virtual void Dispose()
     {
         Engine.Reset();
