@@ -30,12 +30,11 @@ namespace Fenrirex.Steredenn
         }
 
         /// <summary>
-        /// Called when the player encounters the boss but does not win.
+        /// Called when the player encounters the boss; a victory already recorded stays.
         /// </summary>
         public void BossEncountered(ShipEnum shipEnum, int mk)
         {
-            var boss = this.AddOrGet(shipEnum, mk);
-            boss.defeated = false;
+            this.AddOrGet(shipEnum, mk);
         }
 
         /// <summary>

@@ -335,6 +335,25 @@ public class GameScreensTests : IDisposable
     }
 
     [Fact]
+    public void ABossBeatenInTheFirstLoopStaysBeatenOnTheGameOverPanelWhenTheShipDiesAtItInTheNext()
+    {
+        LevelScene.Fight(EnemyBuilder.Boss<BossScript>(ShipEnum.Frigate, new Vector3(10f, 0f), 50f, new[] { EnemyBuilder.Phase("p1") },
+            EnemyBuilder.Point(-5f, 0f, 999f))).Health.Kill(null);
+
+        // The next loop: its scout shot down, the same Frigate on screen again.
+        EnemyScript scout = null;
+        Assert.True(LevelScene.Until(() => LevelScene.Generator.Run == 2 && (scout = Object.FindObjectOfType<EnemyScript>()) != null));
+        scout.Health.Kill(null);
+        BossScript boss = null;
+        Assert.True(LevelScene.Until(() => (boss = Object.FindObjectOfType<BossScript>()) != null && boss.WasOnScreen));
+        PlayerScene.Player.Health.Kill(null);
+        Run(2.5f);
+        Assert.Equal(0.177f, LevelScene.GameOver.sliderProgress.value);
+        Assert.Equal(0.218f, LevelScene.GameOver.sliderThumb.value);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void ThePlayersDeathShowsTheGameOverPanelWithItsDataAndRestartLoadsGame()
     {
         GameOverPanel panel = DieAtTheBoss();
