@@ -152,13 +152,13 @@ namespace Fenrirex.Steredenn
 			Cursor.visible = false;
 			Cursor.lockState = CursorLockMode.Locked;
 
-			// Both toggles call the same Clear.
 			if (resetSaveToggle.value) {
 				GameSaveHandler.Clear ();
 			}
 
 			if (resetSettingsToggle.value) {
-				GameSaveHandler.Clear ();
+				GameSaveHandler.Save.settings = new GameSettings ();
+				GameSaveHandler.SaveGame ();
 			}
 
 			// Settings are only turned on here. Unchecked toggles leave the stored values

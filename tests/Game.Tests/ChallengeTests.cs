@@ -340,6 +340,24 @@ public class ChallengeTests : StartMenuScene
     }
 
     [Fact]
+    public void ResetSettingsTickedAloneResetsTheSettingsAndKeepsTheResults()
+    {
+        GameSaveHandler.Save.game.bestLevel = 3;
+        GameSaveHandler.Settings.musicVolume = 0.25f;
+        GameSaveHandler.SaveGame();
+        Engine.RegisterScene("Menu", () => { });
+        DebugMenuScript debug = LoadDebug(Dummy());
+        debug.resetSettingsToggle.value = true;
+        debug.PlayMenu();
+        Run(0.6f);
+        Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+
+        GameSaveHandler.LoadSave();
+        Assert.Equal(1f, GameSaveHandler.Settings.musicVolume);
+        Assert.Equal(3, GameSaveHandler.Save.game.bestLevel);
+    }
+
+    [Fact]
     public void CountersShowTheFramerateAndTheBulletsEveryHalfSecond()
     {
         SteredennGameScript game = null;
