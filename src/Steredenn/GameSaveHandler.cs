@@ -79,6 +79,7 @@ namespace Fenrirex.Steredenn
             if (GameServices.UserService == null || GameServices.UserService.User == null)
             {
                 Logger.LogError("SAVE - Don't load save before having an authenticated user!!!", "red");
+                EndOperation(null);
                 return;
             }
 
@@ -208,6 +209,8 @@ namespace Fenrirex.Steredenn
         /// </summary>
         private static void StartOperation(Action callback, SaveLoadWidget.State state)
         {
+            OperationInProgress = true;
+
             // Disable all user inputs since we don't want to interfer with save/load.
             InControlNGUI.BlockAllInputs = true;
 
@@ -223,6 +226,8 @@ namespace Fenrirex.Steredenn
         /// </summary>
         private static void EndOperation(Action callback)
         {
+            OperationInProgress = false;
+
             // Re-enable all user inputs. 
             InControlNGUI.BlockAllInputs = false;
 

@@ -49,6 +49,18 @@ public class BootTests : IDisposable
     }
 
     [Fact]
+    public void ALoadAskedBeforeSignInLeavesInputFreeAndTheBootStillLoads()
+    {
+        GameServices.Initialize();
+        GameSaveHandler.LoadSave();
+        Assert.False(InControlNGUI.BlockAllInputs);
+
+        MenuScene.Boot(dataPath);
+        Assert.True(File.Exists(SavePath));
+        Assert.False(InControlNGUI.BlockAllInputs);
+    }
+
+    [Fact]
     public void SaveIsReadBackAfterANewLoadAndGarbageIsReplaced()
     {
         MenuScene.Boot(dataPath);
