@@ -389,7 +389,7 @@ namespace Fenrirex.Steredenn
 			currentPage += (direction == UIHorizontalDirection.Right) ? 1 : -1;
 			// The page button animates only when the page really moved, not when clamped at either
 			// end.
-			if (currentPage <= 0)
+			if (currentPage < 0)
 			{ currentPage = 0; }
 			else if (direction == UIHorizontalDirection.Left)
 			{ previousButton.Trigger(); }
