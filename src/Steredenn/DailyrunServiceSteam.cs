@@ -23,6 +23,8 @@ namespace Fenrirex.Steredenn {
 
 		Action addScoreCallback;
 
+		Action addScoreFailure;
+
 		Action<LeaderboardEntry> getDailyCallback;
 
 		Action<LeaderboardEntry[], bool, bool> getScoresCallback;
@@ -113,19 +115,21 @@ namespace Fenrirex.Steredenn {
 				leaderboardDailyScoreUploadedCallback.Set(hSteamAPICall);
 				
 				addScoreCallback = callback;
+				addScoreFailure = failure;
 			});
 		}
 
 		void OnLeaderboardDailyScoreUploaded (LeaderboardScoreUploaded_t pCallback, bool bIOFailure)
 		{
-			if(pCallback.m_bSuccess == 0) {
+			if(bIOFailure || pCallback.m_bSuccess == 0) {
 				Logger.LogWarning("STEAM - [" + 1106 + " - LeaderboardScoreUploaded] - " + pCallback.m_bSuccess + " -- " + pCallback.m_hSteamLeaderboard + " -- " + pCallback.m_nScore + " -- " + pCallback.m_bScoreChanged + " -- " + pCallback.m_nGlobalRankNew + " -- " + pCallback.m_nGlobalRankPrevious, "#ff5000ff");
 				Logger.LogError("STEAM - Score not uploaded!", "red");
+				EventEx.Raise(addScoreFailure);
+				return;
 			}
 			else
 				Logger.Log("STEAM - Daily score upload OK", "default");
 
-			// Called on failure too; the failure action passed in is never used.
 			if(addScoreCallback != null)
 				addScoreCallback();
 		}

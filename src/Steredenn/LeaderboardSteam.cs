@@ -26,6 +26,7 @@ namespace Fenrirex.Steredenn
 		#region Local callbacks
 
 		Action addScoreCallback;
+		Action addScoreFailure;
 		Action<LeaderboardEntry> getBestScoreCallback;
 		Action<LeaderboardEntry[], bool, bool> getScoresCallback;
 
@@ -143,12 +144,13 @@ namespace Fenrirex.Steredenn
 			leaderboardScoreUploadedCallback.Set(uploadHandle);
 
 			addScoreCallback = callback;
+			addScoreFailure = failure;
 			LastScore = score;
 		}
 
 		void OnLeaderboardScoreUploaded(LeaderboardScoreUploaded_t pCallback, bool bIOFailure)
 		{
-			if (pCallback.m_bSuccess == 0)
+			if (bIOFailure || pCallback.m_bSuccess == 0)
 			{
 				var message =
 					"STEAM - [" + LeaderboardScoreUploaded_t.k_iCallback + " - LeaderboardScoreUploaded] - " +
@@ -161,6 +163,8 @@ namespace Fenrirex.Steredenn
 
 				Logger.LogWarning(message);
 				Logger.LogError("STEAM - Score not uploaded!", "red");
+				addScoreFailure.Raise();
+				return;
 			}
 			else
 			{

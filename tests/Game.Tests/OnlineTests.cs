@@ -141,6 +141,21 @@ public class OnlineTests : MenuScene
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void ScoresSentBeforeTheirBoardIsFoundFailAndKeepNoRank()
+    {
+        var board = new LeaderboardSteam();
+        board.Initialize();
+        var daily = new DailyrunServiceSteam();
+        daily.Initialize();
+        var calls = new System.Collections.Generic.List<string>();
+        board.AddGameScore(Entry(500), () => calls.Add("uploaded"), () => calls.Add("failed"));
+        daily.AddDailyScore(Entry(500), () => calls.Add("daily uploaded"), () => calls.Add("daily failed"));
+        Frames(0.2f);
+        Assert.Equal(new[] { "failed", "daily failed" }, calls);
+        Assert.Equal(-1, board.LastRank);
+    }
+
     DailyRunPanel DailyPanel()
     {
         return Popover(DailyPanel(UIRoot.transform));
