@@ -165,13 +165,13 @@ namespace Fenrirex.Steredenn {
 
 		#region GET SCORES
 
-		public override void Get(int from, int to, bool friendsOnly, Action<LeaderboardEntry[], bool, bool> callback)
+		public override void Get(int from, int count, bool friendsOnly, Action<LeaderboardEntry[], bool, bool> callback)
 		{
 			CheckLeaderboard(()=> {
-				// Steam ranks start at 1, so a zero-based start becomes one-based; the third
-				// argument is used as an end rank, not a count.
+				// Steam ranks start at 1, so a zero-based start becomes one-based; the range ends
+				// count ranks later.
 				from++;
-				SteamAPICall_t hSteamAPICall = SteamUserStats.DownloadLeaderboardEntries(steamDailyLeaderboard, friendsOnly ? ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends : ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, from, to);
+				SteamAPICall_t hSteamAPICall = SteamUserStats.DownloadLeaderboardEntries(steamDailyLeaderboard, friendsOnly ? ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends : ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, from, from + count - 1);
 				leaderboardDailyScoresDownloadedCallback.Set(hSteamAPICall);
 
 				getScoresCallback = callback;

@@ -222,7 +222,7 @@ namespace Fenrirex.Steredenn
 		}
 
 
-		public override void Get(int from, int to, bool friendsOnly, Action<LeaderboardEntry[], bool, bool> callback)
+		public override void Get(int from, int count, bool friendsOnly, Action<LeaderboardEntry[], bool, bool> callback)
 		{
 			if (!SteamManager.Initialized)
 			{
@@ -232,7 +232,7 @@ namespace Fenrirex.Steredenn
 			from++;
 	
 			var readHandle = SteamUserStats.DownloadLeaderboardEntries(
-				steamLeaderboard, friendsOnly ? ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends : ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, from, to);
+				steamLeaderboard, friendsOnly ? ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends : ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, from, from + count - 1);
 
 			leaderboardScoresDownloadedCallback.Set(readHandle);
 

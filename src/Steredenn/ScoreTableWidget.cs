@@ -187,7 +187,7 @@ namespace Fenrirex.Steredenn
 			lastLoadingFrame = Time.frameCount;
 			int localLoadingFrame = lastLoadingFrame;
 			
-			GameServices.LeaderboardService.Get (start, start + count, friends, (scores, hasPrevious, hasNext) => {
+			GameServices.LeaderboardService.Get (start, count, friends, (scores, hasPrevious, hasNext) => {
 				
 				// If a newer request started since this one, the answer is dropped and IsLoading
 				// stays true.

@@ -138,6 +138,12 @@ public class OnlineTests : MenuScene
         Frames(0.2f);
         Assert.Equal(new[] { "#013" }, Ranks(panel));
         Assert.Equal("SHOW ALL", panel.friendsLabel.text);
+
+        // A page asked as the services count it: from the 11th line, at most 10 lines.
+        LeaderboardEntry[] page = null;
+        GameServices.LeaderboardService.Get(10, 10, false, (l, previous, next) => page = l);
+        Frames(0.2f);
+        Assert.Equal(new[] { 11, 12, 13, 14 }, page.Select(e => e.rank));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -214,6 +220,10 @@ public class OnlineTests : MenuScene
         Assert.Equal("NEXT RUN IN 16:00:00", panel.startLabel.text);
         Assert.Equal(new[] { "Rival 0", "Player", "Rival 1" }, Lines(panel.linesContainer.transform).Select(l => l.player.text));
         Assert.Equal(Highlight, Lines(panel.linesContainer.transform)[1].player.color);
+        LeaderboardEntry[] page = null;
+        GameServices.DailyrunService.Get(1, 1, false, (l, previous, next) => page = l);
+        Frames(0.2f);
+        Assert.Equal("Player", page.Single().name);
         Press(KeyCode.Return);
         Frames(2.5f);
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
