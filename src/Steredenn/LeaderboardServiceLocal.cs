@@ -139,9 +139,9 @@ namespace Fenrirex.Steredenn {
 			get {
 				var last = LastScore;
 				// Because of that, Contains matches only if LeaderboardEntry compares by value;
-				// the rank returned is zero-based.
+				// the rank returned is one-based, as ranks are elsewhere.
 				if (Scores.Contains (last)){
-					return Scores.IndexOf (last);
+					return Scores.IndexOf (last) + 1;
 				}
 				else return -1;
 			}

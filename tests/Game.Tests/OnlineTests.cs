@@ -351,6 +351,7 @@ public class OnlineTests : MenuScene
 
         Assert.Equal(new long[] { 700, 500 }, lines.Select(e => e.points));
         Assert.Equal(700, board.LastScore.points);
+        Assert.Equal(1, board.LastRank);
         Assert.Equal(300, dailyScore.points);
         Assert.Equal(1, dailyScore.rank);
     }
