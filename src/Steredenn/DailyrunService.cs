@@ -20,7 +20,7 @@ namespace Fenrirex.Steredenn {
 			// On a parse failure the seed falls back to 42, so the run stays playable but is not
 			// tied to the date.
 			try {
-				var day = date.ToString("yyyyMMdd");
+				var day = date.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture);
 				seed = int.Parse(day);
 			}
 			catch(Exception e) {
@@ -36,7 +36,7 @@ namespace Fenrirex.Steredenn {
 		/// </summary>
 		public static string GetLeaderboardName(DateTime date)
 		{
-			string name = "Daily Run - " + date.ToString("dd/MM/yyyy");
+			string name = "Daily Run - " + date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
             int mark = -1;
             Int32 level = 1;

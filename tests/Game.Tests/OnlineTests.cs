@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Fenrirex.Steredenn;
@@ -390,8 +391,22 @@ public class OnlineTests : MenuScene
         DailyrunService.UtcNow = () => new DateTime(2026, 3, 15, 1, 59, 0, DateTimeKind.Utc);
         Assert.Equal(new DateTime(2026, 3, 14, 2, 0, 0, DateTimeKind.Utc), daily.CurrentDaily);
         Assert.Equal(new DateTime(2026, 3, 15, 2, 0, 0, DateTimeKind.Utc), daily.NextDailyRun);
-        // A plain day's board has no modifiers.
-        Assert.Equal("Daily Run - " + daily.CurrentDaily.ToString("dd/MM/yyyy"), DailyrunService.GetLeaderboardName(daily.CurrentDaily));
+        // A plain day's board has no modifiers; its name and seed are the same in every culture (a dot as date
+        // separator, a Buddhist calendar).
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            foreach (string name in new[] { "de-DE", "th-TH" })
+            {
+                CultureInfo.CurrentCulture = new CultureInfo(name);
+                Assert.Equal("Daily Run - 14/03/2026", DailyrunService.GetLeaderboardName(daily.CurrentDaily));
+                Assert.Equal(20260314, DailyrunService.GetSeedFromDate(daily.CurrentDaily));
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         DailyrunService.UtcNow = () => new DateTime(2026, 3, 15, 2, 0, 0, DateTimeKind.Utc);
         Assert.Equal(new DateTime(2026, 3, 15, 2, 0, 0, DateTimeKind.Utc), daily.CurrentDaily);
         Assert.Equal(new DateTime(2026, 3, 16, 2, 0, 0, DateTimeKind.Utc), daily.NextDailyRun);
