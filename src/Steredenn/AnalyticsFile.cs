@@ -131,9 +131,7 @@ namespace Fenrirex.Steredenn
         
         public override void GameProgress(Guid sessionId, float progressPercent)
         {
-            // This event is recorded under the name "GameEnded", so in the file it looks the same
-            // as a real game end.
-            Write(sessionId, "GameEnded", null, -1, progressPercent, null, null, null, null, null);
+            Write(sessionId, "GameProgress", null, -1, progressPercent, null, null, null, null, null);
         }
         
         public override void WaveStarted(Guid sessionId, Guid gameId, string waveName)

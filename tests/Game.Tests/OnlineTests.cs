@@ -318,6 +318,7 @@ public class OnlineTests : MenuScene
             analytics.Initialize();
             analytics.GameLaunched(GameServices.SessionId, GameServices.GameId);
             analytics.EnemyKilled(GameServices.SessionId, GameServices.GameId, 0, ShipEnum.Fighter, 0, WeaponEnum.SMG);
+            analytics.GameProgress(GameServices.SessionId, 50f);
             analytics.Shutdown();
         }
         finally
@@ -330,6 +331,7 @@ public class OnlineTests : MenuScene
             "Session Id;Event;Game Id;Game Mode;Param 0;Param 1;Param 2;Param 3;Param 4;Param 5;",
             GameServices.SessionId + ";GameLaunched;" + GameServices.GameId + ";0;;;;;;;",
             GameServices.SessionId + ";EnemyKilled;" + GameServices.GameId + ";0;Fighter;0;SMG;;;;",
+            GameServices.SessionId + ";GameProgress;;-1;50;;;;;;",
         }, File.ReadAllLines(Directory.GetFiles(DataPath, "*.csv").Single()));
     }
 
