@@ -23,6 +23,8 @@ namespace Fenrirex.Steredenn {
 
 		Action addScoreCallback;
 
+		Action addScoreFailure;
+
 		Action<LeaderboardEntry> getDailyCallback;
 
 		Action<LeaderboardEntry[], bool, bool> getScoresCallback;
@@ -113,19 +115,21 @@ namespace Fenrirex.Steredenn {
 				leaderboardDailyScoreUploadedCallback.Set(hSteamAPICall);
 				
 				addScoreCallback = callback;
+				addScoreFailure = failure;
 			});
 		}
 
 		void OnLeaderboardDailyScoreUploaded (LeaderboardScoreUploaded_t pCallback, bool bIOFailure)
 		{
-			if(pCallback.m_bSuccess == 0) {
+			if(bIOFailure || pCallback.m_bSuccess == 0) {
 				Logger.LogWarning("STEAM - [" + 1106 + " - LeaderboardScoreUploaded] - " + pCallback.m_bSuccess + " -- " + pCallback.m_hSteamLeaderboard + " -- " + pCallback.m_nScore + " -- " + pCallback.m_bScoreChanged + " -- " + pCallback.m_nGlobalRankNew + " -- " + pCallback.m_nGlobalRankPrevious, "#ff5000ff");
 				Logger.LogError("STEAM - Score not uploaded!", "red");
+				EventEx.Raise(addScoreFailure);
+				return;
 			}
 			else
 				Logger.Log("STEAM - Daily score upload OK", "default");
 
-			// Called on failure too; the failure action passed in is never used.
 			if(addScoreCallback != null)
 				addScoreCallback();
 		}
@@ -161,13 +165,13 @@ namespace Fenrirex.Steredenn {
 
 		#region GET SCORES
 
-		public override void Get(int from, int to, bool friendsOnly, Action<LeaderboardEntry[], bool, bool> callback)
+		public override void Get(int from, int count, bool friendsOnly, Action<LeaderboardEntry[], bool, bool> callback)
 		{
 			CheckLeaderboard(()=> {
-				// Steam ranks start at 1, so a zero-based start becomes one-based; the third
-				// argument is used as an end rank, not a count.
+				// Steam ranks start at 1, so a zero-based start becomes one-based; the range ends
+				// count ranks later.
 				from++;
-				SteamAPICall_t hSteamAPICall = SteamUserStats.DownloadLeaderboardEntries(steamDailyLeaderboard, friendsOnly ? ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends : ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, from, to);
+				SteamAPICall_t hSteamAPICall = SteamUserStats.DownloadLeaderboardEntries(steamDailyLeaderboard, friendsOnly ? ELeaderboardDataRequest.k_ELeaderboardDataRequestFriends : ELeaderboardDataRequest.k_ELeaderboardDataRequestGlobal, from, from + count - 1);
 				leaderboardDailyScoresDownloadedCallback.Set(hSteamAPICall);
 
 				getScoresCallback = callback;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Fenrirex.Steredenn;
@@ -138,7 +139,28 @@ public class OnlineTests : MenuScene
         Frames(0.2f);
         Assert.Equal(new[] { "#013" }, Ranks(panel));
         Assert.Equal("SHOW ALL", panel.friendsLabel.text);
+
+        // A page asked as the services count it: from the 11th line, at most 10 lines.
+        LeaderboardEntry[] page = null;
+        GameServices.LeaderboardService.Get(10, 10, false, (l, previous, next) => page = l);
+        Frames(0.2f);
+        Assert.Equal(new[] { 11, 12, 13, 14 }, page.Select(e => e.rank));
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ScoresSentBeforeTheirBoardIsFoundFailAndKeepNoRank()
+    {
+        var board = new LeaderboardSteam();
+        board.Initialize();
+        var daily = new DailyrunServiceSteam();
+        daily.Initialize();
+        var calls = new System.Collections.Generic.List<string>();
+        board.AddGameScore(Entry(500), () => calls.Add("uploaded"), () => calls.Add("failed"));
+        daily.AddDailyScore(Entry(500), () => calls.Add("daily uploaded"), () => calls.Add("daily failed"));
+        Frames(0.2f);
+        Assert.Equal(new[] { "failed", "daily failed" }, calls);
+        Assert.Equal(-1, board.LastRank);
     }
 
     DailyRunPanel DailyPanel()
@@ -199,6 +221,10 @@ public class OnlineTests : MenuScene
         Assert.Equal("NEXT RUN IN 16:00:00", panel.startLabel.text);
         Assert.Equal(new[] { "Rival 0", "Player", "Rival 1" }, Lines(panel.linesContainer.transform).Select(l => l.player.text));
         Assert.Equal(Highlight, Lines(panel.linesContainer.transform)[1].player.color);
+        LeaderboardEntry[] page = null;
+        GameServices.DailyrunService.Get(1, 1, false, (l, previous, next) => page = l);
+        Frames(0.2f);
+        Assert.Equal("Player", page.Single().name);
         Press(KeyCode.Return);
         Frames(2.5f);
         Assert.Equal("Menu", SceneManager.GetActiveScene().name);
@@ -292,6 +318,7 @@ public class OnlineTests : MenuScene
             analytics.Initialize();
             analytics.GameLaunched(GameServices.SessionId, GameServices.GameId);
             analytics.EnemyKilled(GameServices.SessionId, GameServices.GameId, 0, ShipEnum.Fighter, 0, WeaponEnum.SMG);
+            analytics.GameProgress(GameServices.SessionId, 50f);
             analytics.Shutdown();
         }
         finally
@@ -304,6 +331,7 @@ public class OnlineTests : MenuScene
             "Session Id;Event;Game Id;Game Mode;Param 0;Param 1;Param 2;Param 3;Param 4;Param 5;",
             GameServices.SessionId + ";GameLaunched;" + GameServices.GameId + ";0;;;;;;;",
             GameServices.SessionId + ";EnemyKilled;" + GameServices.GameId + ";0;Fighter;0;SMG;;;;",
+            GameServices.SessionId + ";GameProgress;;-1;50;;;;;;",
         }, File.ReadAllLines(Directory.GetFiles(DataPath, "*.csv").Single()));
     }
 
@@ -326,6 +354,7 @@ public class OnlineTests : MenuScene
 
         Assert.Equal(new long[] { 700, 500 }, lines.Select(e => e.points));
         Assert.Equal(700, board.LastScore.points);
+        Assert.Equal(1, board.LastRank);
         Assert.Equal(300, dailyScore.points);
         Assert.Equal(1, dailyScore.rank);
     }
@@ -364,8 +393,22 @@ public class OnlineTests : MenuScene
         DailyrunService.UtcNow = () => new DateTime(2026, 3, 15, 1, 59, 0, DateTimeKind.Utc);
         Assert.Equal(new DateTime(2026, 3, 14, 2, 0, 0, DateTimeKind.Utc), daily.CurrentDaily);
         Assert.Equal(new DateTime(2026, 3, 15, 2, 0, 0, DateTimeKind.Utc), daily.NextDailyRun);
-        // A plain day's board has no modifiers.
-        Assert.Equal("Daily Run - " + daily.CurrentDaily.ToString("dd/MM/yyyy"), DailyrunService.GetLeaderboardName(daily.CurrentDaily));
+        // A plain day's board has no modifiers; its name and seed are the same in every culture (a dot as date
+        // separator, a Buddhist calendar).
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            foreach (string name in new[] { "de-DE", "th-TH" })
+            {
+                CultureInfo.CurrentCulture = new CultureInfo(name);
+                Assert.Equal("Daily Run - 14/03/2026", DailyrunService.GetLeaderboardName(daily.CurrentDaily));
+                Assert.Equal(20260314, DailyrunService.GetSeedFromDate(daily.CurrentDaily));
+            }
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         DailyrunService.UtcNow = () => new DateTime(2026, 3, 15, 2, 0, 0, DateTimeKind.Utc);
         Assert.Equal(new DateTime(2026, 3, 15, 2, 0, 0, DateTimeKind.Utc), daily.CurrentDaily);
         Assert.Equal(new DateTime(2026, 3, 16, 2, 0, 0, DateTimeKind.Utc), daily.NextDailyRun);
