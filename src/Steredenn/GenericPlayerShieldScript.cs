@@ -35,15 +35,13 @@ namespace Fenrirex.Steredenn {
 
 			// We choose the bullet based on our damage
 			ShotScript shotBullet = null;
-			// Damage between 1 and 2, or between 2 and 3, matches no prefab and leaves
-			// overallBullet null.
 			if (dmg <= 1f) {
 				overallBullet = Instantiate<GameObject>(this.bullet1Prefab);
 
-			} else if (dmg == 2f) {
+			} else if (dmg <= 2f) {
 				overallBullet = Instantiate<GameObject>(this.bullet2Prefab);
 
-			} else if (dmg >= 3f) {
+			} else {
 				overallBullet = Instantiate<GameObject>(this.bullet3Prefab);
 			}
 			// The new bullet takes the shield's tag so it damages the other side.

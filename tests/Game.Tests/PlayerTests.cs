@@ -340,4 +340,40 @@ public class PlayerTests
         }
         Assert.Empty(Engine.Exceptions);
     }
+    [Fact]
+    public void ReflectorShieldSendsBackAShotOfAnyDamage()
+    {
+        PlayerScript player = PlayerScene.Load(WeaponEnum.Shield, () =>
+        {
+            GameObject prefab = PlayerScene.Prefab("Reflector", "Player");
+            ReflectorShieldWeapon weapon = prefab.AddComponent<ReflectorShieldWeapon>();
+            weapon.weapon = WeaponEnum.Shield;
+            weapon.weaponClass = WeaponClass.Shield;
+            GameObject shield = weapon.shieldEffect = PlayerScene.Prefab("Bubble", "Player", prefab);
+            shield.AddComponent<SpriteRenderer>();
+            PlayerScene.Animator(shield, "on", "off", "hit");
+            shield.AddComponent<CircleCollider2D>().isTrigger = true;
+            ReflectorShieldScript reflector = shield.AddComponent<ReflectorShieldScript>();
+            reflector.parent = weapon;
+            GameObject bullet = PlayerScene.Prefab("Reflected", "Untagged");
+            bullet.AddComponent<ShotScript>();
+            bullet.AddComponent<MoveScript>();
+            reflector.bullet1Prefab = reflector.bullet2Prefab = reflector.bullet3Prefab = bullet;
+            Object.FindObjectOfType<WeaponBank>().sources.Add(weapon);
+        });
+        PlayerScene.Hold(KeyCode.C, 1);
+        Engine.PressKey(KeyCode.X);
+        PlayerScene.Frames(2);
+
+        // A shot of 1.5 damage (between the prefabs' 1 and 2) comes back as a player shot along the shield's direction.
+        Vector3 at = player.GetComponentInChildren<ReflectorShieldScript>().transform.position;
+        ShotScript shot = PlayerScene.EnemyShot(at, 1.5f);
+        shot.canBeReflected = true;
+        PlayerScene.Frames(1);
+        Assert.True(shot == null || !shot.gameObject.activeSelf);
+        ShotScript reflected = Object.FindObjectsOfType<ShotScript>().Single(s => s.name.StartsWith("Reflected"));
+        Assert.Equal("Player", reflected.tag);
+        Assert.Equal(new Vector2(1f, 0f), reflected.GetComponent<MoveScript>().direction);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
