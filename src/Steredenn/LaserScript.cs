@@ -293,6 +293,11 @@ namespace Fenrirex.Steredenn
 				laserStop = SpecialEffectsBank.Create(laserStopEffect, transform.position);
 			}
 
+			if (sound)
+			{
+				SoundsBank.Stop(startOrLoopingSound);
+			}
+
 			laserHitObject = null;
 			// Resetting to zero makes the next shot place its end on the middle sprite.
 			laserHitPosition = Vector2.zero;
