@@ -186,6 +186,7 @@ namespace Fenrirex.Steredenn
 			if(sfx != null) {
 				SpecialEffectsBank.Remove(sfx);
 				SpecialEffectsBank.Create("ModuleLaser-LaserFin", laser.transform.position, false, this.transform);
+				sfx = null;
 			}
 
             if (currentSound != null)

@@ -315,6 +315,39 @@ public class UpgradeTests
     }
 
     [Fact]
+    public void RaygunModuleEndsItsLaserOnceAtEachSweepAndRestartsIt()
+    {
+        string[] names = { "ModuleLaser-LaserDebut", "ModuleLaser-LaserBoucle", "ModuleLaser-LaserFin" };
+        PlayerScript player = PlayerScene.Load(rest: () => Object.FindObjectOfType<SpecialEffectsBank>().sources.AddRange(names.Select(n => PlayerScene.Effect(n, true))));
+        var module = new GameObject("Raygun") { tag = "Player" };
+        module.SetActive(false);
+        module.transform.parent = player.transform;
+        module.transform.localPosition = Vector3.zero;
+        RaygunWeapon raygun = module.AddComponent<RaygunWeapon>();
+        raygun.spriteRenderer = module.AddComponent<SpriteRenderer>();
+        raygun.animator = PlayerScene.Animator(module, "load", "loaded", "attack", "unload", "default");
+        raygun.laser = PlayerScene.Child<SpriteRenderer>(module, "Laser").gameObject;
+        module.AddComponent<PlayerModuleScript>();
+        module.SetActive(true);
+        Own(UpgradeType.WeaponBulletBonus);
+        Func<string, int> shown = name => Object.FindObjectsOfType<SpecialEffectScript>().Count(e => e.name.StartsWith(name));
+
+        // A sweep of 0.75 down, then a 2 s pause: the laser ends once, and fires again in the pause's last 0.2 s.
+        PlayerScene.Frames(40);
+        Assert.Equal(0, shown(names[0]) + shown(names[1]));
+        PlayerScene.Frames(40);
+        Assert.Equal(0, shown(names[2]));
+        int restarts = 0;
+        for (int i = 0; i < 90; i++)
+        {
+            PlayerScene.Frames(1);
+            restarts += shown(names[0]);
+        }
+        Assert.True(restarts > 0);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void OneShotPerPressConstraintMakesThePressWeaponsAutomatic()
     {
         PlayerScript player = PlayerScene.Load(WeaponEnum.Shotgun);
