@@ -223,13 +223,14 @@ namespace Fenrirex.Steredenn {
                     weapon.UpgradeShootingRate( this.value );
                     break; 
 
-                // Every weapon, whatever its class, unlike the per-class cases below.
+                // The weapons of the upgrade's class only, like the per-class cases below.
                 case UpgradeType.DropRateContactBonus:
                 case UpgradeType.DropRateHeavyBonus:
                 case UpgradeType.DropRateEnergyBonus:
                 case UpgradeType.DropRateBulletsBonus:
                 case UpgradeType.DropRateBotsBonus:
-                    weapon.UpgradeDamages( value2 );
+                    if( weapon.weaponClass == weaponClass )
+                        weapon.UpgradeDamages( value2 );
                     break;
 
                 case UpgradeType.WeaponBulletBonus:     // +1 level for all Heavy weapons

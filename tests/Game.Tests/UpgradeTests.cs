@@ -200,6 +200,11 @@ public class UpgradeTests
         Assert.Equal(0.2f, bonus(player.Weapon2), 5);
         PlayerScene.Hold(KeyCode.X, 2);
         Assert.Equal(1.2f, Object.FindObjectsOfType<ShotScript>().First().damage, 5);
+
+        // A drop-rate bonus adds its damage to the weapons of its class only.
+        Own(UpgradeType.DropRateEnergyBonus);
+        Assert.Equal(0.2f, bonus(player.Weapon1), 5);
+        Assert.Equal(0.35f, bonus(player.Weapon2), 5);
         Assert.Empty(Engine.Exceptions);
     }
 
