@@ -59,9 +59,9 @@ namespace Fenrirex.Steredenn
 				chargePercent = Mathf.Clamp(chargePercent, 0f, maxCharge);
 
 				//when full or auto-release with threshold
-				float release = minCharge;
-				// With auto-attack the shot fires only at full charge, not at the lower minCharge
-				// threshold.
+				float release = maxCharge;
+				// With auto-attack too the shot fires only at full charge, not at the lower
+				// minCharge threshold.
 				if (player != null && player.AutoAttack)
 				{
 					release = maxCharge;

@@ -115,6 +115,39 @@ public class PlayerTests
     }
 
     [Fact]
+    public void ChargerHeldChargesUntilFullAndFiresOnRelease()
+    {
+        PlayerScene.Load(WeaponEnum.Charge, () =>
+        {
+            WeaponBank bank = Object.FindObjectOfType<WeaponBank>();
+            GameObject prefab = PlayerScene.Prefab("Charger", "Player");
+            LauncherWeaponScript weapon = prefab.AddComponent<LauncherWeaponScript>();
+            weapon.weapon = WeaponEnum.Charge;
+            weapon.weaponClass = WeaponClass.Heavy;
+            ChargerScript charger = PlayerScene.Prefab("Cannon", "Player", prefab).AddComponent<ChargerScript>();
+            charger.shotPrefab = bank.sources[0].GetComponentInChildren<LauncherScript>().shotPrefab;
+            bank.sources.Add(weapon);
+        });
+        PlayerScene.Hold(KeyCode.C, 1);
+
+        // 2.5 s to full charge: nothing leaves in the first second; letting go fires one shot.
+        Engine.PressKey(KeyCode.X);
+        PlayerScene.Frames(60);
+        Assert.Empty(Object.FindObjectsOfType<ShotScript>());
+        Engine.ReleaseKey(KeyCode.X);
+        PlayerScene.Frames(1);
+        Assert.Single(Object.FindObjectsOfType<ShotScript>());
+
+        // Held on, it fires by itself once full (the first shot is gone after its second).
+        Engine.PressKey(KeyCode.X);
+        PlayerScene.Frames(140);
+        Assert.Empty(Object.FindObjectsOfType<ShotScript>());
+        PlayerScene.Frames(20);
+        Assert.Single(Object.FindObjectsOfType<ShotScript>());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void PlayerHitLosesHealthBlinksInvincibleAndDiesAtZero()
     {
         PlayerScript player = PlayerScene.Load();
