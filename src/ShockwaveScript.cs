@@ -24,8 +24,9 @@ public class ShockwaveScript : ShotScript
 		this.animator = GetComponent<SimpleAnimator>();
 
 		// A positive growDuration wins; otherwise the default animation's length is used when an
-		// animator exists.
-		this.duration = growDuration;
+		// animator exists, else one second.
+		if(growDuration > 0)
+			this.duration = growDuration;
 		if(this.animator != null && growDuration <= 0)
 			this.duration = this.animator.defaultAnimation.Duration;
 
@@ -41,14 +42,16 @@ public class ShockwaveScript : ShotScript
 		// Charge scales the whole object, e.g. startScale 1 with charge 2 doubles its size.
 		this.transform.localScale = this.startScale * this.charge;
 
-		// Original radii are stored and colliders shrunk to 0; UpdateMe grows them back over
-		// duration.
-		this.circleColliders = new Dictionary<CircleCollider2D, float>();
+		// Original radii are stored on the first call and colliders shrunk to 0; UpdateMe grows
+		// them back over duration.
+		if(this.circleColliders == null)
+			this.circleColliders = new Dictionary<CircleCollider2D, float>();
 
 		var allColliders = GetComponents<CircleCollider2D>();
 		foreach(CircleCollider2D c in allColliders)
 		{
-			this.circleColliders.Add(c, c.radius);
+			if(!this.circleColliders.ContainsKey(c))
+				this.circleColliders.Add(c, c.radius);
 			c.radius = 0;
 		}
 
