@@ -77,11 +77,12 @@ namespace Fenrirex.Steredenn
             rbody2d = this.GetComponent<Rigidbody2D>();
 
             this.health = this.GetComponent<HealthScript>();
-            // Destruction from damage goes through the same cleanup as running dry, and clearing
-            // loaded and ammoLeft keeps UpdateMe from firing or starting another unload
-            // afterwards.
+            // Destruction from damage goes through the same cleanup as running dry (its attack
+            // sound stopped too), and clearing loaded and ammoLeft keeps UpdateMe from firing or
+            // starting another unload afterwards.
             this.health.Destroyed += (h, src) =>
                 {
+                    this.Stop();
                     this.DestroyShotProperly(true);
                     this.loaded = false;
                     this.ammoLeft = 0;
@@ -309,6 +310,7 @@ namespace Fenrirex.Steredenn
             if (loopSound != null)
             {
                 loopSound.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+                loopSound = null;
 
                 if (!string.IsNullOrEmpty(this.soundStopAttack))
                 {
@@ -363,8 +365,8 @@ namespace Fenrirex.Steredenn
                 this.animator.Play("attack");
                 if (!string.IsNullOrEmpty(this.soundLoopAttack))
                 {
-                    // The loop sound is created only once and kept in loopSound; Stop halts it but
-                    // does not clear the field.
+                    // The loop sound is created once per attack and kept in loopSound; Stop halts
+                    // it and clears the field.
                     if (this.loopSound == null)
                     {
                         this.loopSound = SoundsBank.Play(this.soundLoopAttack, this.transform);

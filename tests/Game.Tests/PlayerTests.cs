@@ -409,4 +409,52 @@ public class PlayerTests
         Assert.Equal(new Vector2(1f, 0f), reflected.GetComponent<MoveScript>().direction);
         Assert.Empty(Engine.Exceptions);
     }
+    [Fact]
+    public void BotLoopSoundStopsWithItsTargetAndItsDeathAndComesBackForTheNext()
+    {
+        PlayerScene.Load();
+        GameObject prefab = PlayerScene.Prefab("Bot", "Player");
+        prefab.layer = LayerMask.NameToLayer("Bots");
+        prefab.AddComponent<SpriteRenderer>();
+        prefab.AddComponent<CircleCollider2D>();
+        prefab.AddComponent<Rigidbody2D>();
+        PlayerScene.Animator(prefab, "load", "attack", "unload");
+        HealthScript botHealth = prefab.AddComponent<HealthScript>();
+        botHealth.hp = 3f;
+        botHealth.effects = new HealthDamageEffects[0];
+        BotsShot bot = prefab.AddComponent<BotsShot>();
+        bot.weaponPosition = prefab;
+        bot.fragPrefab = WeaponBank.GetWeapon(WeaponEnum.SMG).GetComponentInChildren<LauncherScript>().shotPrefab;
+        bot.playSearchEffect = false;
+        bot.soundLoopAttack = SoundsList.RaygunModule;
+        bot.soundStopAttack = SoundsList.WeaponDrillerHit;
+        var bots = new ShotsPool("Bot", 1, prefab, new GameObject("Shots"), true);
+        bots.Initialize();
+        bot = bots.Get().GetComponent<BotsShot>();
+        Func<bool> looping = () => bot.GetComponents<FMODOneShotEventEmitter>().Any(e =>
+        {
+            e.evt.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
+            return state == FMOD.Studio.PLAYBACK_STATE.PLAYING;
+        });
+        Func<int> stops = () => FMOD_StudioSystem.instance.OneShots.Count(s => s.Key == "event:/" + SoundsList.WeaponDrillerHit);
+
+        HealthScript enemy = PlayerScene.Enemy(new Vector3(4f, 0f, 0f), 1000f, 0);
+        PlayerScene.Frames(20);
+        Assert.True(looping());
+
+        // Its target gone, the loop stops once, however many empty searches follow; a new target starts it again.
+        enemy.Kill(null);
+        PlayerScene.Frames(60);
+        Assert.False(looping());
+        Assert.Equal(1, stops());
+        PlayerScene.Enemy(new Vector3(4f, 0f, 0f), 1000f, 0);
+        PlayerScene.Frames(30);
+        Assert.True(looping());
+
+        // Destroyed in action, it leaves no loop behind.
+        bot.GetComponent<HealthScript>().Damage(10f, null, DamageTypes.Fusion);
+        Assert.False(bot.gameObject.activeSelf);
+        Assert.False(looping());
+        Assert.Empty(Engine.Exceptions);
+    }
 }
