@@ -47,7 +47,7 @@ namespace Fenrirex.Steredenn {
 				} else {
 					this.contact = false;
 					EnableParticles(false);
-					if (vrilleAnimator.Current.name == "loaded") {
+					if (vrilleAnimator.Current.name == "impact") {
 						// Keep playing where animation was during impact
 						this.frame = vrilleAnimator.Frame;
 						vrilleAnimator.Play("loaded");

@@ -457,4 +457,32 @@ public class PlayerTests
         Assert.False(looping());
         Assert.Empty(Engine.Exceptions);
     }
+    [Fact]
+    public void DrillImpactEndsWithItsContact()
+    {
+        PlayerScene.Load();
+        HealthScript enemy = PlayerScene.Enemy(new Vector3(2f, 0f, 0f), 100f, 0);
+        GameObject prefab = PlayerScene.Prefab("Vrille", "Player");
+        prefab.AddComponent<SpriteRenderer>();
+        prefab.AddComponent<CircleCollider2D>().isTrigger = true;
+        SimpleAnimator animator = PlayerScene.Animator(prefab, "impact");
+        animator.clips[0].frames = new Sprite[30];
+        animator.defaultAnimation = new SimpleAnimation { name = "loaded", frames = new Sprite[6], frameRate = 30f };
+        VrilleShot vrille = prefab.AddComponent<VrilleShot>();
+        vrille.damage = 1f;
+        vrille.destroyOnHit = false;
+        vrille.timeToLiveInSeconds = 10f;
+        animator = PlayerScene.Spawn(prefab, new Vector3(0f, 3f, 0f)).GetComponent<SimpleAnimator>();
+        PlayerScene.Frames(1);
+
+        // A hit plays the impact; the contact over (0.2 s), the drill is back on its loaded animation.
+        animator.transform.position = enemy.transform.position;
+        PlayerScene.Frames(1);
+        Assert.Equal(99f, enemy.hp);
+        Assert.Equal("impact", animator.Current.name);
+        Object.Destroy(enemy.gameObject);
+        PlayerScene.Frames(15);
+        Assert.Equal("loaded", animator.Current.name);
+        Assert.Empty(Engine.Exceptions);
+    }
 }
