@@ -73,7 +73,9 @@ namespace Fenrirex.Steredenn
 			if(retargetCooldown > 0) {
 				retargetCooldown -= Time.deltaTime;
 				if(retargetCooldown <= 0) {
+					// The target found again below, while still loaded, gets its own lock time.
 					target = null;
+					retargetCooldown = RETARGET_COOLDOWN;
 				}
 			}
 
@@ -132,11 +134,13 @@ namespace Fenrirex.Steredenn
 				spriteRenderer.sortingOrder = -20;
 			}
 				
-			// Moves 0.04 units per frame until it reaches the bound on its side.
+			// Moves 0.04 units per frame until it reaches the bound on its side, without passing it.
 			if(direction > 0 && transform.localPosition.y < aheadMax 
 			|| direction < 0 && transform.localPosition.y > -aheadMax) 
 			{
-				transform.localPosition += new Vector3(0f, 0.04f * direction, 0f);
+				float y = transform.localPosition.y + 0.04f * direction;
+				y = direction > 0 ? Mathf.Min(y, aheadMax) : Mathf.Max(y, -aheadMax);
+				transform.localPosition = new Vector3(transform.localPosition.x, y, transform.localPosition.z);
 			}
 		} 
         #endregion
