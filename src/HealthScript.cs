@@ -350,6 +350,7 @@ namespace Fenrirex {
 					OnHeal(hp);
 				}
 				CheckEffectToApply();
+				lastHpPercent = Percent;
 			}
 
 			public void HealAll() {

@@ -57,7 +57,7 @@ namespace Fenrirex.Steredenn
             }
             else if (this.moveScript.direction.x < 0)
             {
-                energy += this.eneryLossPerFrame;
+                energy = Mathf.Min(1f, energy + this.eneryLossPerFrame);
             }
 
             if(canSpeedUp)

@@ -24,7 +24,7 @@ namespace Fenrirex.Steredenn {
 					// Bullet direction is in radians; converted to degrees with a 90 degree
 					// offset.
 					float angle = (bs.Bullet.Direction * 180 / (float)Math.PI) + 90f;
-					Vector2 direction = Quaternion.AngleAxis(angle, Vector3.right) * Vector3.one;
+					Vector2 direction = Quaternion.AngleAxis(angle, Vector3.forward) * Vector3.right;
 					ShotScript created = this.CreateBullet(s.damage, s.transform.position, direction, angle);
 					if (created != null) {
 						created.transform.parent = this.transform;

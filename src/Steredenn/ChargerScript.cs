@@ -187,7 +187,7 @@ namespace Fenrirex.Steredenn
 				{
 					return 0f;
 				}
-				return chargePercent;
+				return chargePercent / maxCharge;
 			}
 		}
 

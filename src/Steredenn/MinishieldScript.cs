@@ -131,7 +131,8 @@ namespace Fenrirex.Steredenn
 		/// <param name="count"></param>
 		void OnPlayerAttack (WeaponScript wpn, int count)
 		{
-			// Firing only delays a recharge in progress; it never exceeds the full SHIELD_RELOAD.
+			// Firing only delays a recharge in progress; it never exceeds the reload time, which
+			// the shield bonus shortens.
 			if(count > 0 && cooldown > 0) {
 				// Release-fired weapons pay the larger malus on every shot; held weapons pay only
 				// on the first shot of a burst.
@@ -140,7 +141,7 @@ namespace Fenrirex.Steredenn
 				} else if(!player.WasAttacking) {
 					cooldown += SHIELD_RELOAD_MALUS_AUTOWEAPONS;
 				}
-				cooldown = Mathf.Min(cooldown, SHIELD_RELOAD);
+				cooldown = Mathf.Min(cooldown, baseCooldown);
 			}
 		}
 		#endregion

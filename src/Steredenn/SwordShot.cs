@@ -94,7 +94,7 @@ namespace Fenrirex.Steredenn {
 
 				// Sparks are jittered around the hit point.
 				var pos = hit.point + 
-					RandomEx.GetVector2(-0.1f, 0.6f, -0.15f, -0.15f);
+					RandomEx.GetVector2(-0.1f, 0.6f, -0.15f, 0.15f);
 					
 
 				SpecialEffectsBank.Create("ImpactSword", pos);
