@@ -473,9 +473,10 @@ namespace Fenrirex.Steredenn
                 {
                     SoundsBank.Stop(this.soundLoopAttack);
                 }
-                else
+                else if (this.loopSound != null)
                 {
-                    SoundsBank.Play(this.soundLoopAttack, this.transform);
+                    // Only an attacking bot plays its loop again, and keeps it so Stop reaches it.
+                    this.loopSound = SoundsBank.Play(this.soundLoopAttack, this.transform);
                 }
             }
         }

@@ -442,6 +442,12 @@ public class PlayerTests
         PlayerScene.Frames(20);
         Assert.True(looping());
 
+        // Paused, the loop stops; resumed, it plays again and is the one that later stops.
+        PlayerScene.Hold(KeyCode.P, 60);
+        Assert.False(looping());
+        PlayerScene.Hold(KeyCode.P, 1);
+        Assert.True(looping());
+
         // Its target gone, the loop stops once, however many empty searches follow; a new target starts it again.
         enemy.Kill(null);
         PlayerScene.Frames(60);
