@@ -410,7 +410,7 @@ public class PlayerTests
         Assert.Empty(Engine.Exceptions);
     }
     [Fact]
-    public void BotLoopSoundStopsWithItsTargetAndItsDeathAndComesBackForTheNext()
+    public void BotAttackLoopFollowsPauseTargetsAndDeath()
     {
         PlayerScene.Load();
         GameObject prefab = PlayerScene.Prefab("Bot", "Player");
