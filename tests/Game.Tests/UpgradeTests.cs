@@ -323,7 +323,8 @@ public class UpgradeTests
     public void RaygunModuleEndsItsLaserOnceAtEachSweepAndRestartsIt()
     {
         string[] names = { "ModuleLaser-LaserDebut", "ModuleLaser-LaserBoucle", "ModuleLaser-LaserFin" };
-        PlayerScript player = PlayerScene.Load(rest: () => Object.FindObjectOfType<SpecialEffectsBank>().sources.AddRange(names.Select(n => PlayerScene.Effect(n, true))));
+        PlayerScript player = PlayerScene.Load(rest: () =>
+            Object.FindObjectOfType<SpecialEffectsBank>().sources.AddRange(names.Select(n => PlayerScene.Effect(n, true))));
         var module = new GameObject("Raygun") { tag = "Player" };
         module.SetActive(false);
         module.transform.parent = player.transform;
