@@ -115,6 +115,39 @@ public class PlayerTests
     }
 
     [Fact]
+    public void ChargerHeldChargesUntilFullAndFiresOnRelease()
+    {
+        PlayerScene.Load(WeaponEnum.Charge, () =>
+        {
+            WeaponBank bank = Object.FindObjectOfType<WeaponBank>();
+            GameObject prefab = PlayerScene.Prefab("Charger", "Player");
+            LauncherWeaponScript weapon = prefab.AddComponent<LauncherWeaponScript>();
+            weapon.weapon = WeaponEnum.Charge;
+            weapon.weaponClass = WeaponClass.Heavy;
+            ChargerScript charger = PlayerScene.Prefab("Cannon", "Player", prefab).AddComponent<ChargerScript>();
+            charger.shotPrefab = bank.sources[0].GetComponentInChildren<LauncherScript>().shotPrefab;
+            bank.sources.Add(weapon);
+        });
+        PlayerScene.Hold(KeyCode.C, 1);
+
+        // 2.5 s to full charge: nothing leaves in the first second; letting go fires one shot.
+        Engine.PressKey(KeyCode.X);
+        PlayerScene.Frames(60);
+        Assert.Empty(Object.FindObjectsOfType<ShotScript>());
+        Engine.ReleaseKey(KeyCode.X);
+        PlayerScene.Frames(1);
+        Assert.Single(Object.FindObjectsOfType<ShotScript>());
+
+        // Held on, it fires by itself once full (the first shot is gone after its second).
+        Engine.PressKey(KeyCode.X);
+        PlayerScene.Frames(140);
+        Assert.Empty(Object.FindObjectsOfType<ShotScript>());
+        PlayerScene.Frames(20);
+        Assert.Single(Object.FindObjectsOfType<ShotScript>());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void PlayerHitLosesHealthBlinksInvincibleAndDiesAtZero()
     {
         PlayerScript player = PlayerScene.Load();
@@ -338,6 +371,124 @@ public class PlayerTests
             h.Damage(10f, null, DamageTypes.Fusion);
             Assert.False(shot.gameObject.activeSelf);
         }
+        Assert.Empty(Engine.Exceptions);
+    }
+    [Fact]
+    public void ReflectorShieldSendsBackAShotOfAnyDamage()
+    {
+        PlayerScript player = PlayerScene.Load(WeaponEnum.Shield, () =>
+        {
+            GameObject prefab = PlayerScene.Prefab("Reflector", "Player");
+            ReflectorShieldWeapon weapon = prefab.AddComponent<ReflectorShieldWeapon>();
+            weapon.weapon = WeaponEnum.Shield;
+            weapon.weaponClass = WeaponClass.Shield;
+            GameObject shield = weapon.shieldEffect = PlayerScene.Prefab("Bubble", "Player", prefab);
+            shield.AddComponent<SpriteRenderer>();
+            PlayerScene.Animator(shield, "on", "off", "hit");
+            shield.AddComponent<CircleCollider2D>().isTrigger = true;
+            ReflectorShieldScript reflector = shield.AddComponent<ReflectorShieldScript>();
+            reflector.parent = weapon;
+            GameObject bullet = PlayerScene.Prefab("Reflected", "Untagged");
+            bullet.AddComponent<ShotScript>();
+            bullet.AddComponent<MoveScript>();
+            reflector.bullet1Prefab = reflector.bullet2Prefab = reflector.bullet3Prefab = bullet;
+            Object.FindObjectOfType<WeaponBank>().sources.Add(weapon);
+        });
+        PlayerScene.Hold(KeyCode.C, 1);
+        Engine.PressKey(KeyCode.X);
+        PlayerScene.Frames(2);
+
+        // A shot of 1.5 damage (between the prefabs' 1 and 2) comes back as a player shot along the shield's direction.
+        Vector3 at = player.GetComponentInChildren<ReflectorShieldScript>().transform.position;
+        ShotScript shot = PlayerScene.EnemyShot(at, 1.5f);
+        shot.canBeReflected = true;
+        PlayerScene.Frames(1);
+        Assert.True(shot == null || !shot.gameObject.activeSelf);
+        ShotScript reflected = Object.FindObjectsOfType<ShotScript>().Single(s => s.name.StartsWith("Reflected"));
+        Assert.Equal("Player", reflected.tag);
+        Assert.Equal(new Vector2(1f, 0f), reflected.GetComponent<MoveScript>().direction);
+        Assert.Empty(Engine.Exceptions);
+    }
+    [Fact]
+    public void BotAttackLoopFollowsPauseTargetsAndDeath()
+    {
+        PlayerScene.Load();
+        GameObject prefab = PlayerScene.Prefab("Bot", "Player");
+        prefab.layer = LayerMask.NameToLayer("Bots");
+        prefab.AddComponent<SpriteRenderer>();
+        prefab.AddComponent<CircleCollider2D>();
+        prefab.AddComponent<Rigidbody2D>();
+        PlayerScene.Animator(prefab, "load", "attack", "unload");
+        HealthScript botHealth = prefab.AddComponent<HealthScript>();
+        botHealth.hp = 3f;
+        botHealth.effects = new HealthDamageEffects[0];
+        BotsShot bot = prefab.AddComponent<BotsShot>();
+        bot.weaponPosition = prefab;
+        bot.fragPrefab = WeaponBank.GetWeapon(WeaponEnum.SMG).GetComponentInChildren<LauncherScript>().shotPrefab;
+        bot.playSearchEffect = false;
+        bot.soundLoopAttack = SoundsList.RaygunModule;
+        bot.soundStopAttack = SoundsList.WeaponDrillerHit;
+        var bots = new ShotsPool("Bot", 1, prefab, new GameObject("Shots"), true);
+        bots.Initialize();
+        bot = bots.Get().GetComponent<BotsShot>();
+        Func<bool> looping = () => bot.GetComponents<FMODOneShotEventEmitter>().Any(e =>
+        {
+            e.evt.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
+            return state == FMOD.Studio.PLAYBACK_STATE.PLAYING;
+        });
+        Func<int> stops = () => FMOD_StudioSystem.instance.OneShots.Count(s => s.Key == "event:/" + SoundsList.WeaponDrillerHit);
+
+        HealthScript enemy = PlayerScene.Enemy(new Vector3(4f, 0f, 0f), 1000f, 0);
+        PlayerScene.Frames(20);
+        Assert.True(looping());
+
+        // Paused, the loop stops; resumed, it plays again and is the one that later stops.
+        PlayerScene.Hold(KeyCode.P, 60);
+        Assert.False(looping());
+        PlayerScene.Hold(KeyCode.P, 1);
+        Assert.True(looping());
+
+        // Its target gone, the loop stops once, however many empty searches follow; a new target starts it again.
+        enemy.Kill(null);
+        PlayerScene.Frames(60);
+        Assert.False(looping());
+        Assert.Equal(1, stops());
+        PlayerScene.Enemy(new Vector3(4f, 0f, 0f), 1000f, 0);
+        PlayerScene.Frames(30);
+        Assert.True(looping());
+
+        // Destroyed in action, it leaves no loop behind.
+        bot.GetComponent<HealthScript>().Damage(10f, null, DamageTypes.Fusion);
+        Assert.False(bot.gameObject.activeSelf);
+        Assert.False(looping());
+        Assert.Empty(Engine.Exceptions);
+    }
+    [Fact]
+    public void DrillImpactEndsWithItsContact()
+    {
+        PlayerScene.Load();
+        HealthScript enemy = PlayerScene.Enemy(new Vector3(2f, 0f, 0f), 100f, 0);
+        GameObject prefab = PlayerScene.Prefab("Vrille", "Player");
+        prefab.AddComponent<SpriteRenderer>();
+        prefab.AddComponent<CircleCollider2D>().isTrigger = true;
+        SimpleAnimator animator = PlayerScene.Animator(prefab, "impact");
+        animator.clips[0].frames = new Sprite[30];
+        animator.defaultAnimation = new SimpleAnimation { name = "loaded", frames = new Sprite[6], frameRate = 30f };
+        VrilleShot vrille = prefab.AddComponent<VrilleShot>();
+        vrille.damage = 1f;
+        vrille.destroyOnHit = false;
+        vrille.timeToLiveInSeconds = 10f;
+        animator = PlayerScene.Spawn(prefab, new Vector3(0f, 3f, 0f)).GetComponent<SimpleAnimator>();
+        PlayerScene.Frames(1);
+
+        // A hit plays the impact; the contact over (0.2 s), the drill is back on its loaded animation.
+        animator.transform.position = enemy.transform.position;
+        PlayerScene.Frames(1);
+        Assert.Equal(99f, enemy.hp);
+        Assert.Equal("impact", animator.Current.name);
+        Object.Destroy(enemy.gameObject);
+        PlayerScene.Frames(15);
+        Assert.Equal("loaded", animator.Current.name);
         Assert.Empty(Engine.Exceptions);
     }
 }
