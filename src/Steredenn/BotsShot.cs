@@ -450,6 +450,8 @@ namespace Fenrirex.Steredenn
 
             currentTarget = null;
             searchesCount = 0;
+            // A search cut off when the bot went back to the pool no longer blocks the next ones.
+            isSearching = false;
 
             // A bot back from the pool died last time: its HP and collider come back.
             if (this.health != null)

@@ -184,6 +184,11 @@ namespace Fenrirex.Steredenn
 
             foreach (UIWidget w in this.widgets)
             {
+                // A button that has not slid in yet (still inactive) has nothing to slide out.
+                if (!w.gameObject.activeSelf)
+                {
+                    continue;
+                }
                 TweenAnimator.PlayReverse<TweenDeltaPosition.Tween>(w);
                 yield return this.StartCoroutine(CoroutineUtils.WaitForRealSeconds(interval));
                 interval = CreateNewInterval(interval);

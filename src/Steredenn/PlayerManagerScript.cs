@@ -120,7 +120,6 @@ namespace Fenrirex.Steredenn
 				{
 					InputDevice activeDevice = InputManager.ActiveDevice;
 					
-					// Input.anyKey counts any held key or mouse button, not only fresh presses.
 					if( (action1Only == false && AnyWasPressed(activeDevice)) || (action1Only && activeDevice.Action1.WasPressed) )
 					{
 						AssignPlayer1Device(activeDevice);
@@ -150,7 +149,7 @@ namespace Fenrirex.Steredenn
 
 		private bool AnyWasPressed( InputDevice device )
 		{
-			return ( device.Action1.WasPressed || device.Action2.WasPressed || device.Action3.WasPressed || device.Action4.WasPressed || device.MenuWasPressed || Input.anyKey );
+			return ( device.Action1.WasPressed || device.Action2.WasPressed || device.Action3.WasPressed || device.Action4.WasPressed || device.MenuWasPressed || Input.anyKeyDown );
 		}
 
 		

@@ -259,6 +259,13 @@ public class GameScreensTests : IDisposable
         CC_RadialBlur blur = Camera.main.GetComponent<CC_RadialBlur>();
         PausePanel pause = PlayerScene.Pause;
 
+        // Paused and resumed at once, before its buttons have slid in: the panel still leaves.
+        PlayerScene.Hold(KeyCode.P, 1);
+        PlayerScene.Hold(KeyCode.P, 1);
+        Run(1f);
+        Assert.False(pause.root.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+
         PlayerScene.Hold(KeyCode.P, 1);
         Assert.Equal(0f, Time.timeScale);
         Assert.True(pause.gameObject.activeSelf);
