@@ -373,6 +373,7 @@ public class PlayerTests
         }
         Assert.Empty(Engine.Exceptions);
     }
+
     [Fact]
     public void ReflectorShieldSendsBackAShotOfAnyDamage()
     {
@@ -409,6 +410,7 @@ public class PlayerTests
         Assert.Equal(new Vector2(1f, 0f), reflected.GetComponent<MoveScript>().direction);
         Assert.Empty(Engine.Exceptions);
     }
+
     [Fact]
     public void BotAttackLoopFollowsPauseTargetsAndDeath()
     {
@@ -463,6 +465,7 @@ public class PlayerTests
         Assert.False(looping());
         Assert.Empty(Engine.Exceptions);
     }
+
     [Fact]
     public void DrillImpactEndsWithItsContact()
     {
