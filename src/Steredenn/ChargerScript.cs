@@ -58,14 +58,9 @@ namespace Fenrirex.Steredenn
 				chargePercent = currentCharge > 0f ? currentCharge / chargeTime : 0f;
 				chargePercent = Mathf.Clamp(chargePercent, 0f, maxCharge);
 
-				//when full or auto-release with threshold
+				//when full: held by hand or with auto-attack, the shot fires only at full charge,
+				//not at the lower minCharge threshold
 				float release = maxCharge;
-				// With auto-attack too the shot fires only at full charge, not at the lower
-				// minCharge threshold.
-				if (player != null && player.AutoAttack)
-				{
-					release = maxCharge;
-				}
 
 				if (releaseWhenFull && chargePercent >= release)
 				{
