@@ -169,17 +169,16 @@ namespace Fenrirex.Steredenn
 
 		private void PlaySoundInterval(UILabel receiver, string sound, float max)
 		{
-			// The first argument is an absolute real-time deadline, not a duration, despite the
-			// parameter name.
+			// The first argument is an absolute real-time deadline, not a duration.
 			StartCoroutine(ExecuteSoundInterval(Time.realtimeSinceStartup + max, 0.03f, delegate
 			{
 				SoundsBank.PlayOneShot(sound, receiver.transform);
             }));
         }
 
-        private IEnumerator ExecuteSoundInterval(float duration, float interval, System.Action handler)
+        private IEnumerator ExecuteSoundInterval(float deadline, float interval, System.Action handler)
         {
-            while (Time.realtimeSinceStartup < duration)
+            while (Time.realtimeSinceStartup < deadline)
             {
                 float start = Time.realtimeSinceStartup;
                 // Waits out one interval of real time before each call, so the handler first fires
