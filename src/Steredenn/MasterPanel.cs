@@ -128,7 +128,7 @@ namespace Fenrirex.Steredenn
         public void DismissOverlay()
         {
             // Hack: only the panel which triggered the lock can dismiss the overlay
-            if (MasterPanel.OverlayLock != null && MasterPanel.OverlayLock != (MasterPanel)this)
+            if (MasterPanel.OverlayLock != null && MasterPanel.OverlayLock != this)
             {
                 return;
             }
