@@ -135,14 +135,14 @@ namespace Fenrirex.Steredenn
         private void SetButtons(bool isDaily)
         {
             SetMainButton(isDaily);
-            bool button = !isDaily;
-            menuButton.GetComponent<UIButton>().isEnabled = button;
-            menuButton.gameObject.SetActive(button);
+            bool showButtons = !isDaily;
+            menuButton.GetComponent<UIButton>().isEnabled = showButtons;
+            menuButton.gameObject.SetActive(showButtons);
 
-            scoresButton.GetComponent<UIButton>().isEnabled = button;
-            scoresButton.gameObject.SetActive(button);
+            scoresButton.GetComponent<UIButton>().isEnabled = showButtons;
+            scoresButton.gameObject.SetActive(showButtons);
             // The scores button only unlocks when the leaderboard service is available.
-            if(button)
+            if(showButtons)
                 UnlockScores(GameServices.LeaderboardService.IsServiceAvailable);
         }
 
