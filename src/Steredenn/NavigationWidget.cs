@@ -190,8 +190,8 @@ namespace Fenrirex.Steredenn
 		/// Only the hover state is set here; UICamera.selectedObject ends on the last flagged
 		/// widget found.
 		/// </summary>
-		public static void SelectFirstNavigationItemInScene(MasterPanel widget) {
-			NavigationWidget[] buttons = widget.GetComponentsInChildren<NavigationWidget>();
+		public static void SelectFirstNavigationItemInScene(MasterPanel panel) {
+			NavigationWidget[] buttons = panel.GetComponentsInChildren<NavigationWidget>();
 			foreach (NavigationWidget navButton in buttons) {
 				// Select panel items with selection activated
 				if (navButton.startSelected) {
