@@ -126,10 +126,10 @@ namespace Fenrirex.Steredenn
                 FillResult(entry.rank, entry.points);
             }
             ShowStartButton();
-            bool forceRefreshScores = false;
+            bool friendsOnly = false;
             // The top ten is fetched whatever the result above; the player's entry is captured so
             // its line can be highlighted.
-            service.Get(0, 10, forceRefreshScores, (entries, hasPrevious, hasNext) =>
+            service.Get(0, 10, friendsOnly, (entries, hasPrevious, hasNext) =>
                 ShowTopTen(entries, entry)
                 );
         }
@@ -204,7 +204,7 @@ namespace Fenrirex.Steredenn
 
             // The colour is stored without '#' for NGUI's [RRGGBB] colour tags, which are closed
             // by [-].
-            string cyan = "#ED9301".Replace("#", "");
+            string highlightColor = "#ED9301".Replace("#", "");
 
             StringBuilder stringBuilder = new StringBuilder();
             //normal
@@ -224,14 +224,14 @@ namespace Fenrirex.Steredenn
                 stringBuilder.Append(" ");
 
                 //weapons
-                stringBuilder.Append("[" + cyan + "]");
+                stringBuilder.Append("[" + highlightColor + "]");
                 stringBuilder.Append(WeaponBank.GetWeapon(mainWeapon).GetName());
                 stringBuilder.Append("[-]");
 
                 if (secondaryWeapon != WeaponEnum.None)
                 {
                     stringBuilder.Append(" & ");
-                    stringBuilder.Append("[" + cyan + "]");
+                    stringBuilder.Append("[" + highlightColor + "]");
                     stringBuilder.Append(WeaponBank.GetWeapon(secondaryWeapon).GetName());
                     stringBuilder.Append("[-]");
                 }
@@ -240,7 +240,7 @@ namespace Fenrirex.Steredenn
                 if (selectedUpgrades != null && selectedUpgrades.Count > 0)
                 {
                     stringBuilder.Append(", ");
-                    stringBuilder.Append("[" + cyan + "]");
+                    stringBuilder.Append("[" + highlightColor + "]");
                     stringBuilder.Append(string.Format("{0} ", selectedUpgrades.Count));
                     stringBuilder.Append(I18n.GetString("Daily_Panel_Upgrades"));
                     stringBuilder.Append("[-]");
@@ -261,7 +261,7 @@ namespace Fenrirex.Steredenn
                 if (runs > 1)
                 {
                     stringBuilder.Append(", ");
-                    stringBuilder.Append("[" + cyan + "]");
+                    stringBuilder.Append("[" + highlightColor + "]");
                     stringBuilder.Append(I18n.GetString("Daily_Panel_Loop"));
                     stringBuilder.Append(string.Format(" {0}", runs - 1));
                     stringBuilder.Append("[-]");

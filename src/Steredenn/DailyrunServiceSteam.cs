@@ -77,7 +77,7 @@ namespace Fenrirex.Steredenn {
 		void OnLeaderboardFindResult(LeaderboardFindResult_t pCallback, bool bIOFailure)
 		{			
 			if(pCallback.m_bLeaderboardFound == 0) {
-				Logger.LogWarning("STEAM - [" + 1104 +" - DailyLeaderboardFindResult] - " + pCallback.m_hSteamLeaderboard + " -- " + pCallback.m_bLeaderboardFound, "#ff5000ff");
+				Logger.LogWarning("STEAM - [" + LeaderboardFindResult_t.k_iCallback +" - DailyLeaderboardFindResult] - " + pCallback.m_hSteamLeaderboard + " -- " + pCallback.m_bLeaderboardFound, "#ff5000ff");
 			}
 			else
 				Logger.Log("STEAM - Daily Leaderboards OK " + GetLeaderboardName(CurrentDaily), "default");
@@ -122,7 +122,7 @@ namespace Fenrirex.Steredenn {
 		void OnLeaderboardDailyScoreUploaded (LeaderboardScoreUploaded_t pCallback, bool bIOFailure)
 		{
 			if(bIOFailure || pCallback.m_bSuccess == 0) {
-				Logger.LogWarning("STEAM - [" + 1106 + " - LeaderboardScoreUploaded] - " + pCallback.m_bSuccess + " -- " + pCallback.m_hSteamLeaderboard + " -- " + pCallback.m_nScore + " -- " + pCallback.m_bScoreChanged + " -- " + pCallback.m_nGlobalRankNew + " -- " + pCallback.m_nGlobalRankPrevious, "#ff5000ff");
+				Logger.LogWarning("STEAM - [" + LeaderboardScoreUploaded_t.k_iCallback + " - LeaderboardScoreUploaded] - " + pCallback.m_bSuccess + " -- " + pCallback.m_hSteamLeaderboard + " -- " + pCallback.m_nScore + " -- " + pCallback.m_bScoreChanged + " -- " + pCallback.m_nGlobalRankNew + " -- " + pCallback.m_nGlobalRankPrevious, "#ff5000ff");
 				Logger.LogError("STEAM - Score not uploaded!", "red");
 				EventEx.Raise(addScoreFailure);
 				return;
