@@ -406,8 +406,7 @@ namespace Fenrirex.Steredenn
 		private int GetNumberOfPages()
 		{
 			// Rounds up so a partly filled last page counts; 9 weapons in 4 slots gives 3 pages.
-			var n = Mathf.CeilToInt(weapons.Count/(float)weaponSlotWidgets.Count);
-			return n;
+			return Mathf.CeilToInt(weapons.Count/(float)weaponSlotWidgets.Count);
 		}
 
 		private void UpdatePreviews()

@@ -145,12 +145,12 @@ namespace Fenrirex.Steredenn
         /// </summary>
         public void SetGameResult(int run, int level, float elapsedTime)
         {
-            GameResult arena = GetGameResult();
+            GameResult result = GetGameResult();
 
             // Best level and best run only ever rise; play time accumulates across every call.
-            arena.bestLevel = Mathf.Max(level, arena.bestLevel);
-            arena.bestRun = Mathf.Max(run, arena.bestRun);
-            arena.totalPlayTime += elapsedTime;
+            result.bestLevel = Mathf.Max(level, result.bestLevel);
+            result.bestRun = Mathf.Max(run, result.bestRun);
+            result.totalPlayTime += elapsedTime;
         }
 
         #endregion
@@ -195,13 +195,13 @@ namespace Fenrirex.Steredenn
 
             ArenaResult result = GetArenaResult(arena);
 
-            bool result_bool = false;
+            bool mustOverwrite = false;
 
             // The first call for a given weapon count always overwrites the completion, even when
             // the run failed. After that, only a faster completed run does.
             if ((weaponCount == 1 && !result.completedOneWeapon) || (weaponCount == 2 && !result.completedTwoWeapons))
             {
-                result_bool = true;
+                mustOverwrite = true;
             }
             else if (completed)
             {
@@ -209,11 +209,11 @@ namespace Fenrirex.Steredenn
                 // accepted.
                 if (result.time <= 0.0f || result.time > time)
                 {
-                    result_bool = true;
+                    mustOverwrite = true;
                 }
             }
 
-            if (result_bool)
+            if (mustOverwrite)
             {
                 Logger.Log("SAVE - Arena data overriden with better results!", "#000080");{
                 // Any weaponCount other than 1 updates the two-weapon flag.
@@ -275,22 +275,22 @@ namespace Fenrirex.Steredenn
 
             ChallengeResult result = GetChallengeResult(challenge);
 
-            bool result_bool = false;
+            bool mustOverwrite = false;
 
             // Until a challenge is marked completed, every result overwrites it, including failed
             // runs.
             if (!result.completed)
             {
-                result_bool = true;
+                mustOverwrite = true;
             }
             else if (completed && result.stars < stars)
             {
                 // Once completed, only a completed run with strictly more stars replaces it. Time,
                 // score and hp are replaced together with the stars, never on their own.
-                result_bool = true;
+                mustOverwrite = true;
             }
 
-            if (result_bool)
+            if (mustOverwrite)
             {
                 Logger.Log("SAVE - Challenge data overriden with better results!", "#000080");
                 result.completed = completed;
