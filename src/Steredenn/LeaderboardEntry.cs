@@ -29,7 +29,7 @@ namespace Fenrirex.Steredenn
 			points = 0;
 		}
 
-		public LeaderboardEntry(int rank, string userId, string name, long points, int level, int run, WeaponEnum wpn1, WeaponEnum wpn2, UpgradeType[] u, int seed = 0)
+		public LeaderboardEntry(int rank, string userId, string name, long points, int level, int run, WeaponEnum wpn1, WeaponEnum wpn2, UpgradeType[] upgrades, int seed = 0)
 		{
 			this.rank = rank;
 			this.userId = userId;
@@ -39,7 +39,7 @@ namespace Fenrirex.Steredenn
 			this.run = run;
 			this.wpn1 = wpn1;
 			this.wpn2 = wpn2;
-			this.upgrades = u ?? new UpgradeType[0];
+			this.upgrades = upgrades ?? new UpgradeType[0];
 			this.seed = seed;
 		}
 

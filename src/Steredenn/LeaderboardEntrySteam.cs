@@ -10,7 +10,7 @@ namespace Fenrirex.Steredenn
 		public LeaderboardEntry_t entry;
 
 		public LeaderboardEntrySteam(LeaderboardEntry_t steamEntry, string name, int run, int level, WeaponEnum wpn1, WeaponEnum wpn2, UpgradeType[] upgrades, int seed)
-			: base(steamEntry.m_nGlobalRank, steamEntry.m_steamIDUser.ToString(), name, (long) steamEntry.m_nScore, level, run, wpn1, wpn2, upgrades, seed)
+			: base(steamEntry.m_nGlobalRank, steamEntry.m_steamIDUser.ToString(), name, steamEntry.m_nScore, level, run, wpn1, wpn2, upgrades, seed)
 		{
 			this.entry = steamEntry;
 		}

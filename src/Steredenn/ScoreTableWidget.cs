@@ -181,7 +181,7 @@ namespace Fenrirex.Steredenn
 			LoadScoresInternal (showFriendsOnly, start, count, bestRank);
 		}
 
-		private void LoadScoresInternal (bool friends, int start, int count, int player)
+		private void LoadScoresInternal (bool friends, int start, int count, int playerRank)
 		{
 			IsLoading = true;
 			lastLoadingFrame = Time.frameCount;
@@ -197,7 +197,7 @@ namespace Fenrirex.Steredenn
 					int idx = 0;
 					foreach (LeaderboardEntry line in scores) {
 						// A line is highlighted when its rank equals the player's best rank.
-						CreateLine (idx, line, line.rank == player);
+						CreateLine (idx, line, line.rank == playerRank);
 						idx++;
 					}
 					
@@ -227,7 +227,7 @@ namespace Fenrirex.Steredenn
 
 		private void CreateLine (int position, LeaderboardEntry line, bool isCurrentUser)
 		{
-			GameObject go = Instantiate(lineModel.gameObject) as GameObject;
+			GameObject go = Instantiate(lineModel.gameObject);
 			go.SetActive(true);
 			
 			// Line position
