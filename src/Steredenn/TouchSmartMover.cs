@@ -54,24 +54,24 @@ namespace Fenrirex.Steredenn
 			// while 25 stays 25.
 			if (value.magnitude != 0)
 			{
-                float d = 1;
+                float divisor = 1;
                 if (value.magnitude < 7 )
                 {
-                    d = 14;
+                    divisor = 14;
                 }
                 else if (value.magnitude < 13 )
                 {
-                    d = 10;
+                    divisor = 10;
                 }
                 else if (value.magnitude < 20)
                 {
-                    d = 7;
+                    divisor = 7;
                 }
                 else
                 {
-                    d = 1;
+                    divisor = 1;
                 }
-                Vector2 smoothVal = value / (d);
+                Vector2 smoothVal = value / divisor;
                 // The curve reads the absolute value per axis and the sign is put back, so the
                 // curve only needs its positive half.
                 analog = new Vector2(Mathf.Sign(smoothVal.x) * sensibility.Evaluate(Mathf.Abs(smoothVal.x)), Mathf.Sign(smoothVal.y) * sensibility.Evaluate(Mathf.Abs(smoothVal.y)));
@@ -103,8 +103,8 @@ namespace Fenrirex.Steredenn
 				return;
 			}
 			Vector3 touchPosition = TouchManager.ScreenToWorldPoint( touch.position );
-			bool bb = worldActiveArea.Contains( touchPosition );
-			if (bb)
+			bool insideArea = worldActiveArea.Contains( touchPosition );
+			if (insideArea)
 			{
 				isActive = true;
 				currentTouch = touch;

@@ -57,8 +57,8 @@ namespace Fenrirex.Steredenn
 			// one control.
 			if (InputManagerScript.IsTouchAvailable(touch)) {
 				Vector3 touchPosition = TouchManager.ScreenToWorldPoint( touch.position );
-				bool bb = worldActiveArea.Contains( touchPosition );
-				if (bb) {
+				bool insideArea = worldActiveArea.Contains( touchPosition );
+				if (insideArea) {
 					InputManagerScript.RegisterTouch(touch);
 					currentTouchs.Add(touch);
 				}

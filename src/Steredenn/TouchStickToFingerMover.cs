@@ -68,8 +68,8 @@ namespace Fenrirex.Steredenn
 			}
 			// The finger is claimed only when it lands inside the active area.
 			Vector3 touchPosition = TouchManager.ScreenToWorldPoint( touch.position );
-			bool bb = worldActiveArea.Contains( touchPosition );
-			if (bb)
+			bool insideArea = worldActiveArea.Contains( touchPosition );
+			if (insideArea)
 			{
 				isActive = true;
 				currentTouch = touch;
