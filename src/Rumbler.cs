@@ -55,12 +55,12 @@ namespace Fenrirex
             }
         }
 
-        public void Vibrate(InputDevice device, float leftMotor, float rightMotor, float d)
+        public void Vibrate(InputDevice device, float leftMotor, float rightMotor, float newDuration)
         {
             lastDevice = device;
             force = new Vector2(leftMotor, rightMotor);
             // A new call keeps the longer remaining time but restarts the fade from the new force.
-            duration = Mathf.Max(duration, d);
+            duration = Mathf.Max(duration, newDuration);
             maxDuration = duration;
             maxForce = force;
         }
