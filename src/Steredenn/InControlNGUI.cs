@@ -18,7 +18,7 @@ namespace Fenrirex.Steredenn
 		/// Per-axis time left before the stick may send another navigation step.
 		/// </summary>
 		private Vector2 sticksCooldown;
-		private float t;
+		private float lastRealtime;
 
 		private bool hasArrowsInkeyboardMapping = false;
 		private bool keyMappingNeedsReloading = false;
@@ -26,14 +26,14 @@ namespace Fenrirex.Steredenn
 		void Start()
 		{
 			SetCustomInput();
-			t = Time.realtimeSinceStartup;
+			lastRealtime = Time.realtimeSinceStartup;
 			ReloadBindingState();
 		}
 
 		void Update()
 		{
 			// Real time is used so the stick cooldown still runs while Time.timeScale is zero.
-			float dt = Time.realtimeSinceStartup - t;
+			float dt = Time.realtimeSinceStartup - lastRealtime;
 
 			if (sticksCooldown.x > 0)
 			{
@@ -44,7 +44,7 @@ namespace Fenrirex.Steredenn
 				sticksCooldown.y -= dt;
 			}
 
-			t = Time.realtimeSinceStartup;
+			lastRealtime = Time.realtimeSinceStartup;
 		}
 
 
