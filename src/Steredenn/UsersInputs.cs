@@ -140,7 +140,7 @@ namespace Fenrirex.Steredenn
             switch (device)
             {
                 case "Keyboard":
-                    var kb = new BindingForDevice()
+                    return new BindingForDevice()
                     {
                         name = "Keyboard",
                         left = KeyCode.LeftArrow,
@@ -153,8 +153,6 @@ namespace Fenrirex.Steredenn
                         start = KeyCode.P,
                         back = KeyCode.B
                     };
-
-                    return kb;
             }
             // Only "Keyboard" has defaults; any other device name returns null.
             return null;
