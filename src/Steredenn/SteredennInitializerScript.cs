@@ -20,10 +20,10 @@ namespace Fenrirex.Steredenn
                 // vSyncCount is 1 only on a 60 Hz display, where vsync matches the 60 fps target.
                 // Any other refresh rate turns vsync off and relies on targetFrameRate. The logged
                 // flag is true when vsync is on.
-                bool disableVSync = refreshRate == 60;
-                QualitySettings.vSyncCount = disableVSync ? 1 : 0;
+                bool enableVSync = refreshRate == 60;
+                QualitySettings.vSyncCount = enableVSync ? 1 : 0;
 
-                Logger.Log("TARGET FRAMERATE: " + Application.targetFrameRate + " VSYNC: " + disableVSync);
+                Logger.Log("TARGET FRAMERATE: " + Application.targetFrameRate + " VSYNC: " + enableVSync);
 
                 Initialized = true;
             }
