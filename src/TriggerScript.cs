@@ -16,9 +16,7 @@ public abstract class TriggerScript : MonoBehaviour
 		// UpdateMe runs each frame before the check, even after triggering.
 		this.UpdateMe();
 
-		bool b = this.ShouldTrigger();
-
-		if(b && !this.triggered)
+		if(this.ShouldTrigger() && !this.triggered)
 		{
 			this.triggered = true;
 
