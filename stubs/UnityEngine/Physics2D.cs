@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>A collider's world shape: a circle (radius in ext.x) or an axis-aligned box (half extents).</summary>
+    /// <summary>A collider's world shape: a circle (radius in ex) or an axis-aligned box (half extents).</summary>
     internal struct Shape
     {
         public float cx, cy, ex, ey;
