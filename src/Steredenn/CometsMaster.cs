@@ -26,7 +26,7 @@ namespace Fenrirex.Steredenn {
             if (player != null) {
                 // Aims from the entry point toward the world origin; without player one the rain
                 // falls straight left.
-                rainDirection = - (Vector2)spawnSource;
+                rainDirection = -spawnSource;
                 rainDirection.Normalize();
             }
             CometLauncherScript[] launchers = GetComponentsInChildren<CometLauncherScript>();

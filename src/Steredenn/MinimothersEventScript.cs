@@ -44,7 +44,7 @@ namespace Fenrirex.Steredenn
                 float delta = max - min;
                 // The height is split into loop equal bands, with each spawn centred in its band.
                 // For example, height 10 with loop 2 gives min+2.5 and min+7.5.
-                float deltaLoop = delta / (float)this.loop;
+                float deltaLoop = delta / this.loop;
 
                 float low = min + i * deltaLoop;
                 float saferLow = low + deltaLoop / 2f;

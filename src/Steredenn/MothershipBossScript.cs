@@ -120,7 +120,7 @@ namespace Fenrirex.Steredenn
             // Ten explosions within 3 units of the ship, 0.4 seconds apart.
             for (int i = 0; i < 10; i++)
             {
-                SpecialEffectsBank.Create("ExplosionHUGE", (Vector3)RandomEx.GetVector2(this.transform.position, 3f));
+                SpecialEffectsBank.Create("ExplosionHUGE", RandomEx.GetVector2(this.transform.position, 3f));
                 CameraShaker.ShakeCamera(2.5f, 1f);
                 yield return new WaitForSeconds(0.4f);
             }
