@@ -50,11 +50,10 @@ namespace Fenrirex.Steredenn
                     else
                     {
                         part.enabled = false;
-                        var localRefToPart = part; // ugly , but required for closure
                         StartCoroutine(Timer.Start(Random.Range(0f, 2f), () => {
-                            SpecialEffectsBank.Create("ExplosionMedium-02", localRefToPart.transform.position);
-                            localRefToPart.SpriteRenderer.sprite = localRefToPart.spriteOnDestroy;
-                            localRefToPart.Health.Kill(null);
+                            SpecialEffectsBank.Create("ExplosionMedium-02", part.transform.position);
+                            part.SpriteRenderer.sprite = part.spriteOnDestroy;
+                            part.Health.Kill(null);
                         }));
                     }
                 }

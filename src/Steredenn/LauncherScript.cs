@@ -313,9 +313,7 @@ namespace Fenrirex.Steredenn
 			// around the z axis.
 			rotation = Quaternion.AngleAxis(transform.rotation.eulerAngles.z - angle, new Vector3(0, 0, 1f));
 			
-			Vector3 direction = rotation * new Vector3(1, 0, 0);
-			
-			return direction;
+			return rotation * new Vector3(1, 0, 0);
 		}
 
 		#region Accessors

@@ -55,8 +55,7 @@ namespace Fenrirex.Steredenn
 		protected virtual Vector3 GetMovement()
 		{
 			// Direction is not normalized, so its length also scales the per-frame movement.
-			Vector3 movement = new Vector3(frameSpeed * direction.x, frameSpeed * direction.y,0);
-			return movement;
+			return new Vector3(frameSpeed * direction.x, frameSpeed * direction.y,0);
 		}
 		
 		protected abstract void AwakeMe();
