@@ -11,7 +11,7 @@ namespace Fenrirex.Steredenn
             switch(eventName)
             {
                 // Any part killed ends the fight; the kill is credited to player one when present.
-                case "partkilled":
+                case BossPartScript.PartKilledTrigger:
                     var player = PlayerManagerScript.Player1;
 
                     health.Kill(player != null ? player.gameObject : null);

@@ -58,7 +58,7 @@ namespace Fenrirex.Steredenn
 
         public override void Trigger(GameObject source, string eventName)
         {
-            if (eventName == "partkilled")
+            if (eventName == BossPartScript.PartKilledTrigger)
             {
                 // Fetched again because killed modules leave the hierarchy.
                 this.modules = GetComponentsInChildren<FinalBossModuleScript>();
