@@ -57,14 +57,14 @@ namespace Fenrirex.Steredenn
         {
             // Every HealthScript inside ExplosionRadius is hit, the mine's own included.
             Collider2D[] hitColliders = Physics2D.OverlapCircleAll(transform.position, this.ExplosionRadius);
-            foreach (var cll in hitColliders)
+            foreach (var hitCollider in hitColliders)
             {
-                var h = cll.gameObject.GetComponent<HealthScript>();
+                var h = hitCollider.gameObject.GetComponent<HealthScript>();
                 if (h != null)
                 {
                     // Each victim takes damage after its own random 0.1 to 0.25 s delay, so the
                     // hits are spread out over time.
-                    h.DamageDelay(Random.Range(0.1f, 0.25f), GetDamages(cll.gameObject), gameObject, DamageTypes.Fusion);
+                    h.DamageDelay(Random.Range(0.1f, 0.25f), GetDamages(hitCollider.gameObject), gameObject, DamageTypes.Fusion);
                 }
             }
         }

@@ -60,15 +60,15 @@ namespace Fenrirex.Steredenn
             }
             else
             {
-                BulletMLLink bll = source.GetComponent<BulletMLLink>();
-                if (bll == null)
+                BulletMLLink link = source.GetComponent<BulletMLLink>();
+                if (link == null)
                 {
-                    bll = source.GetComponentInParent<BulletMLLink>();
+                    link = source.GetComponentInParent<BulletMLLink>();
                 }
 
-                if (bll != null)
+                if (link != null)
                 {
-                    bll.Trigger(source, trigger);
+                    link.Trigger(source, trigger);
                 }
             }
         }

@@ -244,17 +244,17 @@ namespace Fenrirex.Steredenn
             hasSpawn = true;
             // Scene index sent to analytics: 0 for "Game", 1 for "Challenge", 0 for any other
             // scene.
-            int cur = 0;
+            int gameMode = 0;
             if(SceneManager.GetActiveScene().name == "Game")
             {
-                cur = 0;
+                gameMode = 0;
             }else if(SceneManager.GetActiveScene().name == "Challenge")
             {
-                cur = 1;
+                gameMode = 1;
             }
             if (ReportEnabled)
             {
-                GameServices.AnalyticsService.EnemySpawn(GameServices.SessionId, GameServices.GameId, cur, ShipType, Mark);
+                GameServices.AnalyticsService.EnemySpawn(GameServices.SessionId, GameServices.GameId, gameMode, ShipType, Mark);
             }
             EnableMe();
 		}

@@ -49,10 +49,10 @@ namespace Fenrirex.Steredenn {
             int start = CurrentPage * nb;
 
             // The last page may be partial; with 10 items and 4 per page, page 2 holds 2 items.
-            var someArray = list.Skip(start).Take(nb).ToList();
-            currentNumberOfItemsForCurrentPage = someArray.Count;
+            var pageItems = list.Skip(start).Take(nb).ToList();
+            currentNumberOfItemsForCurrentPage = pageItems.Count;
             for(int i = 0; i < currentNumberOfItemsForCurrentPage; i++) {
-                var item = someArray[i];
+                var item = pageItems[i];
                 apply(item, i);
             }
         }

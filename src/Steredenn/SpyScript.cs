@@ -36,9 +36,9 @@ namespace Fenrirex.Steredenn
             }            
         }
 
-        private void SetInvisible(bool i)
+        private void SetInvisible(bool invisible)
         {
-            this.invisible = i;
+            this.invisible = invisible;
             if (this.invisible)
             {
                 // Disabling the collider makes the hidden spy impossible to hit.
