@@ -10,9 +10,9 @@ namespace BulletMLLib
 	/// </summary>
 	public class BulletMLNode
 	{
-		public BulletMLNode ( ENodeName nodeType )
+		public BulletMLNode ( ENodeName name )
 		{
-			Name = nodeType;
+			Name = name;
 		}
 
 		public ENodeName Name { get; private set; }

@@ -39,7 +39,7 @@ namespace Fenrirex.Steredenn
 		/// <summary>
 		/// Returns a specific background by its name.
 		/// </summary>
-		public static BackgroundScript GetBackground(string b)
+		public static BackgroundScript GetBackground(string name)
 		{
 			if (BackgroundBank.instance == null)
 			{
@@ -47,7 +47,7 @@ namespace Fenrirex.Steredenn
 				return null;
 			}
 			// Looks up by the key given by NameFor, which is the object's name.
-			return BackgroundBank.instance.Get(b);
+			return BackgroundBank.instance.Get(name);
 		}
 	}
 }
