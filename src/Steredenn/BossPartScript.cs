@@ -335,7 +335,7 @@ namespace Fenrirex.Steredenn
         }
 
         /// <summary>
-        /// The health of the boss
+        /// The health of the part
         /// </summary>
         public HealthScript Health
         {

@@ -126,8 +126,8 @@ namespace Fenrirex.Steredenn
             {
 				if(ejectOnlyIfVisible)
 				{
-					// Below y = -2.5 the launch is skipped; the code after this block still clears
-					// currentEnemy, so the held ship is left in place unlaunched.
+					// Below y = -2.5 the launch is skipped and nothing is reset, so the held ship
+					// stays in place until a later call launches it.
 					if(transform.position.y <= -2.5f)
 					{
 						return; // ne spawn plus un vaisseau si ce dernier arrive en dehors de l'écran

@@ -90,8 +90,8 @@ namespace Fenrirex.Steredenn
                     weapon.transform.position = unloadedWeaponPosition.position;
                 }
 
-                // Updated after the base trigger, including for ignored cases where this line is
-                // not reached.
+                // Updated after the base trigger; the ignored laser events return before this
+                // line.
                 previousTrigger = eventName;
             }
 		}
