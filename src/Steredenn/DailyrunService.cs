@@ -39,18 +39,18 @@ namespace Fenrirex.Steredenn {
 			string name = "Daily Run - " + date.ToString("dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
             int seed = -1;
-            Int32 runs = 1;
+            Int32 run = 1;
             WeaponEnum weapon1 = WeaponEnum.SMG;
 	        WeaponEnum weapon2 = WeaponEnum.None;
             bool isCargoAllowed = true;
             bool isDoubleCargo = false;
 		    List<UpgradeType> upgradeList = null;
 		
-            LevelGeneratorParameters.GetDailyParameters(date, out seed, out runs, out weapon1, out weapon2, out isCargoAllowed, out isDoubleCargo, out upgradeList);
+            LevelGeneratorParameters.GetDailyParameters(date, out seed, out run, out weapon1, out weapon2, out isCargoAllowed, out isDoubleCargo, out upgradeList);
 		
             // The separator is added only when at least one modifier follows, keeping a plain day
             // as "Daily Run - dd/MM/yyyy".
-            if (weapon1 != WeaponEnum.SMG || weapon2 != WeaponEnum.None || !isCargoAllowed || isDoubleCargo || upgradeList != null || runs > 1)
+            if (weapon1 != WeaponEnum.SMG || weapon2 != WeaponEnum.None || !isCargoAllowed || isDoubleCargo || upgradeList != null || run > 1)
                 name += " -";
             if (weapon1 != WeaponEnum.SMG)
                 name += " " + WeaponBank.GetWeapon(weapon1).displayName;
@@ -65,9 +65,9 @@ namespace Fenrirex.Steredenn {
             if (upgradeList != null && upgradeList.Count > 0)
                 name += " with " + upgradeList.Count + " upgrades";
             
-            // Three runs read as "in loop 2"; one run adds nothing.
-            if (runs > 1)
-                name += " in loop " + (runs - 1);
+            // Run 3 reads as "in loop 2"; run 1 adds nothing.
+            if (run > 1)
+                name += " in loop " + (run - 1);
 
 			return name;
 		}
