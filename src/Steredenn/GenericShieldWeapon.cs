@@ -21,7 +21,7 @@ namespace Fenrirex.Steredenn
 
 		protected float duration;
 		protected float bonusDuration;
-		protected bool enabluh;
+		protected bool weaponStarted;
 		protected bool shieldEnable;
 		protected float baseReloadSpeed;
 		protected float reloadSpeedBonus;
@@ -128,7 +128,7 @@ namespace Fenrirex.Steredenn
 		{
 			base.StartWeapon ();
 
-			enabluh = true; 
+			weaponStarted = true; 
 			SetVulnerable(false);
 		}
 
@@ -137,8 +137,8 @@ namespace Fenrirex.Steredenn
 			base.StopWeapon ();
 
 			// Fades out only if the weapon was started; a plain stop hides at once.
-			this.SetVulnerable(enabluh);
-			enabluh = false;
+			this.SetVulnerable(weaponStarted);
+			weaponStarted = false;
 		}
 		
 		public override void OnStartAttack ()
@@ -157,7 +157,7 @@ namespace Fenrirex.Steredenn
 		
 		public override void OnStopAttack ()
 		{
-			this.SetVulnerable(enabluh);
+			this.SetVulnerable(weaponStarted);
 		}
 
 		public override void UpgradeClass ()

@@ -31,7 +31,7 @@ namespace Fenrirex.Steredenn
 		{
 			base.Update ();
 
-			if (this.enabluh)
+			if (this.weaponStarted)
 			{	
 				Blink();
 			}

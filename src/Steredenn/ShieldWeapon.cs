@@ -22,20 +22,20 @@ namespace Fenrirex.Steredenn
 
 		float duration;
 		float bonusDuration;
-		bool invincibluh;
-		bool enabluh;
+		bool invincible;
+		bool weaponStarted;
 		bool overload;
 		bool explode;
-		float multipler;
+		float multiplier;
 		int previousDamagesToPlayer;
 		int previousDamagesToOthers;
 		float baseReloadSpeed;
 		float reloadSpeedBonus;
-		float shieldAdditionnalDmaageCooldown;
+		float shieldAdditionalDamageCooldown;
 
 		void Awake ()
 		{
-			this.multipler = 0;
+			this.multiplier = 0;
 			duration = maxDuration;
 
 			baseReloadSpeed = reloadSpeed;
@@ -66,11 +66,11 @@ namespace Fenrirex.Steredenn
 				this.shieldEffect.transform.position = this.transform.position;
 			}
 
-			if (invincibluh)
+			if (invincible)
 			{
-				// The drain rate is multipler, which rises on each raise and resets to zero only
+				// The drain rate is multiplier, which rises on each raise and resets to zero only
 				// after a refill to maxDuration.
-				this.duration -= Time.deltaTime * multipler;
+				this.duration -= Time.deltaTime * multiplier;
 				if (this.duration <= 0)
 				{
 					if (!this.overload)
@@ -98,15 +98,15 @@ namespace Fenrirex.Steredenn
 				this.duration = Mathf.Clamp(this.duration, 0, this.maxDuration + bonusDuration);
 				if (this.duration >= this.maxDuration)
 				{
-					this.multipler = 0;
+					this.multiplier = 0;
 					explode = false;
 					reloadSpeed = baseReloadSpeed + reloadSpeedBonus;
 				}
 			}
 
-			if (shieldAdditionnalDmaageCooldown > 0)
+			if (shieldAdditionalDamageCooldown > 0)
 			{
-				shieldAdditionnalDmaageCooldown -= Time.deltaTime;
+				shieldAdditionalDamageCooldown -= Time.deltaTime;
 			}
 
 			base.Update ();
@@ -116,7 +116,7 @@ namespace Fenrirex.Steredenn
 		{
 			if (!this.explode)
 			{
-				this.invincibluh = false;
+				this.invincible = false;
 				this.explode = true;
 				// explode blocks attacks until the refill reaches maxDuration.
 				this.reloadSpeed = baseReloadSpeed / 3 + reloadSpeedBonus;
@@ -131,14 +131,14 @@ namespace Fenrirex.Steredenn
 
 		float GetPlayerDamage (float dmg, GameObject source)
 		{
-			if (enabluh && invincibluh)
+			if (weaponStarted && invincible)
 			{
 				if (!overload)
 				{
 					this.shieldAnimator.Play("hit", true, true);
 				}
 
-				if (shieldAdditionnalDmaageCooldown <= 0 && source != null && source.layer == LayerMask.NameToLayer("Bullets"))
+				if (shieldAdditionalDamageCooldown <= 0 && source != null && source.layer == LayerMask.NameToLayer("Bullets"))
 				{
 					ShotScript shot = source.GetComponent<ShotScript>();
 					if (shot != null)
@@ -148,7 +148,7 @@ namespace Fenrirex.Steredenn
 						float damageReduction = (shot.damage - 2) * (0.1f * maxDuration);
 						damageReduction = Mathf.Max(0, damageReduction);
 						duration -= damageReduction;
-						shieldAdditionnalDmaageCooldown = 0.25f; 
+						shieldAdditionalDamageCooldown = 0.25f; 
 					}
 				}
 				// While the shield is up every hit is cancelled.
@@ -159,11 +159,11 @@ namespace Fenrirex.Steredenn
 
 		void SetInvincible ()
 		{
-			if (!invincibluh)
+			if (!invincible)
 			{
-				this.invincibluh = true;
+				this.invincible = true;
 				this.shieldCollider2d.enabled = true;
-				this.multipler ++;
+				this.multiplier ++;
 
 				this.shieldAnimator.SetDefault("on");
 				this.shieldAnimator.Play("fadein");
@@ -180,7 +180,7 @@ namespace Fenrirex.Steredenn
 
 		void SetVulnerable (bool playFade)
 		{
-			this.invincibluh = false;
+			this.invincible = false;
 			this.shieldCollider2d.enabled = false;
 			this.shieldAnimator.SetDefault("off");
 			if (playFade)
@@ -200,7 +200,7 @@ namespace Fenrirex.Steredenn
 		{
 			base.StartWeapon ();
 
-			enabluh = true; 
+			weaponStarted = true; 
 			SetVulnerable(false);
 
 			if (player != null)
@@ -215,8 +215,8 @@ namespace Fenrirex.Steredenn
 		{
 			base.StopWeapon ();
 
-			this.SetVulnerable(!explode && enabluh);
-			enabluh = false;
+			this.SetVulnerable(!explode && weaponStarted);
+			weaponStarted = false;
 
 			if (player != null)
 			{
@@ -232,16 +232,16 @@ namespace Fenrirex.Steredenn
 		public override int OnAttack ()
 		{
 			// An overloading shield cannot be raised again.
-			if (!this.invincibluh && !this.overload)
+			if (!this.invincible && !this.overload)
 			{
 				this.SetInvincible();
 			}
-			return invincibluh ? 1 : 0;
+			return invincible ? 1 : 0;
 		}
 		
 		public override void OnStopAttack ()
 		{
-			this.SetVulnerable(!explode && enabluh);
+			this.SetVulnerable(!explode && weaponStarted);
 		}
 		
 		public override void UpgradeClass ()
