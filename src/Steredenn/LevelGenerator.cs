@@ -308,7 +308,7 @@ namespace Fenrirex.Steredenn
 
                 UpgradePickableScript pickable = Instantiate(upgradePrefab);
                 pickable.transform.position = new Vector3(camera.x + UPGRADES_X, camera.y + ((count - 1) / 2f - i) * UPGRADES_SPACING, 0f);
-                pickable.upgrade = new Upgrade(type, Upgrade.GetDefaultValue(type), Upgrade.GetDefaultSecondalue(type));
+                pickable.upgrade = new Upgrade(type, Upgrade.GetDefaultValue(type), Upgrade.GetDefaultSecondValue(type));
                 pickable.Pickable = true;
                 pickable.Open();
                 pickable.OnPick += () =>
@@ -342,7 +342,7 @@ namespace Fenrirex.Steredenn
             }
             foreach (UpgradeType type in forcedUpgrades)
             {
-                var upgrade = new Upgrade(type, Upgrade.GetDefaultValue(type), Upgrade.GetDefaultSecondalue(type));
+                var upgrade = new Upgrade(type, Upgrade.GetDefaultValue(type), Upgrade.GetDefaultSecondValue(type));
                 UpgradesListScript.instance.upgrades.Add(upgrade);
                 upgrade.ApplyUpgrade();
             }

@@ -47,7 +47,7 @@ namespace Fenrirex.Steredenn {
             // caller can never store exactly -9999 as a real second value. Most types then get 0,
             // and only the drop-rate types and WeaponBotsBonus get something else.
             if( secondValue == -9999 ) {
-                value2 = GetDefaultSecondalue(type);
+                value2 = GetDefaultSecondValue(type);
             }
             else {
                 value2 = secondValue;
@@ -365,7 +365,7 @@ namespace Fenrirex.Steredenn {
         /// Only the drop-rate types and WeaponBotsBonus have a second value. Every other type gets
         /// 0, which is also what the constructor stores when no second value is passed.
         /// </summary>
-        static public float GetDefaultSecondalue( UpgradeType u ) {
+        static public float GetDefaultSecondValue( UpgradeType u ) {
             switch( u ) {
                 case UpgradeType.DropRateContactBonus:          return 0.15f;      // +15% damages
                 case UpgradeType.DropRateHeavyBonus:            return 0.15f;      // +15% damages
@@ -477,7 +477,7 @@ namespace Fenrirex.Steredenn {
         /// </summary>
         static public string GetDisplayName( UpgradeType upgrade ) {
             var d   = GetDefaultValue( upgrade );
-            var d2  = GetDefaultSecondalue( upgrade );
+            var d2  = GetDefaultSecondValue( upgrade );
             return GetDisplayName( upgrade, d, d2 );
         }
 
