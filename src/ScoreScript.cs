@@ -70,7 +70,7 @@ public class ScoreScript : MonoBehaviour
 		WaveBonus = Mathf.Max(1f,multiplier);
 
 		if( this.OnEventChanged != null )
-			this.OnEventChanged(BuildMulpier(), BuildMultiplierString());
+			this.OnEventChanged(BuildMultiplier(), BuildMultiplierString());
 	}
 
 	public void SetBackgroundMultiplier( float multiplier, string name )
@@ -79,10 +79,10 @@ public class ScoreScript : MonoBehaviour
 		BackgroundBonus = Mathf.Max(1f,multiplier);
 
 		if( this.OnEventChanged != null )
-			this.OnEventChanged(BuildMulpier(), BuildMultiplierString());
+			this.OnEventChanged(BuildMultiplier(), BuildMultiplierString());
 	}
 
-	private float BuildMulpier()
+	private float BuildMultiplier()
 	{
 		// The displayed multiplier adds the two bonuses' excess over 1, e.g. 1.5 and 2 show as
 		// 2.5, while AddPoints multiplies them to 3.
