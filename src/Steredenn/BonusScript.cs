@@ -119,10 +119,10 @@ namespace Fenrirex.Steredenn
                 elapsedTime += Time.deltaTime;
             }
 
-            // lvl falls linearly from 1 at spawn to 0 at timeToLive. For example, with timeToLive
+            // lifeLeft falls linearly from 1 at spawn to 0 at timeToLive. For example, with timeToLive
             // 5 at 2.5 s the pull speed is half of speed.
-            float lvl = 1f - (elapsedTime / timeToLive); // velocity reduces over time
-            float vv = lvl * speed;
+            float lifeLeft = 1f - (elapsedTime / timeToLive); // velocity reduces over time
+            float pullSpeed = lifeLeft * speed;
 
             // last seconds of life
             if (animator != null)
@@ -159,7 +159,7 @@ namespace Fenrirex.Steredenn
                         Vector2 dir = (Vector2)Vector3.Normalize(player.transform.position - transform.position);
                         // The step is per frame, not per second, and scaling by Time.timeScale
                         // stops it when timeScale is 0.
-                        transform.Translate(dir * vv * Time.timeScale);
+                        transform.Translate(dir * pullSpeed * Time.timeScale);
                         move = true;
                     }
                     else
