@@ -17,7 +17,7 @@ namespace Fenrirex.Steredenn
         bool canSpeedUp = false;
 
         [HeaderAttribute("Boomerang")]
-        float eneryLossPerFrame = 0.015f;
+        float energyLossPerFrame = 0.015f;
 
         protected override void Awake()
         {
@@ -52,12 +52,12 @@ namespace Fenrirex.Steredenn
 
             if (!this.returning)
             {
-                energy -= this.eneryLossPerFrame;
+                energy -= this.energyLossPerFrame;
                 CheckComingBack();
             }
             else if (this.moveScript.direction.x < 0)
             {
-                energy = Mathf.Min(1f, energy + this.eneryLossPerFrame);
+                energy = Mathf.Min(1f, energy + this.energyLossPerFrame);
             }
 
             if(canSpeedUp)

@@ -18,15 +18,15 @@ namespace Fenrirex.Steredenn
         [Header("Settings")]
         public float pointerDuration = 0.9f;
         public float laserDuration = 0.8f;
-        private float effectiveDuraction;
+        private float effectiveDuration;
 
         private bool enableLaser;
 
         private void Start()
         {
             this.laser.SetActive(false);
-            effectiveDuraction = this.laserDuration;
-            effectiveDuraction -= GameRandom.Range( 0.2f, 0.2f);
+            effectiveDuration = this.laserDuration;
+            effectiveDuration -= GameRandom.Range( 0.2f, 0.2f);
             StartCoroutine(Laser());
         }
 
@@ -42,7 +42,7 @@ namespace Fenrirex.Steredenn
             // Sound plays at the laser's x and y 0.
             SoundsBank.PlayOnShotAtPosition(SoundsList.LaserPointerLaser, new Vector3(transform.position.x, 0f));
 
-            yield return new WaitForSeconds(effectiveDuraction);
+            yield return new WaitForSeconds(effectiveDuration);
 
             this.enableLaser = false;
             // Height drops 0.15 per frame, so from 1 it takes 7 frames to reach zero.

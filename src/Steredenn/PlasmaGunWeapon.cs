@@ -93,14 +93,14 @@ namespace Fenrirex.Steredenn
 				}
 			}
 
-			float precent = 1 - (this.cooldown / this.maxDuration);
+			float heatPercent = 1 - (this.cooldown / this.maxDuration);
 			// Heat scales the interval down: at full heat the shooting rate value is half of
 			// baseRate.
-			this.cannon.shootingRate = baseRate + (-baseRate * 0.5f * precent);
+			this.cannon.shootingRate = baseRate + (-baseRate * 0.5f * heatPercent);
 			if (!this.isDisabled) {
-				this.surchauffeSprite.color = Color.white * (0.5f + 0.5f * precent);
+				this.surchauffeSprite.color = Color.white * (0.5f + 0.5f * heatPercent);
 			}
-			this.surchauffeSprite2.color = Color.white * (precent);
+			this.surchauffeSprite2.color = Color.white * (heatPercent);
 		}
 
 		void Overload()
