@@ -26,9 +26,10 @@ public class UpgradesListScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Sum of the values of the owned upgrades of that type. Every caller passes false or nothing.
+    /// Sum of the values of the owned upgrades of that type, or of their second values with
+    /// useSecondValue.
     /// </summary>
-    public static float GetCumulatedValue(UpgradeType type, bool flag = false)
+    public static float GetCumulatedValue(UpgradeType type, bool useSecondValue = false)
     {
         float total = 0f;
         if (instance != null)
@@ -37,7 +38,7 @@ public class UpgradesListScript : MonoBehaviour
             {
                 if (upgrade.type == type)
                 {
-                    total += flag ? upgrade.value2 : upgrade.value;
+                    total += useSecondValue ? upgrade.value2 : upgrade.value;
                 }
             }
         }
