@@ -60,9 +60,7 @@ namespace Fenrirex.Steredenn
 
 				//when full: held by hand or with auto-attack, the shot fires only at full charge,
 				//not at the lower minCharge threshold
-				float release = maxCharge;
-
-				if (releaseWhenFull && chargePercent >= release)
+				if (releaseWhenFull && chargePercent >= maxCharge)
 				{
 					Release();
 				}
