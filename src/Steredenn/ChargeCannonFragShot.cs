@@ -13,7 +13,7 @@ namespace Fenrirex.Steredenn
 
         void OnEnable()
         {
-            // The collider stays off for timeToBeforeColliderOn seconds each time the frag is
+            // The collider stays off for timeBeforeColliderOn seconds each time the frag is
             // enabled, so fragments cannot hit anything, the player included, right after they
             // spawn.
             this.Collider2d.enabled = false;
