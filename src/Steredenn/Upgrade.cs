@@ -90,7 +90,7 @@ namespace Fenrirex.Steredenn {
                     break; 
 
                 case UpgradeType.ShieldBreaker:                 // +1 damage contre les boucliers uniquement
-                    // handled in ShieldWeapon.ShootProjectile()
+                    // no code reads it
                     break;
 
                 case UpgradeType.HealthBonus:                   // + 20% PV max
@@ -109,27 +109,27 @@ namespace Fenrirex.Steredenn {
                     break;
 
                 case UpgradeType.Counterback:
-                    // handled in HealthScript.Attack()
+                    // handled in MinishieldScript and PlayerScript.Backfire()
                     break;
 
                 case UpgradeType.InvincibilityLaser:
-                    // handled in HealthScript.AttackLaser()
+                    // handled in HealthScript.Damage() and LaserInvincibilityScript
                     break;
 
                 case UpgradeType.InvincibilityContact:
-                    // handled in HealthScript.AttackContact()
+                    // handled in DamageOnCollisionScript.GetDamages()
                     break;
 
                 case UpgradeType.ContactShock:
-                    // handled in Result.Calculate()
+                    // handled in DamageOnCollisionWithUpgradeScript.RequestShockwave()
                     break;
 
                 case UpgradeType.MiniShield:
-                    // handled in HealthScript.Attack()
+                    // handled in PlayerScript.ApplyUpgradeSpecials() and MinishieldScript
                     break;
 
                 case UpgradeType.SwapConstraint:
-                    // templated by PlayerScript.ApplyUpgradeSpecials()
+                    // no code reads it
                     break;
 
                 // Only the supply history is reset here. value is not read.
@@ -151,7 +151,7 @@ namespace Fenrirex.Steredenn {
                     break;
 
                 case UpgradeType.ScoreComboBonus:
-                    // handled in ScoreScript.GetScore
+                    // handled in ScoreScript.CommitScore
                     break;
 
                 case UpgradeType.ScoreComboLossBonus:
@@ -159,11 +159,11 @@ namespace Fenrirex.Steredenn {
                     break;
 
                 case UpgradeType.AllowOneMiss:
-                    // handled in ScoreScript.UpdateCombo
+                    // handled in ScoreScript.CommitScore
                     break;
 
                 case UpgradeType.WeaponBotsBonus:
-                    // handled in HealthScript.Heal
+                    // handled in BotsShot and BotsDamageOnCollisionScript
                     break;
 
                 // The drop-rate types share one path. weaponClass picks which supply history is
