@@ -28,10 +28,10 @@ namespace Fenrirex.Steredenn
 
 			if (this.isCharging)
 			{
-				float bonus = maxCharge / chargingSteps;
+				float stepSize = maxCharge / chargingSteps;
 				// With maxCharge 1 and 4 steps, a charge of 0.6 is in step 2, so step is set to 3.
-				int step = (int)(chargePercent / bonus);
-				int lastStep = (int)(lastPercent / bonus);
+				int step = (int)(chargePercent / stepSize);
+				int lastStep = (int)(lastPercent / stepSize);
 				// The empty-list check makes the first charging frame spawn an effect too.
 				if (step != lastStep || chargingEffects.Count == 0)
 				{				
@@ -55,9 +55,9 @@ namespace Fenrirex.Steredenn
 
 		protected override ShotScript Release ()
 		{
-			float bonus = maxCharge / chargingSteps;
+			float stepSize = maxCharge / chargingSteps;
 			// Damage and charge grow with the step reached, not with the exact charge.
-			float value = bonus * step;
+			float value = stepSize * step;
 			ShotScript newShot = base.Release ();
 			ShockwaveScript shockwave = newShot.GetComponent<ShockwaveScript>();
 
