@@ -73,17 +73,17 @@ namespace Fenrirex.Steredenn {
 			foreach (RaycastHit2D hit in rays) {
 				// Try mine sword to destroy objects
 				// And sparks only to ONE object to avoid too many sparks
-				bool need = false;
+				bool alreadySparked = false;
 				// A bullet sparks on its first ray hit only, so the same bullet does not spawn
 				// repeated sparks.
 				if (hit.collider.gameObject.layer == bulletLayer || hit.collider.gameObject.layer == specialBulletLayer) {
 					if (!hitObjects.Contains(hit.collider.gameObject)) {
 						hitObjects.Add(hit.collider.gameObject);
 					} else {
-						need = true;
+						alreadySparked = true;
 					}
 				}
-				if (!need) {
+				if (!alreadySparked) {
 					SpawnEffect(hit, hit.transform);
 				}
 			}
