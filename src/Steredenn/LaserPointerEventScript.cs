@@ -57,8 +57,8 @@ namespace Fenrirex.Steredenn
                         int laserToSpawn = 1;
                         // 5% chance of a volley of 2 to 4 lasers, since the int upper bound is
                         // exclusive. The next cooldown grows by 0.3 to 0.9 s per laser.
-                        bool addPV = GameRandom.Range(0f, 1f) < 0.05f;
-                        if (addPV)
+                        bool isVolley = GameRandom.Range(0f, 1f) < 0.05f;
+                        if (isVolley)
                         {
                             laserToSpawn = GameRandom.Range(2, 5);
                             float addTime = GameRandom.Range(0.3f, 0.9f) * laserToSpawn;
