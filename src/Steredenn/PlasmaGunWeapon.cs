@@ -113,7 +113,7 @@ namespace Fenrirex.Steredenn
 			if (player != null)
 			{
 				// Slows player 1 for half a second to 60 percent, eased in over 0.35 seconds.
-				player.ReduceSpeed(0.5f, SLOW_MOVEMENT_PERCENT, INTERPOLATION_DURATION);
+				player.ReduceSpeed(SLOW_MOVEMENT_DURATION, SLOW_MOVEMENT_PERCENT, INTERPOLATION_DURATION);
 			}
 
 			this.isDisabled = true;
