@@ -123,7 +123,7 @@ namespace Fenrirex.Steredenn
 
 			if(direction != 0) {
 				// Sweep speed is 0.025 units per frame.
-				transform.localPosition += new Vector3(0, .025f * direction, 0);
+				transform.localPosition += new Vector3(0, SPEED_Y * direction, 0);
 			}
 
 			// Handle animation and attack
