@@ -123,7 +123,7 @@ namespace Fenrirex.Steredenn
         /// <summary>
         /// The handles are kept in fields so the callbacks stay registered while this object lives.
         /// </summary>
-        protected Callback<UserStatsReceived_t> uerStatsReceivedCallback;
+        protected Callback<UserStatsReceived_t> userStatsReceivedCallback;
         protected Callback<UserStatsStored_t> userStatsStoredCallback;
         protected Callback<UserAchievementStored_t> userAchievementStoredCallback;
 
@@ -141,7 +141,7 @@ namespace Fenrirex.Steredenn
 		// The callbacks compare against this ID and ignore results meant for any other app.
 		gameID = new CGameID(SteamUtils.GetAppID());
 
-        uerStatsReceivedCallback = Callback<UserStatsReceived_t>.Create(OnUserStatsReceived);
+        userStatsReceivedCallback = Callback<UserStatsReceived_t>.Create(OnUserStatsReceived);
         userStatsStoredCallback = Callback<UserStatsStored_t>.Create(OnUserStatsStored);
         userAchievementStoredCallback = Callback<UserAchievementStored_t>.Create(OnAchievementStored);
 

@@ -118,7 +118,7 @@ namespace Fenrirex.Steredenn
             if (entry == null)
             {
                 isAuthorized = true;
-                FIllInfo();
+                FillInfo();
             }
             else
             {
@@ -191,7 +191,7 @@ namespace Fenrirex.Steredenn
             SetLabel(startLabel, counterString, true);
         }
 
-        private void FIllInfo()
+        private void FillInfo()
         {
             int seed;
             int runs;

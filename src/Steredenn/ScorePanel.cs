@@ -104,7 +104,7 @@ namespace Fenrirex.Steredenn
 
         #endregion
         
-        #region UI upadtes
+        #region UI updates
 
         void OnLinesLoading()
         {
