@@ -209,7 +209,7 @@ namespace Fenrirex
             }
         }
 
-        public static void PlayOnShotAtPosition(string name, Vector3 position)
+        public static void PlayOneShotAtPosition(string name, Vector3 position)
         {
             if (instance == null)
             {

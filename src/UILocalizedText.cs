@@ -47,9 +47,9 @@ namespace Fenrirex
         /// </summary>
         private static readonly Regex regexSupportedChars = new Regex("(^[a-zA-Z0-9<>$+*\\-\\\\\\/=%\"'#@&_(),.;:?¿!¡|{}\\[\\]`\\^~ ßÀÂÁÃÄÇÉÈÊËÍÌÏÎØÔÕÒÓÖÚÛÙÜÑàâáãäçéèêëíìïîøôõòóöúûùüñ\\n]+$)");
         private static readonly Regex regexChinese = new Regex("(\\p{IsCJKUnifiedIdeographs})+");
-        private static readonly Regex regexCyrlics = new Regex("(\\p{IsCyrillic})+");
+        private static readonly Regex regexCyrillic = new Regex("(\\p{IsCyrillic})+");
         private static readonly Regex regexJapHiragana = new Regex("(\\p{IsHiragana})+");
-        private static readonly Regex regexJapKatagana = new Regex("(\\p{IsKatakana})+");
+        private static readonly Regex regexJapKatakana = new Regex("(\\p{IsKatakana})+");
 
         private void Awake()
         {
@@ -196,14 +196,14 @@ namespace Fenrirex
             return regexChinese.IsMatch(s);
         }
 
-        public static bool IsCyrylic(string s)
+        public static bool IsCyrillic(string s)
         {
-            return regexCyrlics.IsMatch(s.ToString());
+            return regexCyrillic.IsMatch(s.ToString());
         }
 
         public static bool IsJapanese(string s)
         {
-            return regexJapHiragana.IsMatch(s.ToString()) || regexJapKatagana.IsMatch(s.ToString());
+            return regexJapHiragana.IsMatch(s.ToString()) || regexJapKatakana.IsMatch(s.ToString());
         }
     }
 }

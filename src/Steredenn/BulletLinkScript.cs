@@ -29,7 +29,7 @@ namespace Fenrirex.Steredenn
             if (trigger.StartsWith("sound="))
             {
                 string s = trigger.Replace("sound=", string.Empty);
-                SoundsBank.PlayOnShotAtPosition(s, source.transform.position);
+                SoundsBank.PlayOneShotAtPosition(s, source.transform.position);
             }
             else if (trigger.StartsWith("soundloop="))
             {

@@ -210,12 +210,12 @@ namespace Fenrirex.Steredenn
 			}
 		}
 
-		private string GetSmallPlayStationSPrite (ActionButton action) {
+		private string GetSmallPlayStationSprite (ActionButton action) {
 			return GetPlayStationSprite (action) + "_Small";
 		}
 		
 		private string GetPlayStationSprite (ActionButton action, bool useSmall) {
-			return useSmall ? GetSmallPlayStationSPrite (action) : GetPlayStationSprite (action);
+			return useSmall ? GetSmallPlayStationSprite (action) : GetPlayStationSprite (action);
 		}
 		
 		private string GetPlayStationSprite (ActionButton action)

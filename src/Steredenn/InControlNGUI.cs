@@ -138,13 +138,13 @@ namespace Fenrirex.Steredenn
                 float deadzone = 0.1f;
                 // A stick push past 0.5 sends one step, then repeats every 0.2 s while held;
                 // dropping under 0.1 resets the cooldown so the next push steps at once.
-                float thresold = 0.5f;
+                float threshold = 0.5f;
                 float cd = 0.2f;//cooldown
-                if ((float)inputDevice.LeftStickX > thresold && sticksCooldown.x <= 0)
+                if ((float)inputDevice.LeftStickX > threshold && sticksCooldown.x <= 0)
                 {
                     right = true;
                     sticksCooldown.x = cd;
-                } else if ((float)inputDevice.LeftStickX < -thresold && sticksCooldown.x <= 0)
+                } else if ((float)inputDevice.LeftStickX < -threshold && sticksCooldown.x <= 0)
                 {
                     left = true;
                     sticksCooldown.x = cd;
@@ -153,11 +153,11 @@ namespace Fenrirex.Steredenn
                     sticksCooldown.x = 0;
                 }
 
-                if ((float)inputDevice.LeftStickY > thresold && sticksCooldown.y <= 0)
+                if ((float)inputDevice.LeftStickY > threshold && sticksCooldown.y <= 0)
                 {
                     up = true;
                     sticksCooldown.y = cd;
-                } else if ((float)inputDevice.LeftStickY < -thresold && sticksCooldown.y <= 0)
+                } else if ((float)inputDevice.LeftStickY < -threshold && sticksCooldown.y <= 0)
                 {
                     down = true;
                     sticksCooldown.y = cd;

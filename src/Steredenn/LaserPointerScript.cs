@@ -40,7 +40,7 @@ namespace Fenrirex.Steredenn
             this.laser.SetActive(true);
             CameraShaker.ShakeCamera(0.1f, 0.1f);
             // Sound plays at the laser's x and y 0.
-            SoundsBank.PlayOnShotAtPosition(SoundsList.LaserPointerLaser, new Vector3(transform.position.x, 0f));
+            SoundsBank.PlayOneShotAtPosition(SoundsList.LaserPointerLaser, new Vector3(transform.position.x, 0f));
 
             yield return new WaitForSeconds(effectiveDuration);
 

@@ -83,7 +83,7 @@ namespace Fenrirex.Steredenn
             var direction = new Vector2(-1, 0);
             // Without a player the bullets spawn from a tiny box at this position and fly left.
             var myBounds = new Bounds(transform.position, Vector3.one * 0.1f);
-            var player = PlayerManagerScript.NearestPlater;
+            var player = PlayerManagerScript.NearestPlayer;
             if (player != null)
             {
                 direction = player.transform.position - transform.position;

@@ -248,7 +248,7 @@ namespace Fenrirex.Steredenn
             int count = Mathf.Min(5, 3 + (loop - 1));
 
             Vector3 playerPosition = Vector3.zero;
-            var player = PlayerManagerScript.NearestPlater;
+            var player = PlayerManagerScript.NearestPlayer;
             if (player != null)
             {
                 playerPosition = player.transform.position;

@@ -40,7 +40,7 @@ namespace Fenrirex.Steredenn
 			get{ return (Player1 == null); }
 		}
 		
-		public static PlayerScript NearestPlater{
+		public static PlayerScript NearestPlayer{
 			get{
 				return instance != null ? instance.GetPlayer1() : null;
 			}

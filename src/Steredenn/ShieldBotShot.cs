@@ -19,8 +19,8 @@ namespace Fenrirex.Steredenn {
 		protected override void UpdateMe() {
 			isRotating = true;
 			if (currentTarget == null) {
-				if (PlayerManagerScript.NearestPlater != null) {
-					currentTarget = PlayerManagerScript.NearestPlater.Health;
+				if (PlayerManagerScript.NearestPlayer != null) {
+					currentTarget = PlayerManagerScript.NearestPlayer.Health;
 				}
 			}
 			base.UpdateMe();
