@@ -671,7 +671,7 @@ public class PlayerScript : MonoBehaviour
     public void Backfire(float damage)
     {
         EnemyTargeter targeter = FindObjectOfType<EnemyTargeter>();
-        HealthScript target = targeter != null ? targeter.AquireTarget(gameObject) : null;
+        HealthScript target = targeter != null ? targeter.AcquireTarget(gameObject) : null;
         if (target != null)
         {
             target.Damage(damage * UpgradesListScript.GetCumulatedValue(UpgradeType.Counterback), gameObject, DamageTypes.Fusion);

@@ -84,7 +84,7 @@ namespace Fenrirex.Steredenn
 			float aheadMax = .42f;
             if (target == null && targeter != null)
             {
-                this.target = targeter.AquireTarget(gameObject);
+                this.target = targeter.AcquireTarget(gameObject);
             }
 
 			// if the target is no longer valid, stop pursuing it

@@ -245,7 +245,7 @@ namespace Fenrirex.Steredenn
                     SoundsBank.PlayOneShot(SoundsList.BotsSearch, transform);
                 }
 
-                currentTarget = targeter.AquireTarget(this.gameObject);
+                currentTarget = targeter.AcquireTarget(this.gameObject);
                 this.searchesCount++;
             }
 

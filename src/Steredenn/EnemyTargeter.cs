@@ -11,7 +11,7 @@ namespace Fenrirex.Steredenn
         /// A valid target for the seeker, or null: the nearest enemy that can take damage inside
         /// the logical scrolling area.
         /// </summary>
-        public HealthScript AquireTarget(GameObject seeker)
+        public HealthScript AcquireTarget(GameObject seeker)
         {
             HealthScript target = null;
             float nearest = float.MaxValue;

@@ -51,7 +51,7 @@ namespace Fenrirex.Steredenn {
 				stupidCooldown -= Time.deltaTime;
 			} else if (target == null && hadTarget == false) {
 				if (targeter != null) {
-					target = targeter.AquireTarget(gameObject);
+					target = targeter.AcquireTarget(gameObject);
 				}
 				interpolationTime = interpolationDuration;
 				targetAngle = GetTargetAngle();

@@ -295,9 +295,9 @@ public class PlayerTests
         HealthScript offScreen = PlayerScene.Enemy(new Vector3(-5f, 30f, 0f), 10f, 0);
         PlayerScene.Frames(1);
         EnemyTargeter targeter = Object.FindObjectOfType<EnemyTargeter>();
-        Assert.Same(near, targeter.AquireTarget(player.gameObject));
+        Assert.Same(near, targeter.AcquireTarget(player.gameObject));
         near.Kill(null);
-        Assert.Same(far, targeter.AquireTarget(player.gameObject));
+        Assert.Same(far, targeter.AcquireTarget(player.gameObject));
 
         // A flamethrower hit sets the target on fire: it keeps losing health for the burn's duration.
         FlamethrowerShot shot = PlayerScene.FlameShot();
