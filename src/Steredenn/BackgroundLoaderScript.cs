@@ -501,8 +501,8 @@ namespace Fenrirex.Steredenn
                     fakeName = "WarpLarge";
                 }
                 Vector2 original = RandomEx.GetVector2(-6f, 6f, -4f, 4f);
-                var stariesObject = SpecialEffectsBank.Create(fakeName, original);
-                effectsToDelete.Add(stariesObject);
+                var warpEffect = SpecialEffectsBank.Create(fakeName, original);
+                effectsToDelete.Add(warpEffect);
             }
 
             // Lightspeed at end

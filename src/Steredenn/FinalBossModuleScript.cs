@@ -21,7 +21,7 @@ namespace Fenrirex.Steredenn
         /// <summary>
         /// While reorganizing the orbit pauses so only the easing moves theta.
         /// </summary>
-        private bool isReoganizing;
+        private bool isReorganizing;
 
         /// <summary>
         /// Frame of the latest Reorganize; older easings stop writing theta once a newer one
@@ -51,7 +51,7 @@ namespace Fenrirex.Steredenn
 
             this.frameCheck = Time.frameCount;
             int localFrameCheck = this.frameCheck;
-            this.isReoganizing = true;
+            this.isReorganizing = true;
             StartCoroutine(Interpolators.Curve(Interpolators.EaseOutCurve, this.theta, newTheta, 0.75f, (step) => {
                 if (this.frameCheck == localFrameCheck)
                 {
@@ -61,7 +61,7 @@ namespace Fenrirex.Steredenn
                 if (this.frameCheck == localFrameCheck)
                 {
                     this.theta = newTheta;
-                    this.isReoganizing = false;
+                    this.isReorganizing = false;
                 }
             }));
         }
@@ -74,7 +74,7 @@ namespace Fenrirex.Steredenn
             float y = radius * Mathf.Sin(this.theta);
             transform.position = this.Boss.transform.position + new Vector3(x, y);
 
-            if (!this.isReoganizing)
+            if (!this.isReorganizing)
             {
                 // Per-frame step in radians; sign sets the direction.
                 float thetaInc = this.speed * this.sign;
